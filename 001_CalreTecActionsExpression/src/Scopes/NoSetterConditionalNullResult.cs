@@ -1,0 +1,10 @@
+namespace CalreTec.Actions.Expression.Scopes
+{
+    public class NoSetterConditionalNullResult : INullResult<bool>
+    {
+        public bool Get()
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Xml.Serialization;
+using CalreTec.Serializers.AiOSerializer.IAiOMessage;
+using CalreTec.Serializers.AiOSerializer.KnownTypes;
+using CalreTec.Serializers.AiOSerializer.Messages.Common.Response;
+using IAiOMessage1 = CalreTec.Serializers.AiOSerializer.IAiOMessage.IAiOMessageType;
+using AiOAttributes1 = CalreTec.Serializers.AiOSerializer.KnownTypes.AiOAttributes;
+using AiOEnums1 = CalreTec.Serializers.AiOSerializer.KnownTypes.AiOEnums;
+
+namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
+{
+    /// <summary>
+    /// Identifier 21. It expects a response and inherits the calibration fields of
+    /// DeviceCalibrationMessage.
+    /// </summary>
+    [Serializable()]
+    [AiOAttributes1.AiOSerializerMessage(AiOEnums1.AiOMessageIDType.SetDeviceCalibration, AiOEnums1.AiOMessageTypeType.RequestRequiringResponse)]
+    [System.Composition.Export(typeof(IAiOMessage1))]
+    [ExportAiOMessageType(21, typeof(SetDeviceCalibrationMessage))]
+    public class SetDeviceCalibrationMessage : DeviceCalibrationMessage
+    {
+        /// <summary>
+        /// Copies the calibration date, result, temperature, the RGB and occlusion scale factors,
+        /// the four LED scale factors, and Param5 and Param6. A source that is not a
+        /// DeviceCalibrationMessage throws.
+        /// </summary>
+        public override void Initialize(AiOMessage aiOMessage)
+        {
+            DeviceCalibrationMessage message1 = (DeviceCalibrationMessage) aiOMessage;
+            LastCalibrationDate = (message1.LastCalibrationDate);
+            LastCalibrationResult = message1.LastCalibrationResult;
+            CalibrationTemperature = message1.CalibrationTemperature;
+            RScaleFactor = message1.RScaleFactor;
+            GScaleFactor = message1.GScaleFactor;
+            BScaleFactor = message1.BScaleFactor;
+            OccRScaleFactor = message1.OccRScaleFactor;
+            OccGScaleFactor = message1.OccGScaleFactor;
+            OccBScaleFactor = message1.OccBScaleFactor;
+            Led740ScaleFactor = message1.Led740ScaleFactor;
+            Led850ScaleFactor = message1.Led850ScaleFactor;
+            Led940ScaleFactor = message1.Led940ScaleFactor;
+            Led625ScaleFactor = message1.Led625ScaleFactor;
+            // Only Param5 and Param6 are copied here, so any other inherited parameters keep this
+            // instance's own values.
+            Param5 = message1.Param5;
+            Param6 = message1.Param6;
+        }
+    }
+}

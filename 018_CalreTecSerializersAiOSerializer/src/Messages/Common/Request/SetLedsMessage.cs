@@ -1,0 +1,30 @@
+using CalreTec.Serializers.AiOSerializer.KnownTypes;
+using CalreTec.Serializers.AiOSerializer.IAiOMessage;
+using CalreTec.Serializers.AiOSerializer.Messages.Common.Response;
+
+namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
+{
+    /// <summary>
+    /// Identifier 70. It inherits the LED fields of GetLedsResponse, so a value read from the
+    /// device can be sent back unchanged as the set request.
+    /// </summary>
+    [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.SetDeviceLeds, AiOSerializer.KnownTypes.AiOEnums.AiOMessageTypeType.RequestRequiringResponse)]
+    [System.Composition.Export(typeof(IAiOMessageTypeDD108))]
+    [System.Composition.Export(typeof(IAiOMessageTypeDD106))]
+    [ExportAiOMessageType(70, typeof(SetLedsMessage))]
+    public class SetLedsMessage : GetLedsResponse, IAiOMessageTypeDD108, IAiOMessageTypeMTX, IAiOMessageTypeDD106, IAiOMessageTypeCog
+    {
+        /// <summary>
+        /// Copies the four LED levels from a read response into this request. The argument must be
+        /// a GetLedsResponse or a subclass of it, otherwise the cast throws InvalidCastException,
+        /// and a null argument throws NullReferenceException.
+        /// </summary>
+        public override void Initialize(AiOMessage aiOMessage)
+        {
+            base.LED_625_Value = ((GetLedsResponse) aiOMessage).LED_625_Value;
+            base.LED_740_Value = ((GetLedsResponse) aiOMessage).LED_740_Value;
+            base.LED_850_Value = ((GetLedsResponse) aiOMessage).LED_850_Value;
+            base.LED_940_Value = ((GetLedsResponse) aiOMessage).LED_940_Value;
+        }
+    }
+}

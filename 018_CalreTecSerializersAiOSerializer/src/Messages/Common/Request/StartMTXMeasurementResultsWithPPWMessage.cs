@@ -1,0 +1,24 @@
+using System;
+using System.Composition;
+using CalreTec.Serializers.AiOSerializer.IAiOMessage;
+using CalreTec.Serializers.AiOSerializer.KnownTypes;
+using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOAttributes;
+using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOEnums;
+
+using System.Xml.Serialization;
+
+namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request;
+
+/// <summary>
+/// UAC applications can start sending MTXMeasurementResultsWithPPWMessage messages by sending the StartMTXMeasurementResultsWithPPWMessage message
+/// to the device
+/// </summary>
+[Export(typeof(IAiOMessageTypeMTX))]
+[Export(typeof(IAiOMessageTypeDD106))]
+[ExportAiOMessageType((ushort)AiOMessageIDType.StartMeasurementResultsSending, typeof(StartMTXMeasurementResultsWithPPWMessage))]
+[AiOSerializerMessage(AiOMessageIDType.StartMeasurementResultsSending, AiOMessageTypeType.RequestNotRequiringResponse)]
+[Serializable]
+public class StartMTXMeasurementResultsWithPPWMessage : AiOMessage, IAiOMessageTypeMTX, IAiOMessageTypeCog, IAiOMessageTypeDD106
+{
+
+}

@@ -1,0 +1,24 @@
+using Serilog;
+using Serilog.Configuration;
+
+namespace MeldeDex.SerilogDir
+{
+    /// <summary>
+    /// Registers the method enricher that supplies the {Method} property used in the log output
+    /// templates.
+    /// </summary>
+    static class LoggerEnrichmentConfiguration
+    {
+        /// <summary>
+        /// Method enricher with method and type level information
+        /// </summary>
+        /// <param name="enrichmentConfiguration"></param>
+        /// <returns></returns>
+        public static LoggerConfiguration WithMethod(this Serilog.Configuration.LoggerEnrichmentConfiguration enrichmentConfiguration)
+        {
+            // The enricher is created through its parameterless constructor.
+            return enrichmentConfiguration.With<MeldeDex.SerilogDir.MethodEnricher>();
+        }
+
+    }
+}
