@@ -7,4 +7,11 @@ namespace CalreTec.Logging
         /// </summary>
         int Get(int eventId);
     }
+
+    /// <summary>
+    /// The events of the component T, for injection by type.
+    /// </summary>
+    public interface ILoggingEvents<T> : ILoggingEvents
+    {
+    }
 }
