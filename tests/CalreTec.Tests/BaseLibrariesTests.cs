@@ -1,0 +1,96 @@
+using System;
+using System.Composition;
+using System.Reflection;
+using CalreTec.Serialization;
+using CalreTec.Types.KnownTypes;
+using CalreTec.Validation;
+using CalreTec.Validation.Formats;
+using CalreTec.Validation.UserNames;
+using Xunit;
+
+namespace CalreTec.Tests
+{
+    public class ValidatorsTests
+    {
+        [Theory]
+        [InlineData("john.doe@example.com", true)]
+        [InlineData("1234567", true)]
+        [InlineData("a12345", true)]
+        [InlineData("abc", false)]
+        [InlineData("1abcde@", false)]
+        public void UserNameAcceptsMailPhoneOrWeChatId(string name, bool valid)
+        {
+            Assert.Equal(valid, new UserNameValidator().IsValid(name));
+        }
+
+        [Fact]
+        public void EmailRejectsAddressWithoutDomain()
+        {
+            Assert.False(new EmailAddressValidator().IsValid("john.doe@"));
+            Assert.False(new EmailAddressValidator().IsValid(42));
+        }
+
+        [Fact]
+        public void VersionFormatNeedsFourNumbers()
+        {
+            Assert.Null(new VersionFormatValidator().Validate("1.2.3.4"));
+            Assert.NotNull(new VersionFormatValidator().Validate("1.2.3"));
+        }
+
+        [Fact]
+        public void EmptyDecoratorPassesBlankAndChecksText()
+        {
+            var v = new EmptyArgumentFormatValidatorDecorator(new BooleanFormatValidator());
+            Assert.Null(v.Validate(" "));
+            Assert.NotNull(v.Validate("maybe"));
+        }
+    }
+
+    public class SerializerHelperTests
+    {
+        public class Sample
+        {
+            public string Name { get; set; }
+            public int[] Values { get; set; }
+        }
+
+        [Fact]
+        public void XmlRoundTripThroughFile()
+        {
+            var file = System.IO.Path.GetTempFileName();
+            try
+            {
+                SerializerHelper.XmlSave(file, new Sample { Name = "cfg", Values = new[] { 1, 2 } }, new Type[0]);
+                var back = (Sample)SerializerHelper.XmlLoad(file, typeof(Sample), new Type[0]);
+                Assert.Equal("cfg", back.Name);
+                Assert.Equal(new[] { 1, 2 }, back.Values);
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+    }
+
+    [Export(typeof(IKnownType))]
+    public class SampleKnownType : IKnownType
+    {
+    }
+
+    public class KnownTypesTests
+    {
+        [Fact]
+        public void CatalogueAddsExportedTypesOnce()
+        {
+            var known = new KnownTypes();
+            Type[] added = null;
+            known.TypesAdded += (s, t) => added = t;
+            known.AddCatalog(Assembly.GetExecutingAssembly());
+            Assert.Contains(typeof(SampleKnownType), added);
+            added = null;
+            known.AddCatalog(Assembly.GetExecutingAssembly());
+            Assert.Null(added);
+            Assert.Single(known.Types, t => t == typeof(SampleKnownType));
+        }
+    }
+}
