@@ -215,5 +215,7 @@ namespace CalreTec.FirmwareUpgrader
             SerializerHelper.XmlSave(memStream, configuration, ExtraTypes.ToArray());
         }
         bool IProgramConfiguration.IsInDesignMode => IsInDesignMode;
+
+        public event System.ComponentModel.PropertyChangingEventHandler PropertyChanging;
     }
 }

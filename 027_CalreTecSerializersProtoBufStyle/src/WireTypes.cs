@@ -1,4 +1,5 @@
 using System;
+using CalreTec.Types.Attributes;
 
 namespace CalreTec.Serializers.ProtoBufStyle
 {

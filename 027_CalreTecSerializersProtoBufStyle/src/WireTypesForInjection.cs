@@ -1,6 +1,7 @@
 using CalreTec.Serializers.ProtoBufStyle.KnownTypes;
 using System;
 using System.Composition;
+using CalreTec.Types.Attributes;
 
 namespace CalreTec.Serializers.ProtoBufStyle
 {

@@ -20,7 +20,7 @@ namespace CalreTec.WPF.Localization
         return;
       _dictionaryNameList.Add(targetString);
     }
-    public static string GetUiString(string key)
+    public static string GetUiString(this string key)
     {
       return GetUiString(key, CultureInfo.CurrentUICulture);
     }

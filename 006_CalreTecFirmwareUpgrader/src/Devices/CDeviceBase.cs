@@ -17,7 +17,7 @@ using CalreTec.Platforms.Device;
 using CalreTec.Platforms.Device.Properties;
 using CalreTec.FirmwareUpgrader.Types;
 using CalreTec.FirmwareUpgrader.Types.Device;
-using CalreTec.FirmwareUpgrader.Types.MemoryMappingElement;
+using static CalreTec.FirmwareUpgrader.Types.MemoryMappingElement;
 using GalaSoft.MvvmLight;
 using Microsoft.Extensions.Logging;
 using CalreTec.Serializers.ProtoBufStyle;
@@ -495,16 +495,16 @@ namespace CalreTec.FirmwareUpgrader.Devices
             // that calls this base method and then changes an existing element must use the
             // indexer.
             MemoryMapRecords = new Dictionary<MemoryMappingRecordElement, DeviceMemoryRegistryRecord>();
-			MemoryMapRecords.Add(MemoryMappingRecordElement.FlashBootloaderArea, new DeviceMemoryRegistryRecord("0x08000000", MemoryType.RAM, "0x08000000", MemoryType.RAM, 20480));
-			MemoryMapRecords.Add(MemoryMappingRecordElement.FlashBootloaderLicenseArea, new DeviceMemoryRegistryRecord("0x08003000", MemoryType.RAM, "0x08003000", MemoryType.RAM, 8192));
-			MemoryMapRecords.Add(MemoryMappingRecordElement.FlashLicenseArea, new DeviceMemoryRegistryRecord("0x08005000", MemoryType.RAM, "0x00160000", MemoryType.FLASH, 0));
-			MemoryMapRecords.Add(MemoryMappingRecordElement.FlashNvRamArea, new DeviceMemoryRegistryRecord("0x000F8000", MemoryType.FLASH, "0x001F8000", MemoryType.FLASH, 0));
-			MemoryMapRecords.Add(MemoryMappingRecordElement.RamProcessEngineerArea, new DeviceMemoryRegistryRecord("0x00000000", MemoryType.FLASH, "0x00000000", MemoryType.FLASH, 100));
-			MemoryMapRecords.Add(MemoryMappingRecordElement.RamBootloaderArea, new DeviceMemoryRegistryRecord("0x00000064", MemoryType.FLASH, "0x00000064", MemoryType.FLASH, 0));
-			MemoryMapRecords.Add(MemoryMappingRecordElement.RamBootloaderLicenseArea, new DeviceMemoryRegistryRecord("0x00100000", MemoryType.FLASH, "0x00100000", MemoryType.FLASH, 0));
-			MemoryMapRecords.Add(MemoryMappingRecordElement.RamNvRamArea, new DeviceMemoryRegistryRecord("0x001F0000", MemoryType.FLASH, "0x001F0000", MemoryType.FLASH, 0x100));
-			MemoryMapRecords.Add(MemoryMappingRecordElement.RamLicenseArea, new DeviceMemoryRegistryRecord("0x8007F800", MemoryType.RAM, "0x8007F800", MemoryType.RAM, 0));
-			MemoryMapRecords.Add(MemoryMappingRecordElement.RamSNArea, new DeviceMemoryRegistryRecord("0x001FF000", MemoryType.FLASH, "0x001FF000", MemoryType.FLASH, 0));
+			MemoryMapRecords.Add(MemoryMappingRecordElement.FlashBootloaderArea, new DeviceMemoryRegistryRecord("0x08000000", MemoryType.OnChipRAM, "0x08000000", MemoryType.OnChipRAM, 20480));
+			MemoryMapRecords.Add(MemoryMappingRecordElement.FlashBootloaderLicenseArea, new DeviceMemoryRegistryRecord("0x08003000", MemoryType.OnChipRAM, "0x08003000", MemoryType.OnChipRAM, 8192));
+			MemoryMapRecords.Add(MemoryMappingRecordElement.FlashLicenseArea, new DeviceMemoryRegistryRecord("0x08005000", MemoryType.OnChipRAM, "0x00160000", MemoryType.InternalFlash, 0));
+			MemoryMapRecords.Add(MemoryMappingRecordElement.FlashNvRamArea, new DeviceMemoryRegistryRecord("0x000F8000", MemoryType.InternalFlash, "0x001F8000", MemoryType.InternalFlash, 0));
+			MemoryMapRecords.Add(MemoryMappingRecordElement.RamProcessEngineerArea, new DeviceMemoryRegistryRecord("0x00000000", MemoryType.InternalFlash, "0x00000000", MemoryType.InternalFlash, 100));
+			MemoryMapRecords.Add(MemoryMappingRecordElement.RamBootloaderArea, new DeviceMemoryRegistryRecord("0x00000064", MemoryType.InternalFlash, "0x00000064", MemoryType.InternalFlash, 0));
+			MemoryMapRecords.Add(MemoryMappingRecordElement.RamBootloaderLicenseArea, new DeviceMemoryRegistryRecord("0x00100000", MemoryType.InternalFlash, "0x00100000", MemoryType.InternalFlash, 0));
+			MemoryMapRecords.Add(MemoryMappingRecordElement.RamNvRamArea, new DeviceMemoryRegistryRecord("0x001F0000", MemoryType.InternalFlash, "0x001F0000", MemoryType.InternalFlash, 0x100));
+			MemoryMapRecords.Add(MemoryMappingRecordElement.RamLicenseArea, new DeviceMemoryRegistryRecord("0x8007F800", MemoryType.OnChipRAM, "0x8007F800", MemoryType.OnChipRAM, 0));
+			MemoryMapRecords.Add(MemoryMappingRecordElement.RamSNArea, new DeviceMemoryRegistryRecord("0x001FF000", MemoryType.InternalFlash, "0x001FF000", MemoryType.InternalFlash, 0));
         }
 
         #endregion

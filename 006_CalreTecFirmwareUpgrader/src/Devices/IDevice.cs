@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
 using CalreTec.FirmwareUpgrader.Types;
-using CalreTec.FirmwareUpgrader.Types.MemoryMappingElement;
+using static CalreTec.FirmwareUpgrader.Types.MemoryMappingElement;
 using CalreTec.Actions;
 using CalreTec.IO.Ports;
 using CalreTec.Platforms.Device;

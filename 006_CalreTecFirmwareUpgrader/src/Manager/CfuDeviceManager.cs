@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
 using CalreTec.Types.Application;
@@ -55,6 +56,10 @@ namespace CalreTec.FirmwareUpgrader.Manager
         {
             _manager?.Dispose();
         }
+
+        public event PropertyChangingEventHandler PropertyChanging;
+
+        private void RaisePropertyChanging(string propertyName) => PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
 
         public ObservableCollection<CfuDeviceBase> CfuDevices => _manager.CfuDevices;
 

@@ -39,6 +39,7 @@ using CalreTec.WinWrappers.WinUSB;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
 using Microsoft.Extensions.Logging;
+using DetectionStateChangedEventHandler = CalreTec.FirmwareUpgrader.Types.SDK_APIs.DetectionStateChangedEventHandler;
 
 namespace CalreTec.FirmwareUpgrader.Manager
 {
@@ -245,6 +246,7 @@ namespace CalreTec.FirmwareUpgrader.Manager
         public event DeviceDetectedEventHandler DetectedDeviceRemoved;
         public event DeviceDisconnectedEventHandler DeviceDisconnected;
         public event DetectionStateChangedEventHandler DetectionStatusChanged;
+        public event PropertyChangingEventHandler PropertyChanging;
 
         #endregion
 

@@ -18,6 +18,18 @@ namespace CalreTec.FirmwareUpgrader.Types
             License = 7,
             SysInfo = 8,
             MemoryMappingTable = 9,
+            MemoryMapping = MemoryMappingTable,
+            // Areas of the default map; they have no slot in the device's table.
+            FlashBootloaderArea = 10,
+            FlashBootloaderLicenseArea = 11,
+            FlashLicenseArea = 12,
+            FlashNvRamArea = 13,
+            RamProcessEngineerArea = 14,
+            RamBootloaderArea = 15,
+            RamBootloaderLicenseArea = 16,
+            RamNvRamArea = 17,
+            RamLicenseArea = 18,
+            RamSNArea = 19,
         }
     }
 }

@@ -26,4 +26,11 @@ namespace MeldeDex.ViewModel
 
         event PropertyChangingEventHandler PropertyChanging;
     }
+
+    /// <summary>
+    /// The device manager view model over a device manager of edition <typeparamref name="T"/>.
+    /// </summary>
+    public interface ICfuDeviceManagerViewModel<T> : ICfuDeviceManagerViewModel
+    {
+    }
 }

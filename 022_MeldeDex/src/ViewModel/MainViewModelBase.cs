@@ -101,10 +101,14 @@ namespace MeldeDex.ViewModel
         /// <summary>
         /// Initializes a new instance of the <see cref="MainViewModelBase" /> class.
         /// </summary>
-        public MainViewModelBase()
+        public MainViewModelBase(ILogger<MainViewModelBase> logger, ICfuDeviceManagerViewModel cfuDeviceManager, ProgramConfigurationViewModel configuration, FirmwareUpdaterViewModel firmwareUpdater, IProgramConfigurationFactory configurationFactory)
         {
-            _logger = ViewModelLocator.MainViewModelBaseLogger;
-            _configurationFactory = ProgramConfigurationFactoryBase.ProgramConfigurationFactoryInstance;
+            _logger = logger;
+            _configurationFactory = configurationFactory;
+            ConfigFileExt = CalreTecFileExtensionProvider.Instance[CalreTecFileExtension.Json].Extension;
+            ConfigFileExtDisp = CalreTecFileExtensionProvider.Instance[CalreTecFileExtension.Json].DisplayString;
+            PackageFileExt = CalreTecFileExtensionProvider.Instance[CalreTecFileExtension.Zip].Extension;
+            PackageFileExtDisp = CalreTecFileExtensionProvider.Instance[CalreTecFileExtension.Zip].DisplayString;
             CurrentProcessName = ProcessIdle;
             ConfigurationFileOnDoubleClick = String.Empty;
             CurrentWebAddress = Properties.Settings.Default.CalreTecProductsHomePage;
@@ -123,6 +127,10 @@ namespace MeldeDex.ViewModel
 
             Messenger.Default.Register<CalreTec.FirmwareUpgrader.ProgramConfiguration>(this, MessengerToken.MainViewModelBase, OnProgramConfigurationReceived);
             Messenger.Default.Register<string>(this, MessengerToken.MainViewModelBase, OnMessageReceived);
+            // The updater comes first: assigning the user or the device manager reaches its service.
+            FirmwareUpdater = firmwareUpdater;
+            ProgramConfiguration = configuration;
+            CfuDeviceManager = cfuDeviceManager;
         }
 
         /// <summary>

@@ -2,6 +2,10 @@ using System;
 
 namespace CalreTec.DeviceDetector.RegistrationAPIs
 {
+	public interface IRegistable
+	{
+	}
+
 	public interface IUsbRegistable : IRegistable
 	{
         Guid DeviceGuid { get; }

@@ -20,9 +20,9 @@ namespace CalreTec.FirmwareUpgrader.Devices.CFUDevices
 
         protected override int DeviceLicenseAddress => 0x1F0100;
 
-        protected override MemoryType DeviceInformationMemoryLocation => MemoryType.Flash;
+        protected override MemoryType DeviceInformationMemoryLocation => MemoryType.InternalFlash;
 
-        protected override MemoryType DeviceLicenseMemoryLocation => MemoryType.Flash;
+        protected override MemoryType DeviceLicenseMemoryLocation => MemoryType.InternalFlash;
 
         #endregion
 

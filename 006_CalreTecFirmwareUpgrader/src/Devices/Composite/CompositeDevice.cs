@@ -10,7 +10,7 @@ using CalreTec.FirmwareUpgrader.Types;
 using CalreTec.FirmwareUpgrader.Types.Device;
 using CalreTec.FirmwareUpgrader.Types.Enums;
 using CalreTec.FirmwareUpgrader.Types.MeasurementResultsData;
-using CalreTec.FirmwareUpgrader.Types.MemoryMappingElement;
+using static CalreTec.FirmwareUpgrader.Types.MemoryMappingElement;
 using CalreTec.FirmwareUpgrader.Types.SDK_APIs;
 using CalreTec.IO.MemDotH;
 using CalreTec.IO.Ports;

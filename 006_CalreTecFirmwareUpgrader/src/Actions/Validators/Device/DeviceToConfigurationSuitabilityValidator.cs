@@ -11,6 +11,7 @@ using CalreTec.Validation;
 using MvvmValidation;
 using Newtonsoft.Json;
 using System.ServiceModel;
+using ValidationResult = System.ComponentModel.DataAnnotations.ValidationResult;
 
 namespace CalreTec.FirmwareUpgrader.Actions.Validators.Device
 {

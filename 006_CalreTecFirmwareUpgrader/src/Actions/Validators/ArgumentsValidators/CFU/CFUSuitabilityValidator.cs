@@ -1,7 +1,7 @@
 using System;
 using CalreTec.Validation;
 using CalreTec.Platforms.Device.Properties;
-using CalreTec.Platforms.CalreTecCfu;
+using static CalreTec.Platforms.CalreTecCfu;
 using CalreTec.FirmwareUpgrader.Actions.Validators.Options.Device;
 using System.ComponentModel.DataAnnotations;
 

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
-using CalreTec.FirmwareUpgrader.Types.MemoryMappingElement;
+using static CalreTec.FirmwareUpgrader.Types.MemoryMappingElement;
 using CalreTec.Validation;
 
 namespace CalreTec.FirmwareUpgrader.Actions.Validators.ArgumentsValidators.DeviceMemoryRegistry

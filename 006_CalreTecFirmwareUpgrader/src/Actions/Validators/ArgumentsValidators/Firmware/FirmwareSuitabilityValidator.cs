@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using CalreTec.FirmwareUpgrader.Actions.Validators.Options.Device;
 using CalreTec.FirmwareUpgrader.Types;
-using CalreTec.Platforms.CalreTecFirmware;
+using static CalreTec.Platforms.CalreTecFirmware;
 using CalreTec.Platforms.Device.Properties;
 using CalreTec.Validation;
 

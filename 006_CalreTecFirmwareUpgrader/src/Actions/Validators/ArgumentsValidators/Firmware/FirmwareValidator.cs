@@ -4,6 +4,7 @@ using CalreTec.FirmwareUpgrader.Actions.Validators.Options.Device;
 using MvvmValidation;
 using CalreTec.FirmwareUpgrader.Devices;
 using CalreTec.Logging;
+using ValidationResult = System.ComponentModel.DataAnnotations.ValidationResult;
 
 namespace CalreTec.FirmwareUpgrader.Actions.Validators.ArgumentsValidators.Firmware
 {

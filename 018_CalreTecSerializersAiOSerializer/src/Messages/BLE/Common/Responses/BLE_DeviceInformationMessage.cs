@@ -2,7 +2,9 @@ using System;
 using System.Composition;
 using CalreTec.Serializers.AiOSerializer.IAiOMessage;
 using CalreTec.Serializers.AiOSerializer.KnownTypes;
+using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOAttributes;
 using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOEnums;
+using CalreTec.Serializers.AiOSerializer.Messages.Common;
 using CalreTec.Serializers.AiOSerializer.Messages.Common.Response;
 
 namespace CalreTec.Serializers.AiOSerializer.Messages.BLE.Common.Responses {

@@ -2,6 +2,7 @@ using System;
 using System.Composition;
 using CalreTec.Serializers.AiOSerializer.IAiOMessage;
 using CalreTec.Serializers.AiOSerializer.KnownTypes;
+using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOAttributes;
 using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOEnums;
 using CalreTec.Serializers.AiOSerializer.Messages.MTX._108.Response;
 

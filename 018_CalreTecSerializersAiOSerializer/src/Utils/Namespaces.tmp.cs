@@ -1,0 +1,2 @@
+namespace CalreTec.Serializers.AiOSerializer.Utils.Common { }
+namespace CalreTec.Serializers.AiOSerializer.Interfaces { }

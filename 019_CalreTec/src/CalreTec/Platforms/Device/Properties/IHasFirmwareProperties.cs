@@ -1,0 +1,7 @@
+namespace CalreTec.Platforms.Device.Properties
+{
+    public interface IHasFirmwareProperties
+    {
+        CalreTecFirmware.FirmwareType FirmwareType { get; }
+    }
+}
