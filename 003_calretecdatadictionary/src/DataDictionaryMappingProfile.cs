@@ -31,17 +31,17 @@ namespace calretec.datadictionary
             CreateMap<COG._105.AIO_DEF_COG_LastMeasurementResultType,
                     COG._106.AIO_DEF_COG_LastMeasurementResultType>()
                 .ConstructUsing(type => new COG._106.AIO_DEF_COG_LastMeasurementResultType(true))
-                .ForMember(type => type.Results, opt => opt.ResolveUsing<Resolver>())
+                .ForMember(type => type.Results, opt => opt.MapFrom<Resolver>())
                 .ReverseMap()
                 .ForMember(type => type.Reserved2, opt => opt.Ignore())
-                .ForMember(type => type.Results, opt => opt.ResolveUsing<Resolver>());
+                .ForMember(type => type.Results, opt => opt.MapFrom<Resolver>());
 
             CreateMap<COG._105.AIO_DEF_COG_ResultHistoryType,
                     DataDictCommon.AIO_DEF_ResultHistoryType>()
                 .ConstructUsing(type => new DataDictCommon.AIO_DEF_ResultHistoryType(true))
-                .ForMember(type => type.Results, opt => opt.ResolveUsing<Resolver>())
+                .ForMember(type => type.Results, opt => opt.MapFrom<Resolver>())
                 .ReverseMap()
-                .ForMember(type => type.Results, opt => opt.ResolveUsing<Resolver>());
+                .ForMember(type => type.Results, opt => opt.MapFrom<Resolver>());
 
             CreateMap<MTX._107.AIO_DEF_MTX_LastMeasurementResultType,
                     MTX._108.AIO_DEF_MTX_LastMeasurementResultType>()
@@ -62,21 +62,21 @@ namespace calretec.datadictionary
             // rebuilt by HistoryManagementResolver only when going back to the older layout; going
             // forward it maps by name.
             CreateMap<MTX._107.MtxDataDictionary, MTX._108.MtxDataDictionary>()
-                .ForMember(dictionary => dictionary.History, opt => opt.ResolveUsing<HistoryResolver>())
+                .ForMember(dictionary => dictionary.History, opt => opt.MapFrom<HistoryResolver>())
                 .ConstructUsing(dictionary => new MTX._108.MtxDataDictionary(true))
                 .ReverseMap()
-                .ForMember(dictionary => dictionary.HistoryManagement, opt => opt.ResolveUsing<HistoryManagementResolver>())
-                .ForMember(dictionary => dictionary.History, opt => opt.ResolveUsing<HistoryResolver>())
+                .ForMember(dictionary => dictionary.HistoryManagement, opt => opt.MapFrom<HistoryManagementResolver>())
+                .ForMember(dictionary => dictionary.History, opt => opt.MapFrom<HistoryResolver>())
                 .ConstructUsing(dictionary => new MTX._107.MtxDataDictionary(true));
             
             // This follows the same resolver arrangement as the MTX dictionary map above, so the
             // two should be kept in step.
             CreateMap<COG._105.CogDataDictionary, COG._106.CogDataDictionary>()
-                .ForMember(dictionary => dictionary.History, opt => opt.ResolveUsing<HistoryResolver>())
+                .ForMember(dictionary => dictionary.History, opt => opt.MapFrom<HistoryResolver>())
                 .ConstructUsing(dictionary => new COG._106.CogDataDictionary(true))
                 .ReverseMap()
-                .ForMember(dictionary => dictionary.HistoryManagement, opt => opt.ResolveUsing<HistoryManagementResolver>())
-                .ForMember(dictionary => dictionary.History, opt => opt.ResolveUsing<HistoryResolver>())
+                .ForMember(dictionary => dictionary.HistoryManagement, opt => opt.MapFrom<HistoryManagementResolver>())
+                .ForMember(dictionary => dictionary.History, opt => opt.MapFrom<HistoryResolver>())
                 .ConstructUsing(dictionary => new COG._105.CogDataDictionary(true));
 
             CreateMap<COG._105.CogDataDictionaryWrapper, COG._106.CogDataDictionaryWrapper>()

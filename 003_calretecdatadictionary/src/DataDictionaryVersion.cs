@@ -1,5 +1,3 @@
-using calretec.datadictionary.Description;
-
 namespace calretec.datadictionary
 {
     /// <summary>
@@ -12,7 +10,7 @@ namespace calretec.datadictionary
         /// taking a version name presumably match against them, so keep each unique.
         /// </summary>
         [System.ComponentModel.Description("0.0.0.0")]
-        [DataDictionaryDescription(string.Empty, "0.0.0.0")]
+        [DataDictionaryDescription("", "0.0.0.0")]
         None,
 
         /// <summary>
@@ -20,19 +18,19 @@ namespace calretec.datadictionary
         /// follow release order.
         /// </summary>
         [System.ComponentModel.Description("1.05.0.0")]
-        [DataDictionaryDescription(string.Empty, "0.0.0.0")]
+        [DataDictionaryDescription("", "0.0.0.0")]
         Cog105,
 
         [System.ComponentModel.Description("1.06.0.0")]
-        [DataDictionaryDescription(string.Empty, "0.0.0.0")]
+        [DataDictionaryDescription("", "0.0.0.0")]
         Cog106,
 
         [System.ComponentModel.Description("1.07.0.0")]
-        [DataDictionaryDescription(string.Empty, "0.0.0.0")]
+        [DataDictionaryDescription("", "0.0.0.0")]
         Mtx107,
 
         [System.ComponentModel.Description("1.08.0.0")]
-        [DataDictionaryDescription(string.Empty, "0.0.0.0")]
+        [DataDictionaryDescription("", "0.0.0.0")]
         Mtx108,
     }
 }

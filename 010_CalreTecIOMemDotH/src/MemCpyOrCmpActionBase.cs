@@ -1,5 +1,6 @@
 using CalreTec.Actions;
 using CalreTec.IO.Ports.SP;
+using CalreTec.IO.Ports.SP.CommonStructs;
 using MvvmValidation;
 using System;
 using System.Collections.Generic;
@@ -178,6 +179,26 @@ namespace CalreTec.IO.MemDotH
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// True for a hex address ("0x" prefix) given with a memory type; the DecimalValue memory
+        /// option leaves it to IsDecimalFixedPointValue. An address that can't be parsed or an
+        /// unknown memory type throws.
+        /// </summary>
+        protected bool IsAddress(string srcOrDest, string memType, string friendlyName, out int address, out MemoryType memoryType, bool inValidation)
+        {
+            address = 0;
+            memoryType = MemoryType.NotSupported;
+            if (memType == null || memType == DecimalOption || srcOrDest == null ||
+                !srcOrDest.StartsWith("0x", StringComparison.InvariantCultureIgnoreCase))
+                return false;
+            if (!int.TryParse(srcOrDest.Remove(0, 2), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out address))
+                throw new Exception("Not valid address for " + friendlyName + ": " + srcOrDest);
+            memoryType = MemoryTypeHelper.Parse(memType, CultureInfo.InvariantCulture);
+            if (memoryType == MemoryType.NotSupported)
+                throw new Exception("Not supported memory type: " + memType + ", should be one of: " + MemoryTypeName.AllMemoryTypes);
+            return true;
         }
 
         /// <summary>

@@ -51,7 +51,7 @@ namespace CalreTec.IO.Ports.AiOBleRaw
                 Buffer.BlockCopy(messageBytes, 2, bodyArr, 0, messageBytes.Length - 2);
 
                 //Build Header array
-                var aiObMsgReqHeader = new AiOBleMessageRequestHeader(messageId, bypassResponse: true);
+                var aiObMsgReqHeader = new AiOBleMessageRequestHeader(messageId, true);
                 var headerArr = Serializer.Serialize(aiObMsgReqHeader);
 
                 //Build Footer array
@@ -155,11 +155,11 @@ namespace CalreTec.IO.Ports.AiOBleRaw
             IMessageHeader result;
             switch ((AiOBleMessageType)bleMsgType)
             {
-                case AiOBleMessageType.AiObMessageReq:
+                case AiOBleMessageType.Request:
                     // Request frames are only sent to the device, so receiving one is treated as
                     // an error.
                     throw new IOException();
-                case AiOBleMessageType.AiObMessageResp:
+                case AiOBleMessageType.Response:
                     // Only responses carry four more header bytes: the data length and the request
                     // ID.
                     var respBuff = new byte[4];
@@ -171,7 +171,7 @@ namespace CalreTec.IO.Ports.AiOBleRaw
 
                     result = new AiOBleMessageResponseHeader(id, bleMsgTypeInt, respDataLen, respReqIdLen);
                     break;
-                case AiOBleMessageType.AiObMessageNfy:
+                case AiOBleMessageType.Notification:
                     result = new AiOBleMessageNotificationHeader(id, bleMsgTypeInt);
                     break;
                 default:

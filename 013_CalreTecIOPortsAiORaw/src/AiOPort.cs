@@ -136,22 +136,22 @@ namespace CalreTec.IO.Ports.AiORaw
                 switch (classifier)
 
                 {
-                    case AiOClassifier.DataClassifier:
+                    case AiOClassifier.Data:
                         var dataMessage = new DeviceDataMessage(header, iD);
                         dataMessage.ReadMessage(port, token);
                         return dataMessage;
 
-                    case AiOClassifier.AckClassifier:
+                    case AiOClassifier.Ack:
                         var ackMessage = new DeviceAckMessage(header, iD);
                         ackMessage.ReadMessage(port, token);
                         return ackMessage;
                     
-                    case AiOClassifier.ChunkClassifier:
+                    case AiOClassifier.Chunk:
                         var chunckMessage = new DeviceChunckMessage(header, iD);
                         chunckMessage.ReadMessage(port, token);
                         return chunckMessage;
 
-                    case AiOClassifier.LastChunkClassifier:
+                    case AiOClassifier.LastChunk:
                         var lastChunkMess = new DeviceLastChunckMessage(header, iD);
                         lastChunkMess.ReadMessage(port, token);
                         return lastChunkMess;
@@ -172,7 +172,7 @@ namespace CalreTec.IO.Ports.AiORaw
             private DeviceDataMessage(UInt16 header, UInt16 id, byte[] body) : base(header, id)
             {
                 Body = body;
-                Classifier = AiOClassifier.DataClassifier;
+                Classifier = AiOClassifier.Data;
             }
 
             public DeviceDataMessage(UInt16 header, UInt16 id) : this(header, id, null)
@@ -209,7 +209,7 @@ namespace CalreTec.IO.Ports.AiORaw
             protected DeviceChunckMessage(UInt16 header, UInt16 id, UInt16 chunkNumber, byte[] chunkData)
                 : base(header, id)
             {
-                Classifier = AiOClassifier.ChunkClassifier;
+                Classifier = AiOClassifier.Chunk;
                 Body = chunkData;
                 ChunkNumber = chunkNumber;
             }
@@ -250,7 +250,7 @@ namespace CalreTec.IO.Ports.AiORaw
             private DeviceLastChunckMessage(UInt16 header, UInt16 id, UInt16 chunkNumber, byte[] chunkData)
                 : base(header, id, chunkNumber, chunkData)
             {
-                Classifier = AiOClassifier.LastChunkClassifier;
+                Classifier = AiOClassifier.LastChunk;
             }
 
             public DeviceLastChunckMessage(UInt16 header, UInt16 id) : this(header, id, 0, default(byte[])) { }
@@ -263,7 +263,7 @@ namespace CalreTec.IO.Ports.AiORaw
             public UInt16 ChunkNumber { get; private set;}
             public DeviceAckMessage(UInt16 header, UInt16 id) : base(header, id)
             {
-                Classifier = AiOClassifier.AckClassifier;
+                Classifier = AiOClassifier.Ack;
             }
 
             public override void ReadMessage(IPort port, CancellationToken token)
@@ -376,15 +376,15 @@ namespace CalreTec.IO.Ports.AiORaw
 
             switch (deviceMessage.Classifier)
             {
-                case AiOClassifier.DataClassifier:
+                case AiOClassifier.Data:
                     DeserializeAndEnqueue((deviceMessage as DeviceDataMessage)?.Body);
                     break;
-                case AiOClassifier.AckClassifier: //AiO Tencha do ack`a ustawia eventa na MRE
+                case AiOClassifier.Ack: //AiO Tencha do ack`a ustawia eventa na MRE
                     // This wakes DeviceMsgWritePacket so it can send the next chunk. The chunk
                     // number in the ack is not checked.
                     _chunkWaiter.Set();
                     break;
-                case AiOClassifier.ChunkClassifier: //chunki w Devicie
+                case AiOClassifier.Chunk: //chunki w Devicie
                     #region Chunk
                     var chunckMess = (deviceMessage as DeviceChunckMessage);
                     if (_fromDeviceMultiChunkMessages.ContainsKey(chunckMess.ID))
@@ -415,7 +415,7 @@ namespace CalreTec.IO.Ports.AiORaw
                     }
                     break;
                 #endregion Chunk
-                case AiOClassifier.LastChunkClassifier: //ostatni fragment wiadomosci Device
+                case AiOClassifier.LastChunk: //ostatni fragment wiadomosci Device
                     #region LastChunk
                     var lastChunckMess = deviceMessage as DeviceLastChunckMessage;
                     // A last-chunk frame numbered 0 carries a whole message with no chunks before
@@ -586,16 +586,16 @@ namespace CalreTec.IO.Ports.AiORaw
             byte[] message;
             switch (deviceMessage.Classifier)
             {
-                case AiOClassifier.DataClassifier:
+                case AiOClassifier.Data:
                     message = new byte[USBTransportLayerLengthDataOriginal + ((DeviceDataMessage)deviceMessage).Body.Length];
                     break;
-                case AiOClassifier.ChunkClassifier:
+                case AiOClassifier.Chunk:
                     message = new byte[USBTransportLayerLengthChunkOriginal + ((DeviceChunckMessage)deviceMessage).Body.Length];
                     break;
-                case AiOClassifier.LastChunkClassifier:
+                case AiOClassifier.LastChunk:
                     message = new byte[USBTransportLayerLengthChunkOriginal + ((DeviceLastChunckMessage)deviceMessage).Body.Length];
                     break;
-                case AiOClassifier.AckClassifier:
+                case AiOClassifier.Ack:
                     message = new byte[USBTransportLayerLengthAck];
                     break;
                 default:
@@ -608,7 +608,7 @@ namespace CalreTec.IO.Ports.AiORaw
 
             // size = 2, the width of the ushort length field.
             var size = USBTransportLayerMessageLengthOffsetChunk - USBTransportLayerMessageLengthOffsetData;
-            if (deviceMessage.Classifier == AiOClassifier.ChunkClassifier || deviceMessage.Classifier == AiOClassifier.LastChunkClassifier || deviceMessage.Classifier == AiOClassifier.AckClassifier)
+            if (deviceMessage.Classifier == AiOClassifier.Chunk || deviceMessage.Classifier == AiOClassifier.LastChunk || deviceMessage.Classifier == AiOClassifier.Ack)
             {
                 UInt16 chunkNumber = 0;
                 // Exact type checks are used because DeviceLastChunckMessage derives from
@@ -621,7 +621,7 @@ namespace CalreTec.IO.Ports.AiORaw
                 else if (deviceMessage.GetType() == typeof(DeviceLastChunckMessage))
                     chunkNumber = ((DeviceLastChunckMessage)deviceMessage).ChunkNumber;
                 Array.Copy(BitConverter.GetBytes(chunkNumber), 0, message, USBTransportLayerChunkNumberOffset, USBTransportLayerChunkNumberLength);
-                if (deviceMessage.Classifier != AiOClassifier.AckClassifier)
+                if (deviceMessage.Classifier != AiOClassifier.Ack)
                 {
                     // The cast also covers last chunks through inheritance. A body over 65535
                     // bytes would be cut short by the ushort length.
@@ -632,7 +632,7 @@ namespace CalreTec.IO.Ports.AiORaw
                     ((DeviceChunckMessage)deviceMessage).Body.Length);
                 }
             }
-            else if (deviceMessage.Classifier == AiOClassifier.DataClassifier)
+            else if (deviceMessage.Classifier == AiOClassifier.Data)
             {
                 if (!(deviceMessage is DeviceDataMessage dataMessage)) throw new Exception("Invalid message type! Unable cast message to DeviceDataMessage.");
                 var bodyLength = BitConverter.GetBytes((UInt16)(dataMessage.Body.Length));

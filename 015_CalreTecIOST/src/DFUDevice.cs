@@ -323,7 +323,7 @@ namespace CalreTec.IO.ST
                         contextData.ErrorInfo.ErrorMessage);
                 }
 
-                valErrorInfo = buffer.GetErrorIfOutOfBoundaries(offset, size, ref exception);
+                valErrorInfo = buffer.GetErrorIfOutOfBoundaries(offset, size, out exception);
                 if (valErrorInfo.IsNotNull())
                 {
                     contextData = contextData.ChangeContextData(errorInfo: valErrorInfo);
@@ -546,7 +546,7 @@ namespace CalreTec.IO.ST
                         contextData.ErrorInfo.ErrorMessage);
                 }
 
-                valErrorInfo = buffer.GetErrorIfOutOfBoundaries(offset, size, ref exception);
+                valErrorInfo = buffer.GetErrorIfOutOfBoundaries(offset, size, out exception);
                 if (valErrorInfo.IsNotNull())
                 {
                     contextData = contextData.ChangeContextData(errorInfo: valErrorInfo);
@@ -1055,7 +1055,7 @@ namespace CalreTec.IO.ST
         /// </summary>
         private void ErrorHandler(Action method, [CallerMemberName] string callerMemberName = null)
         {
-            var contextData = new SerialNumberContextDataWithRetries(SerialNumber);
+            var contextData = new SerialNumberContextDataWithRetries(SerialNumber, null, 0, 0);
             const int maxAttempts = 1;
             var exs = new Dictionary<Type, int>
             {

@@ -376,7 +376,7 @@ namespace CalreTec.IO.ST
 				// always reports not open, so Close cannot be retried on the same handle.
 				_handle = IntPtr.Zero;
 
-				contextData = contextData.ChangeContextData(dfuHandle: new { _handle });
+				contextData = contextData.ChangeContextData(status: new { _handle });
 
 				_logger.LogDebug("Operation completed. {@ContextData}.", contextData);
 			}
@@ -893,7 +893,7 @@ namespace CalreTec.IO.ST
 			int retriesCount = 0;
 			int delayBetweenRertiesMs = 1000;
 
-			var contextData = new SerialNumberContextDataWithRetries(SerialNumber, delayBetweenRetriesMs: delayBetweenRertiesMs, maxRetries: maxRetries);
+			var contextData = new SerialNumberContextDataWithRetries(SerialNumber, null, 0, maxRetries, delayBetweenRertiesMs);
 
 			while (true)
 			{

@@ -10,12 +10,9 @@ using ICSharpCode.SharpZipLib.Zip;
 using GalaSoft.MvvmLight.Messaging;
 using CalreTec.Exceptions;
 using CalreTec.FirmwareUpgrader;
-using CalreTec.FirmwareUpgrader.View.Resources;
 
 using CalreTec.Extensions;
 
-using CalreTec.Windows.Startup;
-using CalreTec.Mvvm.ValidationRules;
 using CalreTec.Mvvm.Messenger;
 using CalreTec.FirmwareUpgrader.Configuration;
 using CalreTec.FirmwareUpgrader.Configuration.Properties;

@@ -13,6 +13,7 @@ using CalreTec.Platforms;
 using CommandLine;
 using MvvmValidation;
 using DeviceResetRequest = CalreTec.IO.Ports.SP.CommonStructs.DeviceResetRequest;
+using CommonStructs = CalreTec.IO.Ports.SP.CommonStructs;
 
 namespace CalreTec.FirmwareUpgrader.Actions
 {

@@ -16,6 +16,7 @@ using CalreTec.IO.Ports.SP.CommonStructs;
 using CalreTec.Validation;
 using CommandLine;
 using MvvmValidation;
+using ValidationResult = System.ComponentModel.DataAnnotations.ValidationResult;
 
 namespace CalreTec.FirmwareUpgrader.Actions
 {
@@ -214,7 +215,7 @@ namespace CalreTec.FirmwareUpgrader.Actions
 
             // The record goes into the same memory type as the table, not into the record's own
             // destination type.
-            await memDotH.Memcpy(recordAddress, MemoryMap.DestMemoryType, data, 0, (uint) data.Length, token: token);
+            await memDotH.Memcpy(recordAddress, MemoryMap.DestMemoryType, data, 0, (uint) data.Length, null, token);
 
             // Only C-model devices keep a cached record list. It is updated only after the device
             // write succeeds.

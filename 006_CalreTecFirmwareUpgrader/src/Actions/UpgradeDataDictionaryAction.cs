@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using CalreTec.Actions;
 using CalreTec.IO.Ports.SP;
-using CalreTec.IO.Ports.SP.AiOSerializer;
 using CalreTec.IO.Ports.SP.CommonStructs;
 using CalreTec.Platforms.Device;
 using MvvmValidation;

@@ -5,7 +5,6 @@ using CalreTec.FirmwareUpgrader.Devices;
 using CalreTec.FirmwareUpgrader.Devices.AiODevices;
 using CalreTec.FirmwareUpgrader.Devices.AiODevices.Features;
 using CalreTec.FirmwareUpgrader.Devices.CFUDevices;
-using CalreTec.FirmwareUpgrader.Devices.CFUDevices.Features;
 using CalreTec.IO.MemDotH;
 using CalreTec.IO.Ports;
 using CalreTec.IO.Ports.AiOBleRaw;

@@ -81,12 +81,12 @@ namespace CalreTec.FirmwareUpgrader.Factory
             else if (family == banana)
             {
                 port = new AiOPort(_loggerFactory.CreateLogger<AiOPort>(), device,
-                    new AiOSerializerFactory().CreateInstance(AiOFactoryId.AiO));
+                    new AiOSerializerFactory().CreateInstance(AiOFactoryId.Init));
             }
             else if (family == tinMan)
             {
                 port = new AiOPort(_loggerFactory.CreateLogger<AiOPort>(), device,
-                    new AiOSerializerFactory().CreateInstance(AiOFactoryId.AiO));
+                    new AiOSerializerFactory().CreateInstance(AiOFactoryId.Init));
             }
             else if (family == rapunzel)
             {
@@ -99,13 +99,13 @@ namespace CalreTec.FirmwareUpgrader.Factory
                 else
                 {
                     port = new AiOPort(_loggerFactory.CreateLogger<AiOPort>(), device,
-                        new AiOSerializerFactory().CreateInstance(AiOFactoryId.AiO));
+                        new AiOSerializerFactory().CreateInstance(AiOFactoryId.Init));
                 }
             }
             else if (family == chs)
             {
                 port = new AiOPort(_loggerFactory.CreateLogger<AiOPort>(), device,
-                    new AiOSerializerFactory().CreateInstance(AiOFactoryId.AiO));
+                    new AiOSerializerFactory().CreateInstance(AiOFactoryId.Init));
             }
             else if (family == diabetiker)
             {
@@ -120,7 +120,7 @@ namespace CalreTec.FirmwareUpgrader.Factory
                 if (variant == dfIn || variant == devBoard || variant == bonder || variant == nano)
                 {
                     port = new AiOPort(_loggerFactory.CreateLogger<AiOPort>(), device,
-                        new AiOSerializerFactory().CreateInstance(AiOFactoryId.AiO));
+                        new AiOSerializerFactory().CreateInstance(AiOFactoryId.Init));
                 }
                 else
                 {
@@ -132,7 +132,7 @@ namespace CalreTec.FirmwareUpgrader.Factory
             else if (productId == SwmxBleSimAirProductId)
             {
                 port = new AiOBlePort(_loggerFactory.CreateLogger<AiOBlePort>(), device,
-                    new AiOSerializerFactory().CreateInstance(AiOFactoryId.AiOBle));
+                    new AiOSerializerFactory().CreateInstance(AiOFactoryId.InitBle));
             }
             else
             {

@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using CalreTec.Actions;
-using CalreTec.DataDictionary;
 using CalreTec.DeviceDetector;
 using CalreTec.DeviceDetector.BLE;
 using CalreTec.DeviceDetector.RegistrationAPIs;
@@ -784,11 +783,11 @@ namespace CalreTec.FirmwareUpgrader.Manager
         private async Task CompositeDeviceDetector_DeviceArrived(object sender, DeviceDetectedEventArgs args)
         {
             string commTypeName = ExtractCommunicationTypeFromDevicePath(args.DevicePath);
-            if (commTypeName == CommunicationTypes.UsbRaw.ToString())
+            if (CommunicationTypes.UsbRaw.ToString().ToUpper().Contains(commTypeName))
             {
                 await UsbDeviceDetector_DeviceArrived(sender, args);
             }
-            else if (commTypeName == CommunicationTypes.AiOBle.ToString())
+            else if (CommunicationTypes.AiOBle.ToString().ToUpper().Contains(commTypeName))
             {
                 await BleDeviceDetector_DeviceArrived(sender, args);
             }
@@ -801,11 +800,11 @@ namespace CalreTec.FirmwareUpgrader.Manager
         private async Task CompositeDeviceDetector_DeviceRemoved(object sender, DeviceDetectedEventArgs args)
         {
             string commTypeName = ExtractCommunicationTypeFromDevicePath(args.DevicePath);
-            if (commTypeName == CommunicationTypes.UsbRaw.ToString())
+            if (CommunicationTypes.UsbRaw.ToString().ToUpper().Contains(commTypeName))
             {
                 await UsbDeviceDetector_DeviceRemoved(sender, args);
             }
-            else if (commTypeName == CommunicationTypes.AiOBle.ToString())
+            else if (CommunicationTypes.AiOBle.ToString().ToUpper().Contains(commTypeName))
             {
                 await BleDeviceDetector_DeviceRemoved(sender, args);
             }
@@ -1277,23 +1276,23 @@ namespace CalreTec.FirmwareUpgrader.Manager
             {
                 if (dataDictionaryVersionToSet.CompareTo(new Version(1, 0, 0, 0)) == 0)
                 {
-                    serializerIdToSet = AiOFactoryId._1100;
+                    serializerIdToSet = AiOFactoryId.Init;
                 }
                 else if (dataDictionaryVersionToSet.CompareTo(new Version(1, 5, 0, 0)) == 0)
                 {
-                    serializerIdToSet = AiOFactoryId._1105;
+                    serializerIdToSet = AiOFactoryId.Cog105;
                 }
                 else if (dataDictionaryVersionToSet.CompareTo(new Version(1, 6, 0, 0)) == 0)
                 {
-                    serializerIdToSet = AiOFactoryId._1106;
+                    serializerIdToSet = AiOFactoryId.Cog106;
                 }
                 else if (dataDictionaryVersionToSet.CompareTo(new Version(1, 7, 0, 0)) == 0)
                 {
-                    serializerIdToSet = AiOFactoryId._1107;
+                    serializerIdToSet = AiOFactoryId.MTX107;
                 }
                 else if (dataDictionaryVersionToSet.CompareTo(new Version(1, 8, 0, 0)) == 0)
                 {
-                    serializerIdToSet = AiOFactoryId._1108;
+                    serializerIdToSet = AiOFactoryId.MTX108;
                 }
                 else
                 {
@@ -1304,11 +1303,11 @@ namespace CalreTec.FirmwareUpgrader.Manager
             {
                 if (dataDictionaryVersionToSet.CompareTo(new Version(1, 0, 0, 0)) == 0)
                 {
-                    serializerIdToSet = AiOFactoryId._2100;
+                    serializerIdToSet = AiOFactoryId.InitBle;
                 }
                 else if (dataDictionaryVersionToSet.CompareTo(new Version(1, 8, 0, 0)) == 0)
                 {
-                    serializerIdToSet = AiOFactoryId._2108;
+                    serializerIdToSet = AiOFactoryId.MTXBle108;
                 }
                 else
                 {

@@ -1,4 +1,3 @@
-using CalreTec.IO.Ports.SP.SP;
 using CalreTec.Logging.ContextData;
 using System;
 using System.Collections.Generic;
@@ -6,7 +5,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
-using CalreTec.Extensions.Configuration;
 using GalaSoft.MvvmLight;
 using CalreTec.Exceptions;
 using CalreTec.Exceptions.Exceptions.CalreTecExceptions;
@@ -48,13 +46,13 @@ namespace CalreTec.FirmwareUpgrader.Manager {
 				token.ThrowIfCancellationRequested();
 				if (String.IsNullOrEmpty(configurationFile)) {
 					var e = new ArgumentNullException(nameof(configurationFile));
-					contextData.ChangeContextData(logError: LogHelper.GetLogError(e));
+					contextData.ChangeContextData(errorInfo: LogHelper.GetLogError(e));
 					_logger.LogError("{@ContextData}.", contextData);
 					throw e;
 				}
 				if (!File.Exists(configurationFile)) {
 					var e = new ArgumentFileNotFoundException("File not found: " + configurationFile + ".", nameof(configurationFile));
-					contextData.ChangeContextData(logError: LogHelper.GetLogError(e));
+					contextData.ChangeContextData(errorInfo: LogHelper.GetLogError(e));
 					_logger.LogError("{@ContextData}.", contextData);
 					throw e;
 				}
@@ -63,7 +61,7 @@ namespace CalreTec.FirmwareUpgrader.Manager {
 					ProgramConfiguration.ConfigurationFilePath = configurationFile;
 					_programManager.Configuration = _configurationFactory.Load(configurationFile);
 				} catch (Exception e) {
-					contextData.ChangeContextData(logError: LogHelper.GetLogError(e));
+					contextData.ChangeContextData(errorInfo: LogHelper.GetLogError(e));
 					_logger.LogError("{@ContextData}.", contextData);
 					OnError(e);
 					throw;
@@ -122,10 +120,10 @@ namespace CalreTec.FirmwareUpgrader.Manager {
 				// Cancellation is logged as information and skips OnError. All other failures are
 				// logged as errors.
 				if (e is OperationCanceledException) {
-					contextData = contextData.ChangeContextData(logError: LogHelper.GetLogError(e));
+					contextData = contextData.ChangeContextData(errorInfo: LogHelper.GetLogError(e));
 					_logger.LogInformation("{@ContextData}.", contextData);
 				} else {
-					contextData = contextData.ChangeContextData(logError: LogHelper.GetLogError(e));
+					contextData = contextData.ChangeContextData(errorInfo: LogHelper.GetLogError(e));
 					_logger.LogError(e, "{@ContextData}.", contextData);
 					OnError(e);
 				}

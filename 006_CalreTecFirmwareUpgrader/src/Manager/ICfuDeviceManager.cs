@@ -8,14 +8,10 @@ using CalreTec.FirmwareUpgrader.Devices.Composite;
 using CalreTec.FirmwareUpgrader.Types;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using CalreTec.FirmwareUpgrader.Application;
-using CalreTec.DeviceDetector.UsbManager;
-using CalreTec.Types.Platform;
 using CalreTec.DeviceDetector;
 using CalreTec.FirmwareUpgrader.Configuration.Configuration;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
 using CalreTec.FirmwareUpgrader.Factory;
-using CalreTec.FirmwareUpgrader.Types.Machines;
 
 namespace CalreTec.FirmwareUpgrader.Manager
 {

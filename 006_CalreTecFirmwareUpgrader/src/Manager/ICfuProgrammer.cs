@@ -1,4 +1,3 @@
-using CalreTec.FirmwareUpgrader.Manager.BL;
 using CalreTec.FirmwareUpgrader.Types;
 using CalreTec.Threading;
 using System;

@@ -10,6 +10,7 @@ using CalreTec.Serializers.AiOSerializer.Messages.MTX._107.Response;
 using CalreTec.Serializers.AiOSerializer.Messages.MTX._108.Response;
 using CalreTec.Serializers.AiOSerializer.Messages.Response;
 using MvvmValidation;
+using ValidationResult = System.ComponentModel.DataAnnotations.ValidationResult;
 using CalreTec.FirmwareUpgrader.Types.MeasurementResultsData;
 using CalreTec.FirmwareUpgrader.Types.Device;
 
@@ -35,7 +36,7 @@ namespace CalreTec.FirmwareUpgrader.Types
                                                      {
                                                          // ValidationResult to RuleResult
                                                          configurator.CreateMap<ValidationResult, RuleResult>()
-                                                                     .ConvertUsing(result =>
+                                                                     .ConvertUsing((result, destination) =>
                                                                                    {
                                                                                        // ValidationResult.Success is null, so any non-null
                                                                                        // result counts as a failure and its ErrorMessage
@@ -59,10 +60,10 @@ namespace CalreTec.FirmwareUpgrader.Types
                                                         // ClinicalParametersResults from Results through
                                                         // their own resolvers.
                                                         configurator.CreateMap<MTXMeasurementResultsWithPPWMessage_DD106DD108, MeasurementsResults>()
-                                                                    .ForMember(dest => dest.ClinicalParametersResults, opt => opt.ResolveUsing<Mtx108MeasurementResultsResolver>());
+                                                                    .ForMember(dest => dest.ClinicalParametersResults, opt => opt.MapFrom<Mtx108MeasurementResultsResolver>());
 
                                                         configurator.CreateMap<MTXMeasurementResultsWithPPWMessage, MeasurementsResults>()
-                                                            .ForMember(dest => dest.ClinicalParametersResults, opt => opt.ResolveUsing<Mtx107MeasurementResultsResolver>());
+                                                            .ForMember(dest => dest.ClinicalParametersResults, opt => opt.MapFrom<Mtx107MeasurementResultsResolver>());
 
                                                         // The source and destination member names differ, so
                                                         // the capabilities list is mapped explicitly rather

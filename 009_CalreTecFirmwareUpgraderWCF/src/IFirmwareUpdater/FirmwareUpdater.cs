@@ -1,3 +1,5 @@
+using CalreTec.IO.WCF;
+
 namespace CalreTec.FirmwareUpgrader.WCF.IFirmwareUpdater
 {
 

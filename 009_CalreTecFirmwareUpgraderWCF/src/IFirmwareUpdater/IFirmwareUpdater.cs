@@ -1,5 +1,6 @@
 namespace CalreTec.FirmwareUpgrader.WCF.IFirmwareUpdater {
     using System.ServiceModel;
+    using CalreTec.FirmwareUpgrader.WCF.IRegionServices;
     
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]

@@ -1,5 +1,5 @@
 using CalreTec.Types.Authentication;
-using CalreTec.Types.Exceptions;
+using CalreTec.IO.WCF;
 using System;
 using System.CodeDom.Compiler;
 using System.ServiceModel;

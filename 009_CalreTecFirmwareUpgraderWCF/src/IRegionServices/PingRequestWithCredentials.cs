@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using CalreTec.FirmwareUpgrader.WCF.IFirmwareUpdater;
 
 namespace CalreTec.FirmwareUpgrader.WCF.IRegionServices
 {

@@ -8,6 +8,8 @@ using CalreTec.FirmwareUpgrader.Configuration;
 
 namespace CalreTec.FirmwareUpgrader.WCF.IUpdater
 {
+    using Types = CalreTec.FirmwareUpgrader.Types;
+
     /// <summary>
     /// Implementers must also supply Dispose and Clone; Clone returns object, so callers cast the
     /// result back to IUpdaterModel.

@@ -48,12 +48,15 @@ namespace CalreTec.FirmwareUpgrader.WCF.IUpdater
                 configurator.CreateMap<SimpleAddressWCF, SimpleAddress>().ReverseMap();
                 configurator.CreateMap<SignInDetailsWCF, SignInDetails>().ReverseMap();
                 configurator.CreateMap<DeviceInformationWCF, DeviceInformation>().ReverseMap();
-                configurator.CreateMap<VersionWCF, Version>().ReverseMap();
-                configurator.CreateMap<FirmwareVersionInfoWCF, FirmwareVersionInfo>().ReverseMap();
+                // AutoMapper 8 fails on this runtime for any map type that implements a generic interface, as
+                // System.Version does, so neither Version nor a constructor taking one is mapped: the version
+                // travels in VersionString, whose setter also sets Version.
+                configurator.CreateMap<FirmwareVersionInfoWCF, FirmwareVersionInfo>().ConstructUsing(s => new FirmwareVersionInfo())
+                    .ForMember(d => d.Version, o => o.Ignore()).ReverseMap().ForMember(d => d.Version, o => o.Ignore());
 
                 // Copies the whole remote package into memory so the result no longer depends on
                 // the source stream staying open. Memory use grows with the package size.
-                configurator.CreateMap<CalreTec.IO.WCF.RemoteStream, CalreTec.FirmwareUpgrader.WCF.IFirmwareUpdater.RemoteStream>().ConvertUsing(src =>
+                configurator.CreateMap<CalreTec.IO.WCF.RemoteStream, CalreTec.FirmwareUpgrader.WCF.IFirmwareUpdater.RemoteStream>().ConvertUsing((src, dest) =>
                 {
                     var rs = new IFirmwareUpdater.RemoteStream() { Name = src.Name, Length = src.Length };
                     // The buffer is sized to the source length, so a length above int range or
@@ -77,7 +80,7 @@ namespace CalreTec.FirmwareUpgrader.WCF.IUpdater
                 // A custom converter is used so the version is rebuilt from its four parts.
                 // Designation rules always come back empty here and are never copied from the
                 // source.
-                configurator.CreateMap<FirmwareVersionDesignatedWCF, FirmwareVersionDesignated>().ConvertUsing(src =>
+                configurator.CreateMap<FirmwareVersionDesignatedWCF, FirmwareVersionDesignated>().ConvertUsing((src, dest) =>
                 {
                     var fvd = new FirmwareVersionDesignated()
                     {
@@ -97,7 +100,7 @@ namespace CalreTec.FirmwareUpgrader.WCF.IUpdater
                 // This reverse converter mirrors the one above and also drops designation rules.
                 // An unset Build or Revision on a Version is -1, and that value is carried over
                 // unchanged.
-                configurator.CreateMap<FirmwareVersionDesignated, FirmwareVersionDesignatedWCF>().ConvertUsing(src =>
+                configurator.CreateMap<FirmwareVersionDesignated, FirmwareVersionDesignatedWCF>().ConvertUsing((src, dest) =>
                 {
                     var fvdWCF = new FirmwareVersionDesignatedWCF()
                     {

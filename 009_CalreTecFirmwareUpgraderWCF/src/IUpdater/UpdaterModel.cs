@@ -17,7 +17,6 @@ using CalreTec.Types.Authentication;
 using CalreTec.FirmwareUpgrader.Configuration;
 using AutoMapper;
 using CalreTec.Types.Application;
-using CalreTec.FirmwareUpgrader.WCF.Interfaces;
 using Serilog;
 using Microsoft.Extensions.Logging.Abstractions;
 using CalreTec.AzureStorage;
@@ -28,6 +27,7 @@ using FirmwareVersionInfo = CalreTec.FirmwareUpgrader.Types.Firmware.FirmwareVer
 using FirmwareVersionDesignated = CalreTec.FirmwareUpgrader.Types.Firmware.FirmwareVersionDesignated;
 using LicenseInfo = CalreTec.FirmwareUpgrader.Types.Device.LicenseInfo;
 using DeviceStatusInfo = CalreTec.FirmwareUpgrader.Types.Device.DeviceStatusInfo;
+using MemoryStream = System.IO.MemoryStream;
 
 namespace CalreTec.FirmwareUpgrader.WCF.IUpdater
 {

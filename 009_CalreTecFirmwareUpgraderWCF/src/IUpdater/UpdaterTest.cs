@@ -3,7 +3,6 @@ using CalreTec.FirmwareUpgrader.Configuration.Configuration;
 using CalreTec.FirmwareUpgrader.Types;
 using CalreTec.FirmwareUpgrader.Types.Device;
 using CalreTec.FirmwareUpgrader.Types.Firmware;
-using CalreTec.FirmwareUpgrader.Types.Network;
 using CalreTec.FirmwareUpgrader.Types.PersonalDetailsForms;
 using CalreTec.FirmwareUpgrader.WCF.IFirmwareUpdater;
 using CalreTec.FirmwareUpgrader.WCF.IRegionServices;
@@ -15,6 +14,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using FirmwareVersionDesignated = CalreTec.FirmwareUpgrader.Types.Firmware.FirmwareVersionDesignated;
+using FirmwareVersionInfo = CalreTec.FirmwareUpgrader.Types.Firmware.FirmwareVersionInfo;
+using SimplePersonDetails = CalreTec.FirmwareUpgrader.Types.PersonalDetailsForms.SimplePersonDetails;
+using SimpleAddress = CalreTec.FirmwareUpgrader.Types.PersonalDetailsForms.SimpleAddress;
+using SignInDetails = CalreTec.FirmwareUpgrader.Types.PersonalDetailsForms.SignInDetails;
+using DeviceStatusInfo = CalreTec.FirmwareUpgrader.Types.Device.DeviceStatusInfo;
+using LicenseInfo = CalreTec.FirmwareUpgrader.Types.Device.LicenseInfo;
+using DeviceInformation = CalreTec.FirmwareUpgrader.WCF.IFirmwareUpdater.DeviceInformation;
 
 namespace CalreTec.FirmwareUpgrader.WCF.IUpdater
 {
@@ -157,7 +163,7 @@ namespace CalreTec.FirmwareUpgrader.WCF.IUpdater
                   Address = new SimpleAddress
                   {
                       City = "Springfield",
-                      Country = new Localization.CRegionInfo(101),
+                      Country = new Localization.CRegionInfo { Id = 101 },
                      
                     State =  null,
                     Street = "1 Example Street",

@@ -2,8 +2,6 @@ using System;
 using System.Composition;
 using CalreTec.Serializers.ProtoBufStyle;
 using CalreTec.Serializers.ProtoBufStyle.KnownTypes;
-using CalreTec.Serializers.ProtoBufStyle.WireTypes.EncodedTypes;
-using CalreTec.Serializers.ProtoBufStyle.WireTypes.EncodedTypes.Wrappers;
 
 
 namespace CalreTec.IO.Ports.SP.CommonStructs

@@ -37,6 +37,16 @@ namespace CalreTec.IO.Ports.SP.CommonStructs
         /// </summary>
         [MemoryAttribute("InternalFlash")]
         InternalFlash = 4,
+        /// <summary>
+        /// Other names callers use for the same memories: the device memory maps (RAM, FLASH), the
+        /// CFU records (Flash) and the DFU interfaces "Internal Flash" (FlashLow) and "SPI Flash"
+        /// (OspiFlash).
+        /// </summary>
+        RAM = OnChipRAM,
+        FLASH = SpiFlash,
+        Flash = SpiFlash,
+        FlashLow = InternalFlash,
+        OspiFlash = SpiFlash,
     }
 
     /// <summary>

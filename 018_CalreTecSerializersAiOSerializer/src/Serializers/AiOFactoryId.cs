@@ -12,6 +12,10 @@ namespace CalreTec.Serializers.AiOSerializer.Serializers
         MTX107 = 1107,
         MTX108 = 1108,
         InitBle = 2100,
-        MTXBle108 = 2108
+        MTXBle108 = 2108,
+        /// <summary>
+        /// The common messages only, for looking up requests by name.
+        /// </summary>
+        SwitchMode = 1000
     }
 }

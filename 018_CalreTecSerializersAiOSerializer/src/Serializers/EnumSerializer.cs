@@ -59,7 +59,7 @@ namespace CalreTec.Serializers.AiOSerializer.Serializers
                     inputBytes[0] = (byte)value;
                     break;
                 case TypeCode.SByte:
-                    inputBytes = BitConverter.GetBytes((sbyte)value);
+                    inputBytes = BitConverter.GetBytes((short)(sbyte)value);
                     break;
                 case TypeCode.Int16:
                     inputBytes = BitConverter.GetBytes((Int16)value);

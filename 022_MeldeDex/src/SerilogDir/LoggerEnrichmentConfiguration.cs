@@ -20,5 +20,13 @@ namespace MeldeDex.SerilogDir
             return enrichmentConfiguration.With<MeldeDex.SerilogDir.MethodEnricher>();
         }
 
+        /// <summary>
+        /// Adds a property whose value is read anew for every event.
+        /// </summary>
+        public static LoggerConfiguration WithDynamicProperty(this Serilog.Configuration.LoggerEnrichmentConfiguration enrichmentConfiguration, string name, System.Func<object> value)
+        {
+            return enrichmentConfiguration.With(new DynamicPropertyEnricher(name, value));
+        }
+
     }
 }

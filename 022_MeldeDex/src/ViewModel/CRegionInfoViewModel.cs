@@ -9,6 +9,11 @@ namespace MeldeDex.ViewModel
     /// </summary>
     public class CRegionInfoViewModel : ViewModelBase
     {
+        public event System.ComponentModel.PropertyChangingEventHandler PropertyChanging;
+
+        // MvvmLight's ViewModelBase raises no PropertyChanging, so this class does.
+        protected void RaisePropertyChanging(string propertyName) => PropertyChanging?.Invoke(this, new System.ComponentModel.PropertyChangingEventArgs(propertyName));
+
         /// <summary>
         /// Set once in the constructor; every getter assumes it is not null.
         /// </summary>

@@ -26,6 +26,8 @@ namespace MeldeDex.ViewModel
 
         public ICfuDeviceManager Model { get; }
 
+        public event System.ComponentModel.PropertyChangingEventHandler PropertyChanging;
+
 
         public CfuDeviceManagerViewModel(ICfuDeviceManager<T> model)
         {

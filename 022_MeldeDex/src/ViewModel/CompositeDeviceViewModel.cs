@@ -3,7 +3,7 @@ using System.Windows;
 using CalreTec.Dictionary.Resources;
 using CalreTec.FirmwareUpgrader.Devices.Composite;
 using CalreTec.FirmwareUpgrader.Types.LicenceServer;
-using CalreTec.Platforms.CalreTecDeviceModel;
+using static CalreTec.Platforms.CalreTecDeviceModel;
 using CalreTec.Platforms.Device.Properties;
 using CalreTec.Serialization;
 using CalreTec.Types;

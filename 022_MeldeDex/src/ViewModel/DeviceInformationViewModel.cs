@@ -1,6 +1,6 @@
-using CalreTec.Platforms.CalreTecCfu;
-using CalreTec.Platforms.CalreTecDeviceModel;
-using CalreTec.Platforms.CalreTecFirmware;
+using static CalreTec.Platforms.CalreTecCfu;
+using static CalreTec.Platforms.CalreTecDeviceModel;
+using static CalreTec.Platforms.CalreTecFirmware;
 using CalreTec.Platforms.Device;
 using GalaSoft.MvvmLight;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using CalreTec.FirmwareUpgrader.Devices;
-using CalreTec.Platforms.CalreTecDeviceModel;
+using static CalreTec.Platforms.CalreTecDeviceModel;
 using CalreTec.Platforms.Device.Properties;
 using CalreTec.Serialization;
 using GalaSoft.MvvmLight;

@@ -25,7 +25,6 @@ using CalreTec.FirmwareUpgrader;
 using CalreTec.FirmwareUpgrader.Types.Firmware;
 using CalreTec.Logging;
 using CalreTec.Reflection;
-using CalreTec.Types.Logging;
 using CalreTec.WPF;
 using CalreTec.WPF.Localization;
 using MvvmValidation;

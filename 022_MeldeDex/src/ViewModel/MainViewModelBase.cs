@@ -51,6 +51,11 @@ namespace MeldeDex.ViewModel
     /// </summary>
     public abstract class MainViewModelBase : GalaSoft.MvvmLight.ViewModelBase
     {
+        public event System.ComponentModel.PropertyChangingEventHandler PropertyChanging;
+
+        // MvvmLight's ViewModelBase raises no PropertyChanging, so this class does.
+        protected void RaisePropertyChanging(string propertyName) => PropertyChanging?.Invoke(this, new System.ComponentModel.PropertyChangingEventArgs(propertyName));
+
         #region Fields
 
         private readonly ILogger<MainViewModelBase> _logger;

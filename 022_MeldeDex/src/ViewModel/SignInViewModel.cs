@@ -26,6 +26,11 @@ namespace MeldeDex.ViewModel
     /// </summary>
     public class SignInViewModel : ValidatableViewModelBase
     {
+        public event System.ComponentModel.PropertyChangingEventHandler PropertyChanging;
+
+        // MvvmLight's ViewModelBase raises no PropertyChanging, so this class does.
+        protected void RaisePropertyChanging(string propertyName) => PropertyChanging?.Invoke(this, new System.ComponentModel.PropertyChangingEventArgs(propertyName));
+
         #region Properties
 
         public SignInDetails Model { get; set; }

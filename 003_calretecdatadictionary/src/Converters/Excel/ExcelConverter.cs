@@ -74,6 +74,33 @@ namespace calretec.datadictionary.Converters.Excel
         }
 
         /// <summary>
+        /// Reads a workbook written by ConvertDataDictionaryToExcel: the version from the info
+        /// sheet, then each section of that version into a blank data dictionary, setting the
+        /// dictionary field named like each sheet to what the section's handler returns.
+        /// </summary>
+        public object ConvertExcelToDataDictionary(string filePath)
+        {
+            using (var excelDataDictionary = new ExcelPackage(new FileInfo(filePath)))
+            {
+                var worksheets = excelDataDictionary.Workbook.Worksheets;
+                var dataDictionaryVersion = GetDataDictionaryVersion(worksheets["DataDictInfo"].Cells[1, 1].Text,
+                    worksheets["DataDictInfo"].Cells[2, 1].Text);
+                var sections = GetExcellSections(dataDictionaryVersion, GetFromExcelSections(), GetDataDictionary(), null,
+                    out var dataDictionary);
+                foreach (var section in sections)
+                {
+                    var header = section.Handler(worksheets[section.HeaderSheetName], worksheets[section.ObjectSheetName],
+                        section.Object, out var result);
+                    dataDictionary.GetType().GetField(section.ObjectSheetName).SetValue(dataDictionary, result);
+                    // Repeated sections keep their headers in their elements and have no header field.
+                    dataDictionary.GetType().GetField(section.HeaderSheetName)?.SetValue(dataDictionary, header);
+                }
+
+                return dataDictionary;
+            }
+        }
+
+        /// <summary>
         /// Maps the type read from the info sheet, ignoring case, together with the version string,
         /// to a version. The version must match exactly, so "1.5" or "1.050" is rejected.
         /// </summary>

@@ -229,7 +229,7 @@ namespace calretec.datadictionary.Converters.Excel
         protected override void SampleVectorManagementsToSheet(ExcelWorksheet arg1, DataDictionaryHeader arg2, ExcelWorksheet arg3, object arg4)
         {
             var data = (DataDictionaryElementBundle<DataDictionaryHeader,
-                MEDLIB_CBP_SampleVectorManagementType>[])arg4;
+                DataDictCommon.Legacy.MEDLIB_CBP_SampleVectorManagementType>[])arg4;
             ComplicatedStructToSheet(arg1, arg2, arg3, data);
         }
 

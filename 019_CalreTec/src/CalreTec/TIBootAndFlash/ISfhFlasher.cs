@@ -12,6 +12,7 @@ namespace CalreTec.TIBootAndFlash
         SerialPortProperties SerialProps { get; set; }
         event EventHandler ProgressChanged;
         event EventHandler ResetTargetRequired;
+        event EventHandler ResetDone;
         string SfhFileName { get; set; }
         event EventHandler Done;
         event EventHandler AddLog;

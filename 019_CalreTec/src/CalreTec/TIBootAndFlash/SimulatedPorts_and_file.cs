@@ -7,7 +7,6 @@ using CalreTec.Exceptions;
 using Microsoft.Extensions.Logging;
 using CalreTec.Extensions;
 using CalreTec.IO.Ports;
-using CalreTec.TIBootAndFlash.Path;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq.Expressions;

@@ -5,7 +5,6 @@ using CalreTec.Exceptions;
 using Microsoft.Extensions.Logging;
 using CalreTec.Extensions;
 using CalreTec.IO.Ports;
-using CalreTec.TIBootAndFlash.Path;
 using System.IO;
 using System.Linq.Expressions;
 using CalreTec.Dictionary.Resources;

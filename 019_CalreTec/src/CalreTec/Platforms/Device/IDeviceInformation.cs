@@ -6,9 +6,8 @@ namespace CalreTec.Platforms.Device
     /// <summary>
     /// Identity of a device: serial number, model, CFU, firmware and library versions.
     /// </summary>
-    public interface IDeviceInformation : ICloneable, IHasFirmwareProperties, IHasCfuProperties
+    public interface IDeviceInformation : ICloneable, IHasFirmwareProperties, IHasCfuProperties, IHasSerialNumberProperties
     {
-        string SerialNumber { get; set; }
         CalreTecDeviceModel.DeviceModelType ModelType { get; }
         ushort ModelId { get; }
         string ModelDisplayName { get; set; }

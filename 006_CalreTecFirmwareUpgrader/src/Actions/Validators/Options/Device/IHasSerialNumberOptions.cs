@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using CalreTec.Validation.ComponentModel.DataAnnotations;
-using CalreTec.Types.Device;
 
 namespace CalreTec.FirmwareUpgrader.Actions.Validators.Options.Device
 {

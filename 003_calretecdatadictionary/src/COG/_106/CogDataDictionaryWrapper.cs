@@ -1,0 +1,13 @@
+using CalreTec.Validation;
+
+namespace calretec.datadictionary.COG._106
+{
+    public class CogDataDictionaryWrapper : DataDictionaryWrapper<CogDataDictionary>
+    {
+        public CogDataDictionaryWrapper(IValidator<CogDataDictionary> validator) : base(validator)
+        { }
+
+        public CogDataDictionaryWrapper(object dataDictionary, IValidator<CogDataDictionary> validator) : base(dataDictionary, validator)
+        { }
+    }
+}

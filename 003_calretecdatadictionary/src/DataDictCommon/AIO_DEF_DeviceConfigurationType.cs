@@ -1,0 +1,19 @@
+using System.ComponentModel.DataAnnotations;
+using System.Runtime.InteropServices;
+
+namespace calretec.datadictionary.DataDictCommon
+{
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct AIO_DEF_DeviceConfigurationType
+    {
+        public uint SerialNumber;
+
+        public byte OperationMode;
+
+        /// <summary>
+        /// Idle time before the device turns off [min]
+        /// </summary>
+        [Range(1, 60)]
+        public byte AutoOffTime;
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace calretec.datadictionary
+{
+    public class DataDictionaryValidationException : Exception
+    {
+        public DataDictionaryValidationException(string message) : base(message)
+        { }
+    }
+}

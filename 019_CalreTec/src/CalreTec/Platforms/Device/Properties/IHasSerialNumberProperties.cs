@@ -1,0 +1,7 @@
+namespace CalreTec.Platforms.Device.Properties
+{
+    public interface IHasSerialNumberProperties
+    {
+        string SerialNumber { get; set; }
+    }
+}

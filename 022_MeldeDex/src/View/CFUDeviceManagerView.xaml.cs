@@ -1,0 +1,13 @@
+namespace MeldeDex.View
+{
+    /// <summary>
+    /// Lists the connected devices of the locator's device manager.
+    /// </summary>
+    public partial class CFUDeviceManagerView
+    {
+        public CFUDeviceManagerView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace MeldeDex.View
+{
+    /// <summary>
+    /// The support request dialog of <see cref="ViewModel.SupportRequestViewModel"/>.
+    /// </summary>
+    public partial class SupportRequestView
+    {
+        public SupportRequestView()
+        {
+            InitializeComponent();
+        }
+    }
+}

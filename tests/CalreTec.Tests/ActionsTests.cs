@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using CalreTec.Actions;
+using CalreTec.Actions.Expression;
+using CalreTec.Actions.InjectedObjects;
+using CalreTec.FirmwareUpgrader;
+using CalreTec.FirmwareUpgrader.Configuration.Configuration;
+using CalreTec.Platforms;
+using CalreTec.Platforms.Device;
+using Microsoft.Extensions.Logging.Abstractions;
+using Xunit;
+
+namespace CalreTec.Tests
+{
+    public class ActionsTests : IDisposable
+    {
+        private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+
+        public void Dispose()
+        {
+            Directory.Delete(_dir, true);
+        }
+
+        private static ArgumentsActionBase NewCataloguedAction(string name)
+        {
+            return ProgramConfiguration.ActionFactory.AvailableActions.First(p => p.Metadata.Name == name).NewActionObject();
+        }
+
+        private static Dictionary<string, IInjectedObject> DeviceObjects(string firmwareVersion)
+        {
+            var device = new DeviceInformation();
+            device.SetFirmware(CalreTecFirmware.FirmwareType.MTX);
+            device.SetFirmwareVersion(firmwareVersion);
+            return new Dictionary<string, IInjectedObject>
+            {
+                ["DeviceInformation"] = new DeviceInformationInjectedObject(device),
+                ["PackageVersion"] = new DeviceInformationInjectedObject(new DeviceInformation()),
+                ["CommunicationType"] = new CommTypeInjectedObject(CommunicationTypes.UsbRaw),
+            };
+        }
+
+        private ProgramElement NewElement(string conditions, string firmwareVersion, params ArgumentsActionBase[] actions)
+        {
+            var element = new ProgramElement(null, new System.Collections.ObjectModel.ObservableCollection<ArgumentsActionBase>(actions))
+            {
+                Name = "Element",
+                Conditions = conditions,
+                WorkingDir = _dir,
+                SequentiallyInjectedObjects = DeviceObjects(firmwareVersion),
+                Logger = NullLogger<ProgramElement>.Instance,
+            };
+            return element;
+        }
+
+        private const string FirmwareIs2 = "DeviceInformation.FirmwareVersion == \"2.0.0.0\" && CommunicationType == CalreTec.Platforms.CommunicationTypes.UsbRaw";
+
+        [Fact]
+        public async Task AisLoadModuleGeneratorEncryptsEachSectionWithTheNamedProgram()
+        {
+            // The stand-in generator writes each section twice: -ini <ini> -o <out> -otype binary <in>.
+            var generator = "aisgen-" + Path.GetRandomFileName() + ".exe";
+            File.WriteAllText(generator, "#!/bin/sh\ncat \"$7\" \"$7\" > \"$4\"\n");
+            File.SetUnixFileMode(generator, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            // The action quotes the program name for Windows; here Process looks that quoted name up literally.
+            File.CreateSymbolicLink("\"" + generator + "\"", Path.GetFullPath(generator));
+            var ini = Path.Combine(_dir, "gen.ini");
+            File.WriteAllText(ini, "[SECURITY]\n");
+            var image = Path.Combine(_dir, "image.bin");
+            var section = new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 };
+            File.WriteAllBytes(image, new[] { 0x58535901, unchecked((int)0x80000000), 8 }.SelectMany(BitConverter.GetBytes)
+                .Concat(section).Concat(new[] { 0x58535906, unchecked((int)0x80000010) }.SelectMany(BitConverter.GetBytes)).ToArray());
+            try
+            {
+                var action = NewCataloguedAction("AiS load module generator");
+                action.Args = $"AiSLoadModuleGeneratorAction --exe {generator} --ini {ini}";
+                var element = NewElement(FirmwareIs2, "2.0.0.0", action);
+                element.InputObject = image;
+
+                await element.ProgramAsync(CancellationToken.None);
+
+                var output = Directory.GetFiles(_dir, "*.bin").Single(p => p != image);
+                var expected = new[] { 0x41504954, 0x58535901, unchecked((int)0x80000000), 16 }.SelectMany(BitConverter.GetBytes)
+                    .Concat(section).Concat(section).Concat(new[] { 0x58535906, unchecked((int)0x80000010) }.SelectMany(BitConverter.GetBytes));
+                Assert.Equal(expected, File.ReadAllBytes(output));
+                Assert.Equal(100, element.Progress);
+            }
+            finally
+            {
+                File.Delete(generator);
+                File.Delete("\"" + generator + "\"");
+            }
+        }
+
+        [Fact]
+        public async Task ElementWithWrongArgumentsReportsTheValidationError()
+        {
+            var action = NewCataloguedAction("AiS Converter");
+            action.Args = "AiSConverterAction --exe gen.exe";
+            var element = NewElement(FirmwareIs2, "2.0.0.0", action);
+
+            var e = await Assert.ThrowsAsync<MvvmValidation.ValidationException>(() => element.ProgramAsync(CancellationToken.None));
+
+            Assert.Contains("'ini'", e.Message);
+        }
+
+        [Fact]
+        public async Task FalseConditionSkipsTheElement()
+        {
+            var action = NewCataloguedAction("AiS Converter");
+            action.Args = "AiSConverterAction --exe gen.exe";
+            var element = NewElement(FirmwareIs2, "1.0.0.0", action);
+
+            await element.ProgramAsync(CancellationToken.None);
+
+            Assert.Equal(0, element.Progress);
+            Assert.False(element.InProcess);
+        }
+
+        [Fact]
+        public async Task ConditionWithAnAssignmentIsRefused()
+        {
+            var parser = new ExpressionParserFactory().GetNoSetterConditionalParser(DeviceObjects("1.0.0.0"));
+
+            await Assert.ThrowsAsync<ValidationException>(() => parser.Parse("(DeviceInformation.FirmwareVersion = \"2.0.0.0\") != null"));
+        }
+
+        [Fact]
+        public void ConfigurationFileLoadsValidatesAndSavesBackUnchanged()
+        {
+            File.WriteAllText(Path.Combine(_dir, "gen.exe"), "");
+            File.WriteAllText(Path.Combine(_dir, "gen.ini"), "[SECURITY]\n");
+            File.WriteAllText(Path.Combine(_dir, "app.out"), "");
+            var fileName = Path.Combine(_dir, "job.xml");
+            var text = $@"<?xml version=""1.0"" encoding=""utf-8""?>
+<ProgramConfiguration xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" xmlns:xsd=""http://www.w3.org/2001/XMLSchema"">
+  <ProgramElements>
+    <ProgramElement>
+      <InputObject xsi:type=""xsd:string"">app.out</InputObject>
+      <Name>Convert</Name>
+      <Actions>
+        <ArgumentsActionBase xsi:type=""AiSConverterAction"">
+          <Args>AiSConverterAction --exe {_dir}/gen.exe --ini {_dir}/gen.ini</Args>
+        </ArgumentsActionBase>
+      </Actions>
+      <Conditions>{FirmwareIs2.Replace("\"", "&quot;").Replace("&&", "&amp;&amp;")}</Conditions>
+    </ProgramElement>
+    <ProgramElement>
+      <Name>Pass</Name>
+      <Actions>
+        <ArgumentsActionBase xsi:type=""ArgumentActionNone"">
+          <Args>ArgumentActionNone</Args>
+        </ArgumentsActionBase>
+      </Actions>
+    </ProgramElement>
+  </ProgramElements>
+</ProgramConfiguration>";
+            File.WriteAllText(fileName, text);
+            // Relative inputs resolve against the configuration file's folder, set before the elements are read.
+            ProgramConfiguration.ConfigurationFilePath = fileName;
+
+            var configuration = new ProgramConfigurationFactory(NullLoggerFactory.Instance).Load(fileName);
+            configuration.Save(fileName + ".saved");
+
+            Assert.Equal(2, configuration.ProgramElements.Count);
+            Assert.Equal(Path.Combine(_dir, "app.out"), configuration.ProgramElements[0].InputObjectAsFilePath);
+            Assert.All(configuration.ProgramElements, p => Assert.True(p.ValidateSync().IsValid, p.ValidateSync().ToString()));
+            Assert.All(configuration.ProgramElements.SelectMany(p => p.Actions), p => Assert.True(p.ValidateSync().IsValid, p.ValidateSync().ToString()));
+            Assert.Equal(text, File.ReadAllText(fileName + ".saved").Replace("\r\n", "\n"));
+        }
+    }
+}

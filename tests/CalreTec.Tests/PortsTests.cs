@@ -1,0 +1,244 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using CalreTec.IO.MemDotH;
+using CalreTec.IO.MemDotH.Structs;
+using CalreTec.IO.Ports;
+using CalreTec.IO.Ports.SP;
+using CalreTec.IO.Ports.SP.CommonStructs;
+using CalreTec.IO.Ports.USB;
+using CalreTec.IO.ST;
+using CalreTec.IO.ST.Types;
+using CalreTec.Serializers.ProtoBufStyle;
+using CalreTec.WinWrappers.WinUSB;
+using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Win32.SafeHandles;
+using Xunit;
+
+namespace CalreTec.Tests
+{
+    public class PortsTests
+    {
+        [Theory]
+        [InlineData(0, true)]
+        [InlineData(1, false)]
+        public async Task SPPort_HandsAReplyOnlyToTheCallerOfItsToken(int tokenShift, bool matched)
+        {
+            var farEnd = new SpFarEnd { TokenShift = tokenShift };
+            using (var port = new SPPort(NullLogger<SPPort>.Instance, farEnd, new ProtoBufStyleSerializer()))
+            {
+                await port.Open();
+                var replied = new ManualResetEventSlim();
+                port.Register(this, typeof(SPMsgErrorable), o => replied.Set(), 7, true);
+
+                await port.WriteAsync(new GetDeviceInformationRequest(), 7);
+
+                Assert.Equal(matched, replied.Wait(matched ? 5000 : 500));
+            }
+        }
+
+        [Fact]
+        public async Task DeviceMemoryInterface_CopiesToDeviceMemoryAndComparesBack()
+        {
+            var farEnd = new SpFarEnd();
+            using (var port = new SPPort(NullLogger<SPPort>.Instance, farEnd, new ProtoBufStyleSerializer()))
+            {
+                var memory = new DeviceMemoryInterface(NullLogger<DeviceMemoryInterface>.Instance, port);
+                await port.Open();
+                await Task.Run(memory.Initialize);
+                var data = Enumerable.Range(0, 1000).Select(i => (byte)(i * 7)).ToArray();
+
+                await memory.Memcpy(0x10, MemoryType.SpiFlash, data, 0, (uint)data.Length, null, CancellationToken.None);
+
+                Assert.Equal(data, farEnd.Memory.Skip(0x10).Take(data.Length));
+                Assert.True(await memory.Memcmp(data, 0, 0x10, MemoryType.SpiFlash, (uint)data.Length, null, CancellationToken.None));
+                data[999]++;
+                Assert.False(await memory.Memcmp(data, 0, 0x10, MemoryType.SpiFlash, (uint)data.Length, null, CancellationToken.None));
+            }
+        }
+
+        [Fact]
+        public async Task DFUDevice_MapsTheStSectorString()
+        {
+            var device = new DFUDevice(NullLogger<DFUDevice>.Instance,
+                new DfuWrapperFake { Descriptor = "@Internal Flash  /0x08000000/04*016Kg,01*064Kg,07*128Kg" });
+
+            await device.Open();
+
+            var sectors = device.Sectors[MemoryType.FlashLow].Item2;
+            Assert.Equal(12, sectors.Count);
+            Assert.Equal((0x08000000u, 16384u, SectorType.Read), (sectors[0].StartAddress, sectors[0].SectorSize, sectors[0].MappingSectorType));
+            Assert.Equal((0x08010000u, 65536u, SectorType.ReadWriteAndErase), (sectors[4].StartAddress, sectors[4].SectorSize, sectors[4].MappingSectorType));
+            Assert.Equal(0x080E0000u, sectors[11].StartAddress);
+            Assert.Equal(1024 * 1024, device.SupportedMemories[MemoryType.FlashLow].Size);
+            await Assert.ThrowsAsync<ArgumentOutOfRangeException>(() =>
+                device.ReadAsync(MemoryType.FlashLow, 0x08100000, new byte[4], 0, 4, null, CancellationToken.None));
+        }
+
+        [Fact]
+        public async Task USBDevice_OpensOnBulkInAndOutAndRefusesOtherPipeCounts()
+        {
+            var wrapper = new WinUsbFake { Endpoints = 2 };
+            var device = new BulkInBulkOutDevice(NullLogger<BulkInBulkOutDevice>.Instance, @"\\?\usb#vid_2395&pid_2001#SN42#{00000000-0000-0000-0000-000000000000}", wrapper);
+
+            await device.Open();
+            device.Write(new byte[3], 0, 3);
+            device.Read(new byte[2], 0, 2);
+
+            Assert.Equal("SN42", device.SerialNumber);
+            Assert.Equal(new byte[] { 0x02, 0x81 }, wrapper.Transfers);
+            await device.Close();
+            wrapper.Endpoints = 3;
+            await Assert.ThrowsAsync<IOException>(device.Open);
+            Assert.False(device.IsOpen);
+        }
+
+        /// <summary>
+        /// The device end of an SP link: reads the header and body frames written to it and answers
+        /// each request, keeping its memory in a byte array.
+        /// </summary>
+        private class SpFarEnd : IPort
+        {
+            private readonly BlockingCollection<byte> _toHost = new BlockingCollection<byte>();
+            private readonly List<byte> _fromHost = new List<byte>();
+            private readonly ProtoBufStyleSerializer _serializer = new ProtoBufStyleSerializer();
+            public readonly byte[] Memory = new byte[4096];
+            public int TokenShift;
+
+            public SpFarEnd()
+            {
+                _serializer.AddCatalog(typeof(SPPort).Assembly);
+                _serializer.AddCatalog(typeof(DeviceMemoryInterface).Assembly);
+            }
+
+            public bool IsOpen { get; private set; }
+            public string DevicePath => "sp-far-end";
+            public string SerialNumber => "SP1";
+            public int ReadTimeout { get; set; }
+            public int WriteTimeout { get; set; }
+            public void SetSerialNumber(string serialNumber) { }
+            public Task Open() { IsOpen = true; return Task.CompletedTask; }
+            public Task Close() { IsOpen = false; return Task.CompletedTask; }
+            public void Dispose() { }
+            public int Read(byte[] buffer, int offset, int size) => Read(buffer, offset, size, CancellationToken.None);
+            public int Write(byte[] buffer, int offset, int size) => Write(buffer, offset, size, CancellationToken.None);
+
+            public int Read(byte[] buffer, int offset, int size, CancellationToken token)
+            {
+                for (var i = 0; i < size; i++) buffer[offset + i] = _toHost.Take(token);
+                return size;
+            }
+
+            public int Write(byte[] buffer, int offset, int size, CancellationToken token)
+            {
+                _fromHost.AddRange(buffer.Skip(offset).Take(size));
+                var headerSize = SPM_Header.SizeOf();
+                if (_fromHost.Count < headerSize) return size;
+                var header = (SPM_Header)_serializer.Deserialize(_fromHost.ToArray());
+                if (_fromHost.Count < headerSize + header.MessageLength) return size;
+                var body = _serializer.Serialize(Answer(_serializer.Deserialize(_fromHost.ToArray(), headerSize)));
+                _fromHost.Clear();
+                var replyHeader = SPM_Header.New();
+                replyHeader.MessageLength = body.Length;
+                replyHeader.Token = header.Token + TokenShift;
+                foreach (var b in _serializer.Serialize(replyHeader).Concat(body)) _toHost.Add(b);
+                return size;
+            }
+
+            private object Answer(object request)
+            {
+                switch (request)
+                {
+                    case GetMemoriesRequest _:
+                        return new GetMemoriesResponse { Memories = new[] { (byte)MemoryType.SpiFlash } };
+                    case GetMemoryPropertiesRequest _:
+                        return new GetMemoryPropertiesResponse { StartAddress = 0, Size = Memory.Length, SectorSize = 256 };
+                    case MemCpy2Request write:
+                        Array.Copy(write.SrcBuffer, 0, Memory, write.DestAddress, write.Size);
+                        return new SPMsgErrorable();
+                    case MemCpy3Request read:
+                        return new MemCpy3Response { DestBuffer = Memory.Skip((int)read.SrcAddress).Take((int)read.Size).ToArray() };
+                    default:
+                        return new SPMsgErrorable();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Answers the descriptor calls of DFUDevice.Open with one memory interface.
+        /// </summary>
+        private class DfuWrapperFake : IDFUWrapper
+        {
+            public string Descriptor;
+            public string DevicePath => @"\\?\usb#vid_0483&pid_df11#6&12345678&0&1#{00000000-0000-0000-0000-000000000000}";
+            public string SerialNumber => "DFU1";
+            public bool IsOpen { get; private set; }
+            public void SetSerialNumber(string serialNumber) { }
+            public void Open() => IsOpen = true;
+            public void Close() => IsOpen = false;
+            public void GetDeviceDescriptor(ref DeviceDescriptor deviceDescriptor) => deviceDescriptor.BcdDevice = 0x200;
+            public void SelectCurrentConfiguration(int configIndex, int interfaceIndex, int alternateSetIndex) { }
+            public Task DnloadAsync(byte[] pBuffer, int nBytes, int nBlocks, CancellationToken token) => Task.CompletedTask;
+            public Task UploadAsync(byte[] pBuffer, int nBytes, int nBlocks, CancellationToken token) => Task.CompletedTask;
+            public Task DetachAsync(int address, CancellationToken token) => Task.CompletedTask;
+
+            public void GetDFUDescriptor(out int dfuInterfaceNum, out int nbOfAlternates, FunctionalDescriptor dfuDescriptor)
+            {
+                dfuInterfaceNum = 0;
+                nbOfAlternates = 1;
+            }
+
+            public void GetInterfaceDescriptor(int configIndex, int interfaceIndex, int alternateIndex, InterfaceDescriptor usbDescriptor)
+            {
+                usbDescriptor.Interface = 4;
+                usbDescriptor.AlternateSetting = (byte)alternateIndex;
+            }
+
+            public void GetStringDescriptor(int index, IntPtr stringBuffer, int bufferSize)
+            {
+                var bytes = Encoding.ASCII.GetBytes(Descriptor + "\0");
+                Marshal.Copy(bytes, 0, stringBuffer, bytes.Length);
+            }
+        }
+
+        /// <summary>
+        /// A WinUSB interface with bulk pipes 0x81 (IN) and 0x02 (OUT); records the pipe of each transfer.
+        /// </summary>
+        private class WinUsbFake : IWinUSBWrapper
+        {
+            public int Endpoints;
+            public readonly List<byte> Transfers = new List<byte>();
+            public SafeFileHandle WinUSBCreateFile(string devicePath) => new SafeFileHandle(IntPtr.Zero, false);
+            public void WinUSBInitialize(SafeFileHandle deviceHandle, ref IntPtr interfaceHandle) => interfaceHandle = new IntPtr(1);
+            public void WinUSBFree(IntPtr interfaceHandle) { }
+            public void WinUSBQueryDeviceInformation(IntPtr interfaceHandle, uint informationType, ref uint bufferLength, byte[] buffer) => buffer[0] = 3;
+            public void WinUSBQueryInterfaceSettings(IntPtr interfaceHandle, byte alternateInterfaceNumber, InterfaceDescriptor interfaceDescriptor) => interfaceDescriptor.NumberOfEndpoints = (byte)Endpoints;
+            public void WinUSBSetPipePolicy(IntPtr interfaceHandle, byte pipeID, PipePolicy policyType, uint valueLength, int value) { }
+            public void WinUSBAbortPipe(IntPtr interfaceHandle, byte pipeID) { }
+
+            public void WinUSBQueryPipe(IntPtr interfaceHandle, byte alternateInterfaceNumber, byte pipeIndex, PipeInformation pipeInformation)
+            {
+                pipeInformation.PipeType = PipeType.UsbdPipeTypeBulk;
+                pipeInformation.PipeID = pipeIndex == 0 ? (byte)0x81 : (byte)0x02;
+            }
+
+            public void WinUSBReadPipe(IntPtr interfaceHandle, byte pipeID, byte[] buffer, int offset, int length, ref uint lengthTransferred)
+            {
+                Transfers.Add(pipeID);
+                lengthTransferred = (uint)length;
+            }
+
+            public void WinUSBWritePipe(IntPtr interfaceHandle, byte pipeID, byte[] buffer, int offset, int length, ref uint lengthTransferred)
+            {
+                Transfers.Add(pipeID);
+                lengthTransferred = (uint)length;
+            }
+        }
+    }
+}
