@@ -6,7 +6,6 @@ using CalreTec.WPF;
 using Microsoft.Win32;
 using CalreTec.Mvvm.Messenger;
 using MeldeDex.ViewModel;
-using CalreTec.FirmwareUpgrader.Types.Interfaces;
 using MeldeDex.View;
 using GalaSoft.MvvmLight.Messaging;
 using CalreTec.WPF.Controls;

@@ -15,7 +15,6 @@ using CalreTec.Extensions;
 
 using CalreTec.Mvvm.Messenger;
 using CalreTec.FirmwareUpgrader.Configuration;
-using CalreTec.FirmwareUpgrader.Configuration.Properties;
 using CalreTec.WPF.Controls;
 using System.Windows.Controls;
 using System.Runtime.CompilerServices;

@@ -147,7 +147,7 @@ namespace CalreTec.Tests
           <Args>AiSConverterAction --exe {_dir}/gen.exe --ini {_dir}/gen.ini</Args>
         </ArgumentsActionBase>
       </Actions>
-      <Conditions>{FirmwareIs2.Replace("\"", "&quot;").Replace("&&", "&amp;&amp;")}</Conditions>
+      <Conditions>{FirmwareIs2.Replace("&&", "&amp;&amp;")}</Conditions>
     </ProgramElement>
     <ProgramElement>
       <Name>Pass</Name>

@@ -1,4 +1,3 @@
-using System.ComponentModel.DataAnnotations;
 using System.Runtime.InteropServices;
 
 namespace calretec.datadictionary.DataDictCommon
@@ -13,7 +12,6 @@ namespace calretec.datadictionary.DataDictCommon
         /// <summary>
         /// Idle time before the device turns off [min]
         /// </summary>
-        [Range(1, 60)]
         public byte AutoOffTime;
     }
 }

@@ -1,4 +1,3 @@
-using System.ComponentModel.DataAnnotations;
 using System.Runtime.InteropServices;
 
 namespace calretec.datadictionary.DataDictCommon
@@ -11,13 +10,11 @@ namespace calretec.datadictionary.DataDictCommon
         /// <summary>
         /// Measurement duration [s]
         /// </summary>
-        [Range(10, 120)]
         public ushort MeasurementDuration;
 
         /// <summary>
         /// Minimal video frame rate [frames/s]
         /// </summary>
-        [Range(15, 60)]
         public byte MinimalFrameRate;
 
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = ThresholdsCount)]

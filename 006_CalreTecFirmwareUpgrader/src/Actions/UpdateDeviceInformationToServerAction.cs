@@ -19,6 +19,7 @@ namespace CalreTec.FirmwareUpgrader.Actions
     using MvvmValidation;
 
     using GLog = Microsoft.Extensions.Logging;
+    using IUpdater = CalreTec.FirmwareUpgrader.WCF.IUpdater;
 
     [Serializable]
     [System.Composition.Export(typeof(IArgumentsAction))]

@@ -34,7 +34,7 @@ namespace CalreTec.FirmwareUpgrader.Types
                     throw error;
                 }
 
-                await compDevice.UpdateDeviceLicense((LicenseInfo)compDevice.ServerLicense);
+                await compDevice.UpdateDeviceLicense((LicenseInfo)compDevice.ServerLicense, System.Threading.CancellationToken.None);
             }
 
             // Logged even when the server returns no license, in which case nothing is written to

@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Data;
 using CalreTec.Actions;
-using CalreTec.FirmwareUpgrader.ProgramConfiguration;
+using static CalreTec.FirmwareUpgrader.ProgramConfiguration;
 using CalreTec.Logging.ContextData;
 using Microsoft.Extensions.Logging;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using CalreTec.Collection.ObjectModel;
 using CalreTec.FirmwareUpgrader.Devices;
 using CalreTec.FirmwareUpgrader.Devices.Composite;
-using CalreTec.FirmwareUpgrader.Devices.StateMachine;
 using CalreTec.FirmwareUpgrader.Manager;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;

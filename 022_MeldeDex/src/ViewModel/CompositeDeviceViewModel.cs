@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using CalreTec.Dictionary.Resources;
 using CalreTec.FirmwareUpgrader.Devices.Composite;
-using CalreTec.FirmwareUpgrader.Types.LicenceServer;
 using static CalreTec.Platforms.CalreTecDeviceModel;
 using CalreTec.Platforms.Device.Properties;
 using CalreTec.Serialization;

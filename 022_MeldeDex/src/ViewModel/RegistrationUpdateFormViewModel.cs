@@ -4,7 +4,6 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using System.Windows;
 using CalreTec.Dictionary.Resources;
-using CalreTec.FirmwareUpgrader.Configuration.Properties;
 using CalreTec.FirmwareUpgrader.Types.PersonalDetailsForms;
 using CalreTec.FirmwareUpgrader.WCF.IUpdater;
 using CalreTec.Reflection;

@@ -22,6 +22,7 @@ using CalreTec.Types.Authentication;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Serilog;
+using ApplicationInformation = CalreTec.Types.Application.ApplicationInformation;
 
 namespace MeldeDex.ViewModel
 {

@@ -1,0 +1,183 @@
+using System;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceModel;
+using System.Threading.Tasks;
+using CalreTec.FirmwareUpgrader.Types.Device;
+using CalreTec.FirmwareUpgrader.Types.Firmware;
+using CalreTec.FirmwareUpgrader.Types.PersonalDetailsForms;
+using CalreTec.FirmwareUpgrader.WCF.IUpdater;
+using CalreTec.Platforms.Device;
+using CalreTec.Types.Application;
+using CalreTec.Types.Authentication;
+using CalreTec.Types.System;
+using FirmwareUpdateService;
+using Xunit;
+using FirmwareUpdater = CalreTec.FirmwareUpgrader.WCF.IFirmwareUpdater.FirmwareUpdater;
+using FirmwareUpdaterClient = CalreTec.FirmwareUpgrader.WCF.IFirmwareUpdater.FirmwareUpdaterClient;
+using RegionServicesClient = CalreTec.FirmwareUpgrader.WCF.IRegionServices.RegionServicesClient;
+
+namespace CalreTec.Tests
+{
+    /// <summary>The stand-in firmware-update service on a free port of 127.0.0.1, and Azurite if .ci/run has not started it.</summary>
+    public sealed class FirmwareServiceFixture : IDisposable
+    {
+        private readonly Process _azurite = Azurite.EnsureRunning();
+        public readonly FirmwareUpdaterService Service = new FirmwareUpdaterService(Azurite.ConnectionString);
+        public readonly SoapHost Host;
+
+        public FirmwareServiceFixture()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Host = new SoapHost(typeof(FirmwareUpdater), Service, new Uri($"http://127.0.0.1:{port}/IFirmwareUpdater.svc"));
+        }
+
+        public void Dispose()
+        {
+            Host.Dispose();
+            _azurite?.Kill(true);
+        }
+    }
+
+    public class FirmwareServiceTests : IClassFixture<FirmwareServiceFixture>
+    {
+        private readonly FirmwareServiceFixture _server;
+
+        public FirmwareServiceTests(FirmwareServiceFixture server)
+        {
+            _server = server;
+        }
+
+        // Built as ViewModelLocator builds it, with plain-HTTP clients addressed to the stand-in.
+        private UpdaterModel NewModel()
+        {
+            var binding = new BasicHttpBinding
+            {
+                TransferMode = TransferMode.Streamed,
+                Name = "HttpStreaming",
+                MaxReceivedMessageSize = 67108864,
+                ReceiveTimeout = TimeSpan.FromSeconds(30),
+                SendTimeout = TimeSpan.FromSeconds(30),
+                OpenTimeout = TimeSpan.FromSeconds(30),
+                CloseTimeout = TimeSpan.FromSeconds(30)
+            };
+            var updaterClient = new FirmwareUpdaterClient(binding, new EndpointAddress(_server.Host.Address));
+            var regionClient = new RegionServicesClient(binding, new EndpointAddress(new Uri(_server.Host.Address, "IRegionServices.svc")));
+            return new UpdaterModel(new ApplicationInformation("MeldeDex", null), null, updaterClient, regionClient, new RequestAuthentication());
+        }
+
+        // A new user, registered and signed in on a registered application instance.
+        private async Task<(UpdaterModel Model, RegistrationForm Form)> SignedInModel()
+        {
+            var model = NewModel();
+            var name = "user" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var form = new RegistrationForm(name, "secret-1", "Ada", null, "Lovelace", 5551234, name + "@example.org", null);
+            await model.RegisterUser(form);
+            model.SetAuthentication(new RequestAuthentication { UserName = name, Password = "secret-1" });
+            await model.RegisterApplicationInstance();
+            return (model, form);
+        }
+
+        private static DeviceInformation NewDevice(ushort firmwareId)
+        {
+            return new DeviceInformation { SerialNumber = Guid.NewGuid().ToString("N").Substring(0, 15), ModelDisplayName = "AiO", FirmwareDisplayName = "AiO Standard", FirmwareId = firmwareId, FirmwareVersion = "1.0.0.0" };
+        }
+
+        [Fact]
+        public async Task SignIn_AcceptsTheRegisteredPasswordOnly()
+        {
+            var (model, form) = await SignedInModel();
+
+            Assert.Equal(form.Email, (await model.SignIn(new SignInDetails(form.Username, "secret-1"))).Email);
+            await Assert.ThrowsAsync<FaultException>(() => model.SignIn(new SignInDetails(form.Username, "secret-2")));
+        }
+
+        [Fact]
+        public async Task UpdateUserDetails_ChangesTheDetailsSignInReturns()
+        {
+            var (model, form) = await SignedInModel();
+            form.LastName = "Byron";
+
+            await model.UpdateUserDetails(form);
+
+            Assert.Equal("Byron", (await model.SignIn(new SignInDetails(form.Username, "secret-1"))).LastName);
+        }
+
+        [Fact]
+        public async Task ForgetPassword_MailsANewPasswordThatSignsIn()
+        {
+            var (model, form) = await SignedInModel();
+
+            await model.ForgetPassword(form.Email);
+
+            Assert.Equal(form.Username, (await model.SignIn(new SignInDetails(form.Username, _server.Service.MailedPasswords[form.Email]))).Username);
+        }
+
+        [Fact]
+        public async Task RegisterDevice_OnceOnly_AndItsStatusReachesTheServer()
+        {
+            var (model, _) = await SignedInModel();
+            var device = NewDevice(0x1001);
+
+            Assert.NotEqual(0, await model.RegisterDevice(device));
+            await model.UpdateDeviceStatus(device.SerialNumber, new DeviceStatusInfo { CurrentMeasurementsCount = 42 });
+
+            Assert.True(await model.IsDeviceRegistered(device));
+            Assert.Equal(42u, _server.Service.Devices[device.SerialNumber].Status.CurrentMeasurementsCount);
+            await Assert.ThrowsAsync<Exception>(() => model.RegisterDevice(device));
+        }
+
+        [Fact]
+        public async Task GetLatestFirmwareVersionInfo_IsTheHighestVersionOfTheDevicesFirmware()
+        {
+            var (model, _) = await SignedInModel();
+            _server.Service.AddFirmwareVersion("AiO", 0x7001, new Version(1, 10, 0, 0), "{}", new byte[] { 1 });
+            _server.Service.AddFirmwareVersion("AiO", 0x7001, new Version(1, 9, 0, 0), "{}", new byte[] { 2 });
+            _server.Service.AddFirmwareVersion("AiO", 0x7002, new Version(2, 0, 0, 0), "{}", new byte[] { 3 });
+
+            var latest = await model.GetLatestFirmwareVersionInfoAsync(NewDevice(0x7001));
+
+            Assert.Equal(new Version(1, 10, 0, 0), latest.Version);
+        }
+
+        [Fact]
+        public async Task FirmwarePackage_ComesUnchangedFromTheBlobStore_AndIsReportedRead()
+        {
+            var (model, _) = await SignedInModel();
+            var device = NewDevice(0x7003);
+            var package = new byte[70000];
+            new Random(3).NextBytes(package);
+            _server.Service.AddFirmwareVersion("AiO", 0x7003, new Version(3, 1, 0, 0), "{}", package);
+
+            var read = await model.FirmwareVersionPackageBeginRead(await model.GetLatestFirmwareVersionInfoAsync(device), device);
+            model.FirmwareVersionPackageEndRead(device, read.UniqueDownloadIdentifier);
+
+            Assert.Equal(package, ((System.IO.MemoryStream)read.PackageStream).ToArray());
+            Assert.True(_server.Service.Downloads[read.UniqueDownloadIdentifier].Read);
+            await Assert.ThrowsAsync<ArgumentException>(() => model.FirmwareVersionPackageBeginRead(new FirmwareVersionInfo("AiO", "9.9.9.9", 0x7003), device));
+        }
+
+        [Fact]
+        public async Task GetDeviceLicense_IsRefused()
+        {
+            var (model, _) = await SignedInModel();
+
+            await Assert.ThrowsAsync<FaultException>(() => model.GetDeviceLicense(NewDevice(0x1001), null));
+        }
+
+        [Fact]
+        public async Task SendSupportRequest_KeepsTheMessage()
+        {
+            var (model, form) = await SignedInModel();
+            var request = new SupportRequestForm(form, NewDevice(0x1001), new ApplicationInformation("MeldeDex", "1"), new SystemInformation(), "It does not start.");
+
+            var number = await model.SendSupportRequest(request);
+
+            Assert.Equal("It does not start.", _server.Service.SupportRequests[number - 1].Message);
+        }
+    }
+}
