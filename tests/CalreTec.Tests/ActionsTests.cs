@@ -21,9 +21,12 @@ namespace CalreTec.Tests
     {
         private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
 
+        private readonly List<string> _generators = new List<string>();
+
         public void Dispose()
         {
             Directory.Delete(_dir, true);
+            _generators.ForEach(File.Delete);
         }
 
         private static ArgumentsActionBase NewCataloguedAction(string name)
@@ -59,41 +62,63 @@ namespace CalreTec.Tests
 
         private const string FirmwareIs2 = "DeviceInformation.FirmwareVersion == \"2.0.0.0\" && CommunicationType == CalreTec.Platforms.CommunicationTypes.UsbRaw";
 
+        /// <summary>
+        /// A shell script standing in for the external generator. The actions quote the program name for
+        /// Windows; here Process looks that quoted name up literally, so the script also stands under it.
+        /// </summary>
+        private string NewGenerator(string script)
+        {
+            var generator = "aisgen-" + Path.GetRandomFileName() + ".exe";
+            File.WriteAllText(generator, "#!/bin/sh\n" + script + "\n");
+            File.SetUnixFileMode(generator, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            File.CreateSymbolicLink("\"" + generator + "\"", Path.GetFullPath(generator));
+            _generators.Add(generator);
+            _generators.Add("\"" + generator + "\"");
+            return generator;
+        }
+
         [Fact]
         public async Task AisLoadModuleGeneratorEncryptsEachSectionWithTheNamedProgram()
         {
-            // The stand-in generator writes each section twice: -ini <ini> -o <out> -otype binary <in>.
-            var generator = "aisgen-" + Path.GetRandomFileName() + ".exe";
-            File.WriteAllText(generator, "#!/bin/sh\ncat \"$7\" \"$7\" > \"$4\"\n");
-            File.SetUnixFileMode(generator, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
-            // The action quotes the program name for Windows; here Process looks that quoted name up literally.
-            File.CreateSymbolicLink("\"" + generator + "\"", Path.GetFullPath(generator));
+            // Called as: -ini <ini> -o <out> -otype binary <in>; writes each section twice.
+            var generator = NewGenerator("cat \"$7\" \"$7\" > \"$4\"");
             var ini = Path.Combine(_dir, "gen.ini");
             File.WriteAllText(ini, "[SECURITY]\n");
             var image = Path.Combine(_dir, "image.bin");
             var section = new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 };
             File.WriteAllBytes(image, new[] { 0x58535901, unchecked((int)0x80000000), 8 }.SelectMany(BitConverter.GetBytes)
                 .Concat(section).Concat(new[] { 0x58535906, unchecked((int)0x80000010) }.SelectMany(BitConverter.GetBytes)).ToArray());
-            try
-            {
-                var action = NewCataloguedAction("AiS load module generator");
-                action.Args = $"AiSLoadModuleGeneratorAction --exe {generator} --ini {ini}";
-                var element = NewElement(FirmwareIs2, "2.0.0.0", action);
-                element.InputObject = image;
+            var action = NewCataloguedAction("AiS load module generator");
+            action.Args = $"AiSLoadModuleGeneratorAction --exe {generator} --ini {ini}";
+            var element = NewElement(FirmwareIs2, "2.0.0.0", action);
+            element.InputObject = image;
 
-                await element.ProgramAsync(CancellationToken.None);
+            await element.ProgramAsync(CancellationToken.None);
 
-                var output = Directory.GetFiles(_dir, "*.bin").Single(p => p != image);
-                var expected = new[] { 0x41504954, 0x58535901, unchecked((int)0x80000000), 16 }.SelectMany(BitConverter.GetBytes)
-                    .Concat(section).Concat(section).Concat(new[] { 0x58535906, unchecked((int)0x80000010) }.SelectMany(BitConverter.GetBytes));
-                Assert.Equal(expected, File.ReadAllBytes(output));
-                Assert.Equal(100, element.Progress);
-            }
-            finally
-            {
-                File.Delete(generator);
-                File.Delete("\"" + generator + "\"");
-            }
+            var output = Directory.GetFiles(_dir, "*.bin").Single(p => p != image);
+            var expected = new[] { 0x41504954, 0x58535901, unchecked((int)0x80000000), 16 }.SelectMany(BitConverter.GetBytes)
+                .Concat(section).Concat(section).Concat(new[] { 0x58535906, unchecked((int)0x80000010) }.SelectMany(BitConverter.GetBytes));
+            Assert.Equal(expected, File.ReadAllBytes(output));
+            Assert.Equal(100, element.Progress);
+        }
+
+        [Fact]
+        public async Task AisConverterRunsTheNamedProgramOnTheIniCopyAndTheCoffFile()
+        {
+            // Called as: -ini <ini copy> -o <bin> <out>.
+            var generator = NewGenerator("cat \"$2\" \"$5\" > \"$4\"");
+            var ini = Path.Combine(_dir, "gen.ini");
+            File.WriteAllText(ini, "; boot\n[GENERAL]\nBootMode = UART\n");
+            var coff = Path.Combine(_dir, "app.out");
+            File.WriteAllText(coff, "COFF");
+            var action = NewCataloguedAction("AiS Converter");
+            action.Args = $"AiSConverterAction --exe {generator} --ini {ini}";
+            action.WorkingDir = _dir;
+
+            var output = (string)await action.PerformAsync(coff, CancellationToken.None);
+
+            Assert.Equal(".bin", Path.GetExtension(output));
+            Assert.Equal("[GENERAL]\nBOOTMODE = uart\n\nCOFF", File.ReadAllText(output));
         }
 
         [Fact]

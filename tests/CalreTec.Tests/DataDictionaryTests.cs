@@ -112,6 +112,8 @@ namespace CalreTec.Tests
         public void ValidationRejectsValueOutsideItsRange()
         {
             var cog = new CogDataDictionary(true);
+            cog.PersonalSettings.Volume = 10;
+            Factory.Convert(cog, DataDictionaryVersion.Cog106, true);
             cog.PersonalSettings.Volume = 11;
 
             var exception = Assert.Throws<DataDictionaryValidationException>(() => Factory.Convert(cog, DataDictionaryVersion.Cog106, true));

@@ -6,7 +6,6 @@ using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
 using System.Threading.Tasks;
-using CalreTec.FirmwareUpgrader.Types.PersonalDetailsForms;
 using CalreTec.FirmwareUpgrader.WCF.IFirmwareUpdater;
 using CalreTec.FirmwareUpgrader.WCF.IRegionServices;
 using CalreTec.FirmwareUpgrader.WCF.IUpdater;

@@ -56,7 +56,7 @@ namespace MeldeDex.Actions
             FirmwareUpdaterViewModel firmware = ParallelyInjectedObjects["FirmwareUpdaterViewModel"] as FirmwareUpdaterViewModel;
             CalreTec.FirmwareUpgrader.WCF.IUpdater.IUpdaterModel updater = firmware.Model;
             string packageSaveLocation = ParallelyInjectedObjects["PackageSaveLocation"] as String;
-            contextData = contextData.ChangeContextData(updater:updater);
+            contextData = contextData.ChangeContextData(info: updater);
             firmware.UpdateButtonString = firmware.BtnUpdateFirmwareStrUpdating;
 
             // Only logs; execution continues to the next line.

@@ -30,7 +30,7 @@ namespace MeldeDex.ViewModel
     /// <summary>
     /// The device manager view model over a device manager of edition <typeparamref name="T"/>.
     /// </summary>
-    public interface ICfuDeviceManagerViewModel<T> : ICfuDeviceManagerViewModel
+    public interface ICfuDeviceManagerViewModel<out T> : ICfuDeviceManagerViewModel
     {
     }
 }

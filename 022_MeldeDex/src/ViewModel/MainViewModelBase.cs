@@ -1870,14 +1870,14 @@ namespace MeldeDex.ViewModel
 
                   // Uses the first device only. The command requires IsDevicesConnected, but the
                   // collection can be empty by then and index 0 would throw.
-                  var supportRequest = new SupportRequestForm(UserRegistrationInfo, CfuDeviceManager.DevicesCollection[0].Model.DeviceInformation, ApplicationInfo, new CalreTec.Types.System.SystemInformation());
+                  var supportRequest = new SupportRequestForm(UserRegistrationInfo, CfuDeviceManager.DevicesCollection[0].Model.DeviceInformation, ApplicationInfo, new CalreTec.Types.System.SystemInformation(), null);
                   var supportRequestViewModel = new SupportRequestViewModel(supportRequest);
                   var msg = new NotificationMessageActionWithObject<SupportRequestViewModel>(this, "OpenSupportWindow", supportRequestViewModel, async (r) =>
                   {
                       try
                       {
                           await SetIsBusy(true, ProcessSending);
-                          await UpdaterService.SendSupportRequest(r.Model);
+                          await UpdaterService.SendSupportRequest((SupportRequestForm)r.Model);
 
                       }
                       catch (Exception e)
@@ -2887,7 +2887,7 @@ namespace MeldeDex.ViewModel
             var secureString = signInDetailsConfigFile.Password.ConvertToSecureString();
             // The plain password from the file is encrypted before use, matching what SignInMethod
             // expects.
-            var encryptedPassword = Helper.EncryptPassword(secureString);
+            var encryptedPassword = MeldeDex.Helper.EncryptPassword(secureString);
 
             signInDetails = new SignInDetails(signInDetailsConfigFile.UserName, encryptedPassword);
             // This is always true at this point, because of the check above.

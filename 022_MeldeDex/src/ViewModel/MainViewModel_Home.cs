@@ -280,7 +280,7 @@ namespace MeldeDex.ViewModel
             // the server licence is null.
             var measurementCount = compDev.ServerLicense==null 
                                     ? compDev.DeviceLicense.MeasurementCount 
-                                    : compDev.ServerLicense.MeasurementCount;
+                                    : ((CalreTec.FirmwareUpgrader.Types.Device.LicenseInfo)compDev.ServerLicense).MeasurementCount;
             //Device licence has expired
             string message = WpfLocExtHelper.GetUiString(ReflectionHelper.GetPropertyName(() => CalreTec.Dictionary.Resources.Strings.LicenseExpired)) + System.Environment.NewLine
                 + WpfLocExtHelper.GetUiString(ReflectionHelper.GetPropertyName(() => CalreTec.Dictionary.Resources.Strings.PleaseContactTechnicalSupport)) + ": " 

@@ -118,8 +118,8 @@ namespace MeldeDex.ViewModel
            }
             else
             {
-                var ctxtInp = new ContextData<NotifyCollectionChangedAction>(e.Action);
-                var ctxt = new ContextData(inp: ctxtInp);
+                var ctxtInp = e.Action;
+                var ctxt = new ContextData(request: ctxtInp);
                 // Move and any other action are logged and rejected, because the view collection
                 // order would no longer match the model.
                 _logger.LogError("Action {@ContextData} is not  defined", ctxt);

@@ -23,6 +23,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Serilog;
 using ApplicationInformation = CalreTec.Types.Application.ApplicationInformation;
+using RequestAuthentication = CalreTec.Types.Authentication.RequestAuthentication;
 
 namespace MeldeDex.ViewModel
 {
@@ -33,7 +34,7 @@ namespace MeldeDex.ViewModel
     public class ViewModelLocator
     {
         public static ApplicationEdition Edition;
-        public static ApplicationInformation ApplicationInfo = new ApplicationInformation(Settings.Default.ApplicationName);
+        public static ApplicationInformation ApplicationInfo = new ApplicationInformation(Settings.Default.ApplicationName, null);
             
 
         public static string FirmwarePackageLocation;

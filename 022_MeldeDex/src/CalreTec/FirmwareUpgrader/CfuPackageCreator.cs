@@ -140,7 +140,7 @@ namespace CalreTec.FirmwareUpgrader
         /// <returns>Task.</returns>
         /// <exception cref="BadPackageFileException">BadPackageFileException.</exception>
         public async Task Extract(string fileName, string firmwarePackagesStorage, Stream package, long length,
-            IProgress<int> callback)
+            IProgress<int> callback = null)
         {
             try
             {
