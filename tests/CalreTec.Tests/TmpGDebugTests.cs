@@ -10,6 +10,7 @@ namespace CalreTec.Tests
         [Fact]
         public void Dbg()
         {
+            try { var mm = CalreTec.FirmwareUpgrader.Types.TypeMapper.Mapper; } catch (System.Exception e) { _out.WriteLine("TM " + e.InnerException); }
             var a = new UpdateDeviceInformation { Args = "--fT AoControl --fV 2.0.0.0 --ddV 1.0.0.0" };
             var o = (UpdateDeviceInformation.LocalOptions)a.ArgumentsStruct;
             _out.WriteLine("args=" + a.Args + " fT=" + o.FirmwareType + " type=" + o.GetType());
