@@ -12,6 +12,7 @@ using CalreTec.FirmwareUpgrader;
 using CalreTec.FirmwareUpgrader.Configuration.Configuration;
 using CalreTec.Platforms;
 using CalreTec.Platforms.Device;
+using CalreTec.TIBootAndFlash;
 using Microsoft.Extensions.Logging.Abstractions;
 using Xunit;
 
@@ -119,6 +120,24 @@ namespace CalreTec.Tests
 
             Assert.Equal(".bin", Path.GetExtension(output));
             Assert.Equal("[GENERAL]\nBOOTMODE = uart\n\nCOFF", File.ReadAllText(output));
+        }
+
+        [Fact]
+        public async Task FlasherSimulatorReplaysTheRecordedRunOnEachPort()
+        {
+            var binary = Path.Combine(_dir, "app.bin");
+            File.WriteAllBytes(binary, new byte[16]);
+            var flasher = new SpSfhFlasherSimulator(NullLogger<SpSfhFlasherBase>.Instance);
+            var finished = new TaskCompletionSource<bool>();
+            var resets = 0;
+            flasher.ResetDone += (s, e) => Interlocked.Increment(ref resets);
+            flasher.Finished += (s, e) => finished.TrySetResult(((TiBootAndFlashEventArgs)e).Result);
+
+            flasher.Start(binary, new[] { SpSfhFlasherSimulator.SupportedPort1, SpSfhFlasherSimulator.SupportedPort2 });
+
+            Assert.False(await finished.Task.WaitAsync(TimeSpan.FromSeconds(30)));
+            Assert.Equal(2, resets);
+            Assert.Equal(100, flasher.Progress);
         }
 
         [Fact]

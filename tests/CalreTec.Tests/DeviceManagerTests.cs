@@ -89,7 +89,7 @@ namespace CalreTec.Tests
             public IEnumerable<string> SerialsForProgram => GetDeviceCountForProgram();
         }
 
-        private static CompositeDevice NewCompositeDevice(CalreTecFirmware.FirmwareType firmware, string serialNumber = "1")
+        private static CompositeDevice NewCompositeDevice(CalreTecFirmware.FirmwareType firmware, string serialNumber = "100000000000001")
         {
             var information = new DeviceInformation();
             information.SetFirmware(firmware);
@@ -135,17 +135,17 @@ namespace CalreTec.Tests
             var manager = (CountingManager)RuntimeHelpers.GetUninitializedObject(typeof(CountingManager));
             GC.SuppressFinalize(manager);
             typeof(CfuDeviceManagerBase).GetField("<Devices>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(manager, new ObservableCollection<CompositeDevice>(new[] { "1", "2", "3" }
+                .SetValue(manager, new ObservableCollection<CompositeDevice>(new[] { "100000000000001", "100000000000002", "100000000000003" }
                     .Select(serialNumber => NewCompositeDevice(CalreTecFirmware.FirmwareType.MTX, serialNumber))));
             var configuration = new ProgramConfiguration();
             configuration.ProgramElements.Add(NewElement("Program"));
             manager.Configuration = configuration;
 
-            Assert.Equal(new[] { "1", "2", "3" }, manager.SerialsForProgram);
+            Assert.Equal(new[] { "100000000000001", "100000000000002", "100000000000003" }, manager.SerialsForProgram);
 
             configuration.ProgramElements.Add(NewElement("Count", NewAction<DeviceCountAction>("--maxCount 2")));
 
-            Assert.Equal(new[] { "1", "2" }, manager.SerialsForProgram);
+            Assert.Equal(new[] { "100000000000001", "100000000000002" }, manager.SerialsForProgram);
         }
 
         [Theory]

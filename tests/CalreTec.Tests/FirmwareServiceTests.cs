@@ -1,9 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
+using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
+using CalreTec.FirmwareUpgrader;
 using CalreTec.FirmwareUpgrader.Types.Device;
 using CalreTec.FirmwareUpgrader.Types.Firmware;
 using CalreTec.FirmwareUpgrader.Types.PersonalDetailsForms;
@@ -11,8 +16,12 @@ using CalreTec.FirmwareUpgrader.WCF.IUpdater;
 using CalreTec.Platforms.Device;
 using CalreTec.Types.Application;
 using CalreTec.Types.Authentication;
+using CalreTec.Types.General;
 using CalreTec.Types.System;
 using FirmwareUpdateService;
+using MeldeDex.Actions;
+using MeldeDex.Types;
+using MeldeDex.ViewModel;
 using Xunit;
 using FirmwareUpdater = CalreTec.FirmwareUpgrader.WCF.IFirmwareUpdater.FirmwareUpdater;
 using FirmwareUpdaterClient = CalreTec.FirmwareUpgrader.WCF.IFirmwareUpdater.FirmwareUpdaterClient;
@@ -144,20 +153,32 @@ namespace CalreTec.Tests
             Assert.Equal(new Version(1, 10, 0, 0), latest.Version);
         }
 
+        // The two actions wired as FirmwareUpdaterViewModel.BuildProgramConfigurationWithDownload wires them.
         [Fact]
-        public async Task FirmwarePackage_ComesUnchangedFromTheBlobStore_AndIsReportedRead()
+        public async Task FirmwareUpdaterAction_ExtractsThePackageFromTheBlobStore_AndTheReportMarksItRead()
         {
             var (model, _) = await SignedInModel();
             var device = NewDevice(0x7003);
-            var package = new byte[70000];
-            new Random(3).NextBytes(package);
-            _server.Service.AddFirmwareVersion("AiO", 0x7003, new Version(3, 1, 0, 0), "{}", package);
+            var cfu = new MemoryStream(Encoding.ASCII.GetBytes("element list"));
+            var components = CfuPackageCreator.CreateToMemoryStream(new[] { new KeyValuePair<Stream, string>(cfu, "CFU.cfu") });
+            var package = CfuPackageCreator.CreateToMemoryStream(new[] { new KeyValuePair<Stream, string>(components, "AiO\\Components.zip") });
+            _server.Service.AddFirmwareVersion("AiO", 0x7003, new Version(3, 1, 0, 0), "{}", package.ToArray());
+            var version = await model.GetLatestFirmwareVersionInfoAsync(device);
+            var saveLocation = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Firmware");
+            var viewModel = new FirmwareUpdaterViewModel(model, new FirmwarePackageLocation(saveLocation), new ApplicationInformation("MeldeDex", "1"), null) { DeviceInfo = device };
+            var downloadId = 0;
+            var injected = new Dictionary<string, object>
+            {
+                ["FirmwareUpdaterViewModel"] = viewModel,
+                ["PackageSaveLocation"] = saveLocation,
+                ["UniqueDownloadPackageIdentifier"] = new ReferenceVariable<int>(() => downloadId, i => downloadId = i)
+            };
 
-            var read = await model.FirmwareVersionPackageBeginRead(await model.GetLatestFirmwareVersionInfoAsync(device), device);
-            model.FirmwareVersionPackageEndRead(device, read.UniqueDownloadIdentifier);
+            await new FirmwareUpdaterAction { ParallelyInjectedObjects = injected }.PerformAsync(version, CancellationToken.None);
+            await new UpdateCurrentVersionToServerAction { ParallelyInjectedObjects = injected }.PerformAsync(version, CancellationToken.None);
 
-            Assert.Equal(package, ((System.IO.MemoryStream)read.PackageStream).ToArray());
-            Assert.True(_server.Service.Downloads[read.UniqueDownloadIdentifier].Read);
+            Assert.Equal("element list", File.ReadAllText(saveLocation + "\\28675_3.1.0.0\\CFU.cfu"));
+            Assert.True(_server.Service.Downloads[downloadId].Read);
             await Assert.ThrowsAsync<ArgumentException>(() => model.FirmwareVersionPackageBeginRead(new FirmwareVersionInfo("AiO", "9.9.9.9", 0x7003), device));
         }
 

@@ -1,4 +1,5 @@
-using CalreTec.FirmwareUpgrader.Actions;
+using System.Linq;
+using CalreTec.FirmwareUpgrader;
 using Xunit;
 using Xunit.Abstractions;
 namespace CalreTec.Tests
@@ -10,15 +11,8 @@ namespace CalreTec.Tests
         [Fact]
         public void Dbg()
         {
-            try { var mm = CalreTec.FirmwareUpgrader.Types.TypeMapper.Mapper; } catch (System.Exception e) { _out.WriteLine("TM " + e.InnerException); }
-            var a = new UpdateDeviceInformation { Args = "--fT AoControl --fV 2.0.0.0 --ddV 1.0.0.0" };
-            var o = (UpdateDeviceInformation.LocalOptions)a.ArgumentsStruct;
-            _out.WriteLine("args=" + a.Args + " fT=" + o.FirmwareType + " type=" + o.GetType());
-            var v = CalreTec.Platforms.CalreTecFirmware.GetAttribute("AoControl");
-            _out.WriteLine("attr=" + (v == null ? "null" : v.Id.ToString()));
-            var m = typeof(CalreTec.Actions.ArgumentsActionBase).GetMethod("TryParse", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance);
-            var args = new object[] { "--fT AoControl --fV 2.0.0.0 --ddV 1.0.0.0", null, null };
-            try { var r = m.Invoke(a, args); _out.WriteLine("r=" + r + " errs=" + string.Join("|", (System.Collections.Generic.IEnumerable<string>)args[2])); } catch (System.Exception e) { _out.WriteLine("EXC " + e); }
+            ProgramConfiguration.ActionFactory.AddCatalog(typeof(CalreTec.FirmwareUpgrader.Actions.DeleteFileAction).Assembly);
+            foreach (var a in ProgramConfiguration.ActionFactory.AvailableActions) { _out.WriteLine("ACT " + a.Metadata.Name + " | " + a.T.Name); var o = a.NewActionObject(); _out.WriteLine("   args=" + o.Args); }
             Assert.True(false);
         }
     }

@@ -34,6 +34,10 @@ namespace CalreTec.FirmwareUpgrader.Types
 
             var config = new MapperConfiguration(configurator =>
                                                      {
+                                                         // AutoMapper 8 tries every System.Linq extension, private ones included, on
+                                                         // the member types; on this runtime some private ones reject uint and ushort.
+                                                         ((List<System.Reflection.MethodInfo>)((AutoMapper.Configuration.IProfileConfiguration)configurator).SourceExtensionMethods)
+                                                             .RemoveAll(method => !method.IsPublic);
                                                          // ValidationResult to RuleResult
                                                          configurator.CreateMap<ValidationResult, RuleResult>()
                                                                      .ConvertUsing((result, destination) =>
