@@ -4,6 +4,7 @@
 // <product name> <firmware id> <version> <package .zip> <configuration file>.
 using System;
 using System.IO;
+using System.Threading;
 using CalreTec.FirmwareUpgrader.WCF.IFirmwareUpdater;
 
 namespace FirmwareUpdateService
@@ -18,8 +19,14 @@ namespace FirmwareUpdateService
                 service.AddFirmwareVersion(args[i], int.Parse(args[i + 1]), System.Version.Parse(args[i + 2]), File.ReadAllText(args[i + 4]), File.ReadAllBytes(args[i + 3]));
             using (var host = new SoapHost(typeof(FirmwareUpdater), service, new Uri($"http://127.0.0.1:{(args.Length > 0 ? args[0] : "8731")}/IFirmwareUpdater.svc")))
             {
-                Console.WriteLine($"Serving {host.Address} (blob store {Azurite.ConnectionString}); press Enter to stop.");
-                Console.ReadLine();
+                Console.WriteLine($"Serving {host.Address} (blob store {Azurite.ConnectionString}); Ctrl+C stops.");
+                var stop = new ManualResetEventSlim();
+                Console.CancelKeyPress += (sender, e) =>
+                {
+                    e.Cancel = true;
+                    stop.Set();
+                };
+                stop.Wait();
             }
             azurite?.Kill(true);
         }

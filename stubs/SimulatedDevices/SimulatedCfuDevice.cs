@@ -36,7 +36,6 @@ namespace SimulatedDevices
         }
 
         private readonly Dictionary<MemoryType, Memory> _memories;
-        private readonly object _locker = new object();
 
         public SimulatedCfuDevice(string devicePath, DeviceInformationResponse information, params Memory[] memories)
         {
@@ -67,36 +66,33 @@ namespace SimulatedDevices
         /// </summary>
         public SPMsgBase Handle(object request)
         {
-            lock (_locker)
+            if (IsShutDown) return null;
+            switch (request)
             {
-                if (IsShutDown) return null;
-                switch (request)
-                {
-                    case GetMemoriesRequest _:
-                        return new GetMemoriesResponse { Memories = _memories.Keys.Select(p => (byte)p).ToArray() };
-                    case GetMemoryPropertiesRequest properties:
-                        if (!_memories.TryGetValue((MemoryType)properties.Memory, out var memory))
-                            return new GetMemoryPropertiesResponse { ErrorInfo = "Not supported memory: " + properties.Memory };
-                        return new GetMemoryPropertiesResponse { StartAddress = memory.StartAddress, Size = memory.Data.Length, SectorSize = memory.SectorSize };
-                    case MemCpy2Request write:
-                        var writeError = Locate(write.DestMemoryType, write.DestAddress, write.Size, out var destination, out var destOffset);
-                        if (writeError == null) Array.Copy(write.SrcBuffer, 0, destination.Data, destOffset, write.Size);
-                        return new SPMsgErrorable { ErrorInfo = writeError };
-                    case MemCpy3Request read:
-                        var readError = Locate(read.SrcMemoryType, read.SrcAddress, read.Size, out var source, out var srcOffset);
-                        return new MemCpy3Response { ErrorInfo = readError, DestBuffer = readError == null ? source.Data.Skip(srcOffset).Take((int)read.Size).ToArray() : null };
-                    case SetFuModeRequest setFuMode:
-                        FuMode = setFuMode.Mode;
-                        return new SetFuModeResponse();
-                    case DeviceResetRequest reset:
-                        LastReset = reset;
-                        return null;
-                    case DeviceShutdownRequest _:
-                        IsShutDown = true;
-                        return null;
-                    default:
-                        return new SPMsgErrorable { ErrorInfo = "Not supported request: " + request?.GetType().Name };
-                }
+                case GetMemoriesRequest _:
+                    return new GetMemoriesResponse { Memories = _memories.Keys.Select(p => (byte)p).ToArray() };
+                case GetMemoryPropertiesRequest properties:
+                    if (!_memories.TryGetValue((MemoryType)properties.Memory, out var memory))
+                        return new GetMemoryPropertiesResponse { ErrorInfo = "Not supported memory: " + properties.Memory };
+                    return new GetMemoryPropertiesResponse { StartAddress = memory.StartAddress, Size = memory.Data.Length, SectorSize = memory.SectorSize };
+                case MemCpy2Request write:
+                    var writeError = Locate(write.DestMemoryType, write.DestAddress, write.Size, out var destination, out var destOffset);
+                    if (writeError == null) Array.Copy(write.SrcBuffer, 0, destination.Data, destOffset, write.Size);
+                    return new SPMsgErrorable { ErrorInfo = writeError };
+                case MemCpy3Request read:
+                    var readError = Locate(read.SrcMemoryType, read.SrcAddress, read.Size, out var source, out var srcOffset);
+                    return new MemCpy3Response { ErrorInfo = readError, DestBuffer = readError == null ? source.Data.Skip(srcOffset).Take((int)read.Size).ToArray() : null };
+                case SetFuModeRequest setFuMode:
+                    FuMode = setFuMode.Mode;
+                    return new SetFuModeResponse();
+                case DeviceResetRequest reset:
+                    LastReset = reset;
+                    return null;
+                case DeviceShutdownRequest _:
+                    IsShutDown = true;
+                    return null;
+                default:
+                    return new SPMsgErrorable { ErrorInfo = "Not supported request: " + request?.GetType().Name };
             }
         }
 

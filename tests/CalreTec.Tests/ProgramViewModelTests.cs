@@ -1,14 +1,38 @@
 using System.IO;
+using CalreTec.Actions;
 using CalreTec.WPF;
+using GalaSoft.MvvmLight.Messaging;
+using MeldeDex.ViewModel;
 using Xunit;
 
 namespace CalreTec.Tests
 {
-    // The configuration editor's view models (ProgramConfigurationViewModel, ProgramElementViewModel)
-    // build WPF ListCollectionViews, so they cannot run here; the recent-files list keeps its rules
-    // in RecentFilesCollection, which needs no WPF.
+    // ProgramConfigurationViewModel and ProgramElementViewModel build WPF ListCollectionViews, so
+    // adding and removing elements and actions cannot run here (no PresentationFramework on Linux);
+    // the action view model and the recent-files rules (RecentFilesCollection) need no WPF.
     public class ProgramViewModelTests
     {
+        [Fact]
+        public void ActionViewModelTurnsDirtyOnChangeAndAnnouncesAReplacedAction()
+        {
+            var oldAction = new ArgumentActionNone();
+            var newAction = new ArgumentActionNone();
+            var vm = new ProgramActionViewModel(oldAction, null);
+            Assert.False(vm.IsDirty);
+            oldAction.Args = "changed";
+            Assert.True(vm.IsDirty);
+
+            PropertyChangedMessage<ArgumentsActionBase> message = null;
+            var recipient = new object();
+            Messenger.Default.Register<PropertyChangedMessage<ArgumentsActionBase>>(recipient, m => message = m);
+            vm.Model = newAction;
+            Messenger.Default.Unregister(recipient);
+
+            Assert.Same(vm, message.Sender);
+            Assert.Same(oldAction, message.OldValue);
+            Assert.Same(newAction, message.NewValue);
+        }
+
         private static RecentFilesCollection NewRecentFiles(int max)
         {
             return new RecentFilesCollection(max, Path.Combine(Directory.CreateTempSubdirectory().FullName, "RecentFiles.xml"), 65536);

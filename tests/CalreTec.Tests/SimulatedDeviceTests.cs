@@ -134,11 +134,15 @@ namespace CalreTec.Tests
         [Fact]
         public async Task RefreshDeviceInformation_ReadsTheRecordTheDeviceHoldsNow()
         {
-            var composites = await Arrive();
-            foreach (var device in _devices)
-                WriteInformation(device, new DeviceInformationResponse(device.DevicePath.Split('#')[2], 1, "1.0.0.0", 0xE201, "1.0.0.0", 0xB001, "4.0.0.0", "1.0.0.0", "1.0.0.0"));
+            var record = Path.Combine(_dir, "record.bin");
+            File.WriteAllBytes(record, _devices[0].Serializer.Serialize(
+                new DeviceInformationResponse("SIM0001", 1, "1.0.0.0", 0xE201, "1.0.0.0", 0xB001, "4.0.0.0", "1.0.0.0", "1.0.0.0")));
 
-            await Program(composites, Element("Refresh", null, Action<RefreshDeviceInformationAction>("")));
+            var composites = await Arrive();
+            await Program(composites, composite => composite.DeviceInformation.FirmwareVersion == "4.0.0.0",
+                Element("Update Package Version", null, Action<UpdateDeviceInformation>("--fT CGM --fV 2.1.0.0 --ddV 1.8.0.0")),
+                Element("Record", record, Action<MemCpyAction>($"--dest 0x{SimulatedCfuDevice.DeviceInformationAddress:x8} --destM InternalFlash --src InputAsFile")),
+                Element("Refresh", null, Action<RefreshDeviceInformationAction>("")));
 
             Assert.All(composites, composite => Assert.Equal("4.0.0.0", composite.DeviceInformation.FirmwareVersion));
         }
@@ -148,12 +152,6 @@ namespace CalreTec.Tests
             return new SimulatedCfuDevice($@"\\?\usb#vid_2395&pid_e201#{serialNumber}#{{52023ac2-479c-4033-be96-83adb0fa108c}}",
                 new DeviceInformationResponse(serialNumber, 1, "1.0.0.0", 0xE201, "1.0.0.0", 0xB001, "1.0.0.0", "1.0.0.0", "1.0.0.0"),
                 new SimulatedCfuDevice.Memory(MemoryType.InternalFlash, 0, 0x200000, 0x1000));
-        }
-
-        private static void WriteInformation(SimulatedCfuDevice device, DeviceInformationResponse information)
-        {
-            var record = device.Serializer.Serialize(information);
-            Array.Copy(record, 0, device[MemoryType.InternalFlash].Data, SimulatedCfuDevice.DeviceInformationAddress, record.Length);
         }
 
         private static DeviceInformationResponse ReadInformation(SimulatedCfuDevice device)
@@ -200,14 +198,15 @@ namespace CalreTec.Tests
 
         private async Task Program(params ProgramElement[] elements)
         {
-            await Program(await Arrive(), elements);
+            await Program(await Arrive(), null, elements);
         }
 
         /// <summary>
         /// The configuration is saved to a file and loaded back by the factory; each device then runs it as
-        /// the manager's ProgramDevice does.
+        /// the manager's ProgramDevice does, and is closed once done holds (an action may finish after its
+        /// element).
         /// </summary>
-        private async Task Program(CompositeDevice[] composites, params ProgramElement[] elements)
+        private async Task Program(CompositeDevice[] composites, Func<CompositeDevice, bool> done, params ProgramElement[] elements)
         {
             var configuration = new ProgramConfiguration();
             foreach (var element in elements) configuration.ProgramElements.Add(element);
@@ -222,6 +221,7 @@ namespace CalreTec.Tests
                 {
                     await composite.Open();
                     await composite.ProgramAsync(factory.CloneForReadOnlyOperations(loaded), CancellationToken.None);
+                    SpinWait.SpinUntil(() => done?.Invoke(composite) != false, 5000);
                 }
                 finally
                 {

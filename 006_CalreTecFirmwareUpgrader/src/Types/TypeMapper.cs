@@ -53,7 +53,8 @@ namespace CalreTec.FirmwareUpgrader.Types
                                                          // ReverseMap registers both directions, so these
                                                          // types can be mapped to and from the protocol
                                                          // messages.
-                                                         configurator.CreateMap<DeviceInformation, DeviceInformationResponse>().ReverseMap();
+                                                         // A record carries the ids only (its types are not on the wire); the types are looked up from them.
+                                                         configurator.CreateMap<DeviceInformation, DeviceInformationResponse>().ReverseMap().AfterMap((record, information) => { information.ModelType = CalreTec.Platforms.CalreTecDeviceModel.GetModelType(record.ModelId); information.CfuType = CalreTec.Platforms.CalreTecCfu.GetCfuType(record.CfuId); information.FirmwareType = CalreTec.Platforms.CalreTecFirmware.GetFirmwareType(record.FirmwareId); });
                                                          configurator.CreateMap<LicenseInfo, DeviceLicenseResponse>().ReverseMap();
                                                          configurator.CreateMap<LicenseInfo, SetDeviceLicenseMessage>().ReverseMap();
                                                          configurator.CreateMap<DeviceStatusInfo, DeviceStatsResponse>().ReverseMap();

@@ -224,7 +224,7 @@ namespace CalreTec.Actions
             string serialNumber = null;
             if (SequentiallyInjectedObjects != null && SequentiallyInjectedObjects.TryGetValue("DeviceInformation", out var info))
                 serialNumber = (info.Get() as IDeviceInformation)?.SerialNumber;
-            return new SerialNumberContextData(serialNumber, request ?? new { Name, Args }, response, status, logError);
+            return new SerialNumberContextData(serialNumber, request, response, status, logError);
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using System;
 using System.Threading.Tasks;
 
 namespace CalreTec.IO.Ports
@@ -6,7 +5,7 @@ namespace CalreTec.IO.Ports
     /// <summary>
     /// A serial port opened and closed as a task.
     /// </summary>
-    public class SerialPort : IDisposable
+    public class SerialPort
     {
         private readonly System.IO.Ports.SerialPort _port;
 
@@ -28,11 +27,6 @@ namespace CalreTec.IO.Ports
         public Task Close()
         {
             return Task.Run(() => _port.Close());
-        }
-
-        public void Dispose()
-        {
-            _port.Dispose();
         }
     }
 }
