@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
+using CalreTec.Collection;
 
 namespace CalreTec.WPF
 {

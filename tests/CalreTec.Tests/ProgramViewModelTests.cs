@@ -1,6 +1,6 @@
 using System.IO;
 using CalreTec.Actions;
-using CalreTec.WPF;
+using CalreTec.Collection;
 using GalaSoft.MvvmLight.Messaging;
 using MeldeDex.ViewModel;
 using Xunit;
@@ -9,7 +9,8 @@ namespace CalreTec.Tests
 {
     // ProgramConfigurationViewModel and ProgramElementViewModel build WPF ListCollectionViews, so
     // adding and removing elements and actions cannot run here (no PresentationFramework on Linux);
-    // the action view model and the recent-files rules (RecentFilesCollection) need no WPF.
+    // the action view model and the recent-files rules (RecentFilesCollection, kept outside the WPF
+    // assembly) need no WPF.
     public class ProgramViewModelTests
     {
         [Fact]

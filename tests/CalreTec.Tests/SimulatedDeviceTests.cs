@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using CalreTec.Actions;
@@ -20,6 +21,19 @@ using Xunit;
 
 namespace CalreTec.Tests
 {
+    internal static class SimulatedDeviceTestsSetup
+    {
+        /// <summary>
+        /// CDeviceBase catalogs the CalreTec assemblies loaded when it is first used; here that is done before
+        /// any test loads the WPF ones, which do not load on Linux.
+        /// </summary>
+        [ModuleInitializer]
+        internal static void Initialize()
+        {
+            RuntimeHelpers.RunClassConstructor(typeof(CDeviceBase).TypeHandle);
+        }
+    }
+
     /// <summary>
     /// The program's jobs on two simulated CFU devices, through the services as ViewModelLocator.Initialize
     /// registers them, with the simulated devices' IPortFactory; the steps of the device manager are taken
@@ -43,10 +57,10 @@ namespace CalreTec.Tests
             services.AddSingleton<ISPPortFactory, SPPortFactory>();
             services.AddSingleton<IDevicesFactory, DevicesFactory>();
             services.AddSingleton<ICompositeDeviceBuilder, CompositeDeviceBuilder>();
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.FullName.StartsWith("CalreTec")).Append(typeof(MemCpyAction).Assembly))
+            // The catalogs of the actions' assemblies (ViewModelLocator adds every loaded CalreTec assembly;
+            // the WPF ones do not load here).
+            foreach (var assembly in new[] { typeof(DevicesFactory).Assembly, typeof(MemCpyAction).Assembly })
             {
-                if (IgnoredAssembliesTypesMap.IgnoredAssembliesTypesDict.ContainsKey(assembly.ManifestModule.Name))
-                    continue;
                 ProgramConfiguration.KnownTypes.AddCatalog(assembly);
                 ProgramConfiguration.ActionFactory.AddCatalog(assembly);
             }

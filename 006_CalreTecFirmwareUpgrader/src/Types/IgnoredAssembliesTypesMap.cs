@@ -17,7 +17,9 @@ namespace CalreTec.FirmwareUpgrader.Types
             {
               { "CalreTec.IO.Ports.dll", "CalreTec.IO.Ports.dll" },
               { "CalreTec.DeviceDetector.dll", "CalreTec.DeviceDetector.dll" },
-              { "CalreTec.IO.Ports.AiOBleRaw.dll", "CalreTec.IO.Ports.AiOBleRaw.dll" }
+              { "CalreTec.IO.Ports.AiOBleRaw.dll", "CalreTec.IO.Ports.AiOBleRaw.dll" },
+              // WPF controls only: no catalogue parts, and its types load only where WPF is installed.
+              { "CalreTec.WPF.dll", "CalreTec.WPF.dll" }
             };
 
             IgnoredAssembliesTypesDict = new ReadOnlyDictionary<string, string>(ignoredAssembliesTypesDict);

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 
-namespace CalreTec.WPF
+namespace CalreTec.Collection
 {
     /// <summary>
     /// The most recently used files, newest first, kept in an XML file. The file is read on every
