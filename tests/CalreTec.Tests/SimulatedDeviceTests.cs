@@ -227,7 +227,8 @@ namespace CalreTec.Tests
             var file = Path.Combine(_dir, "job.xml");
             configuration.Save(file);
             var factory = _services.GetService<IProgramConfigurationFactory>();
-            var loaded = factory.Load(file);
+            // Loaded from the file's bytes, which leaves the static ConfigurationFilePath to the other tests.
+            var loaded = factory.Load(File.ReadAllBytes(file));
 
             await Task.WhenAll(composites.Select(composite => Task.Run(async () =>
             {
