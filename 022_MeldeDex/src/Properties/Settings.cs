@@ -14,6 +14,12 @@ namespace MeldeDex.Properties
         [ApplicationScopedSetting, DefaultSettingValue("Home")]
         public ApplicationEdition ApplicationEdition => (ApplicationEdition)this[nameof(ApplicationEdition)];
 
+        [ApplicationScopedSetting, DefaultSettingValue("http://127.0.0.1:8731/")]
+        public string FirmwareServiceAddress => (string)this[nameof(FirmwareServiceAddress)];
+
+        [ApplicationScopedSetting, DefaultSettingValue("http://127.0.0.1:5341")]
+        public string LogServerAddress => (string)this[nameof(LogServerAddress)];
+
         [ApplicationScopedSetting, DefaultSettingValue("MeldeDex")]
         public string ApplicationName => (string)this[nameof(ApplicationName)];
 

@@ -112,7 +112,9 @@ namespace MeldeDex.ViewModel
             // One binding instance is shared by both clients. Streamed transfer lets package
             // downloads flow without buffering the whole message; 67108864 bytes is 64 × 1024 ×
             // 1024.
-            var binding = new BasicHttpBinding(BasicHttpSecurityMode.Transport)
+            // The service's address is a setting; its default points at this machine (the stand-in service).
+            var serviceAddress = new Uri(Settings.Default.FirmwareServiceAddress);
+            var binding = new BasicHttpBinding(serviceAddress.Scheme == Uri.UriSchemeHttps ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None)
             {
                 TransferMode = TransferMode.Streamed,
                 Name = "HttpStreaming",
@@ -123,10 +125,10 @@ namespace MeldeDex.ViewModel
                 CloseTimeout = TimeSpan.FromSeconds(30)
             };
 
-            var endpointFirmware = new EndpointAddress("https://firmware-updates.example/IFirmwareUpdater.svc");
+            var endpointFirmware = new EndpointAddress(new Uri(serviceAddress, "IFirmwareUpdater.svc"));
             var updaterClient = new FirmwareUpdaterClient(binding, endpointFirmware);
 
-            var endpointRegion = new EndpointAddress("https://firmware-updates.example/IRegionServices.svc");
+            var endpointRegion = new EndpointAddress(new Uri(serviceAddress, "IRegionServices.svc"));
             var regionClient =  new RegionServicesClient(binding, endpointRegion);
 
             // Both clients are created eagerly here and registered as ready instances.
@@ -231,7 +233,7 @@ namespace MeldeDex.ViewModel
                     rollingInterval: RollingInterval.Day,
                     rollOnFileSizeLimit: true,
                     retainedFileCountLimit: 30)
-                .WriteTo.Seq("http://logs.example:443",
+                .WriteTo.Seq(Settings.Default.LogServerAddress,
                     batchPostingLimit: 1000,
                     controlLevelSwitch: levelSwitch,
                     apiKey: "<SEQ_API_KEY>",
