@@ -8,6 +8,9 @@ using CalreTec.Validation.Formats;
 using CalreTec.Validation.UserNames;
 using Xunit;
 
+// The programs' statics (configuration file path, action catalogue) are process-wide, so test classes run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace CalreTec.Tests
 {
     public class ValidatorsTests
