@@ -123,7 +123,7 @@ namespace FirmwareUpdateService
             SignedIn(request.Authentication);
             if (Devices.ContainsKey(request.DeviceInfo.SerialNumber))
                 return new DeviceRegistrationResponse();
-            var device = new Device { Id = Devices.Count + 1, Info = request.DeviceInfo, Status = new DeviceStatusInfo() };
+            var device = new Device { Id = Devices.Count + 1, Status = new DeviceStatusInfo() };
             Devices[request.DeviceInfo.SerialNumber] = device;
             return new DeviceRegistrationResponse { DeviceUniqueIdentifier = device.Id };
         }
@@ -133,7 +133,6 @@ namespace FirmwareUpdateService
             SignedIn(request.Authentication);
             if (!Devices.TryGetValue(request.DeviceInfo.SerialNumber, out var device))
                 return new UpdateRegisteredDeviceResponse();
-            device.Info = request.DeviceInfo;
             return new UpdateRegisteredDeviceResponse { DeviceUniqueIdentifier = device.Id };
         }
 
@@ -167,7 +166,7 @@ namespace FirmwareUpdateService
             if (firmware == null)
                 return new FirmwareVersionPackageBeginReadResponse();
             var id = Downloads.Count + 1;
-            Downloads[id] = new Download { SerialNumber = request.DeviceInfo.SerialNumber, Firmware = firmware };
+            Downloads[id] = new Download { SerialNumber = request.DeviceInfo.SerialNumber };
             var sas = _blobs.GetBlobSasUri(PackagesContainer, firmware.PackageName, SharedAccessBlobPermissions.Read, DateTimeOffset.UtcNow.AddHours(1)).Result;
             return new FirmwareVersionPackageBeginReadResponse { UniqueDownloadIdentifier = id, Name = firmware.PackageName, BlobSasUri = sas };
         }
@@ -211,7 +210,6 @@ namespace FirmwareUpdateService
         public class Device
         {
             public int Id;
-            public DeviceInformation Info;
             public DeviceStatusInfo Status;
         }
 
@@ -226,7 +224,6 @@ namespace FirmwareUpdateService
         public class Download
         {
             public string SerialNumber;
-            public Firmware Firmware;
             public bool Read;
         }
     }

@@ -64,14 +64,15 @@ namespace FirmwareUpdateService
             try
             {
                 var action = context.Request.Headers["SOAPAction"]?.Trim('"') ?? "";
-                if (!_operations.TryGetValue(action, out var operation) || _handler.GetType().GetMethod(operation.Name) == null)
+                var method = _operations.TryGetValue(action, out var operation) ? _handler.GetType().GetMethod(operation.Name) : null;
+                if (method == null)
                     throw new ActionNotSupportedException("The stand-in service does not answer " + action);
                 var request = Message.CreateMessage(XmlDictionaryReader.CreateTextReader(context.Request.InputStream, XmlDictionaryReaderQuotas.Max), int.MaxValue, MessageVersion.Soap11);
                 var parameters = new object[operation.SyncMethod.GetParameters().Length];
                 Formatter(operation, "DeserializeRequest").Invoke(operation.Formatter, new object[] { request, parameters });
                 object result;
                 lock (_handler)
-                    result = _handler.GetType().GetMethod(operation.Name).Invoke(_handler, parameters);
+                    result = method.Invoke(_handler, parameters);
                 if (operation.IsOneWay)
                 {
                     context.Response.StatusCode = (int)HttpStatusCode.Accepted;

@@ -38,11 +38,6 @@ namespace MvvmValidation
             return Add(GetName(target), false, () => Task.FromResult(validate()));
         }
 
-        public IValidationRule AddAsyncRule(Func<Task<RuleResult>> validate)
-        {
-            return Add(null, true, validate);
-        }
-
         public IValidationRule AddAsyncRule(Expression<Func<object>> target, Func<Task<RuleResult>> validate)
         {
             return Add(GetName(target), true, validate);

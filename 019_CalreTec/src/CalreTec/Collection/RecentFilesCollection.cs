@@ -21,12 +21,12 @@ namespace CalreTec.Collection
             MaxXmlFileSize = maxXmlFileSize;
         }
 
-        public int MaxNumberOfFiles { get; }
+        private int MaxNumberOfFiles { get; }
 
-        public string XmlFilePath { get; }
+        private string XmlFilePath { get; }
 
         /// <summary>A file larger than this many bytes is not read, and the list starts empty.</summary>
-        public long MaxXmlFileSize { get; }
+        private long MaxXmlFileSize { get; }
 
         public IList<string> GetFiles()
         {

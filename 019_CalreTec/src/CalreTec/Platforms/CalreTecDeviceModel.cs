@@ -23,14 +23,6 @@ namespace CalreTec.Platforms
             return (CalreTecDeviceModelAttribute)typeof(DeviceModelType).GetField(type.ToString())?.GetCustomAttributes(typeof(CalreTecDeviceModelAttribute), false).FirstOrDefault();
         }
 
-        /// <summary>
-        /// Null when the name is no member.
-        /// </summary>
-        public static CalreTecDeviceModelAttribute GetAttribute(string typeName)
-        {
-            return Enum.TryParse(typeName, out DeviceModelType type) && Enum.IsDefined(typeof(DeviceModelType), type) ? GetAttribute(type) : null;
-        }
-
         public static DeviceModelType GetModelType(ushort id)
         {
             foreach (DeviceModelType type in Enum.GetValues(typeof(DeviceModelType)))

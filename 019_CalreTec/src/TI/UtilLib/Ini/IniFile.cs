@@ -38,7 +38,7 @@ namespace TI.UtilLib.Ini
             }
         }
 
-        public IniSection GetSection(string sectionName)
+        private IniSection GetSection(string sectionName)
         {
             return Sections.FirstOrDefault(s => string.Equals(s.SectionName, sectionName, StringComparison.OrdinalIgnoreCase));
         }
