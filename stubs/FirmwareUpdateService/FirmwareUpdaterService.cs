@@ -2,11 +2,14 @@
 // program calls through UpdaterModel, with its state in memory (application instances, users, devices,
 // firmware versions with their configurations and packages, downloads, support requests). Packages lie in
 // the blob store (Azurite) and are handed out as read-only SAS links. Sign-in checks the credentials of
-// the users it holds. The licence operations stand for a licence server: they always refuse.
+// the users it holds: passwords arrive encrypted with the program's public key (setting pk) and are
+// decrypted with its private key here. The licence operations stand for a licence server: they always refuse.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
 using System.ServiceModel;
+using System.Text;
 using CalreTec.AzureStorage;
 using CalreTec.FirmwareUpgrader.WCF.IFirmwareUpdater;
 using CalreTec.FirmwareUpgrader.WCF.IRegionServices;
@@ -22,11 +25,13 @@ namespace FirmwareUpdateService
     {
         private const string PackagesContainer = "firmwarepackages";
         private const string LicenceRefused = "The licence server refuses: no licence is issued here.";
+        /// <summary>The private key of the program's setting pk, with which it encrypts each password (RSA-OAEP, Base64).</summary>
+        private const string PrivateKey = "<RSAKeyValue><Modulus>25n6QHfmR4qjNfzSWBxzgAX5DAJ3pPkezcDhgytUVo5ieEj6B0Fa76ft0jEeO3QWzdI0U73fLQHY7nFpdTtUMFA1JGxFMlr3IhypF2eK3EqWq8ZtqRJN4CyVb5j8/TqzSupo10efXElENfnD5bhgFWM7I5UoRHTcvnwq7zXwJOtZoT7qg0UJjo1PdSwd4lreSIVk/Quw5MqfmaqUdvum75cLwXHcwfRV/u8w2y144s/dr8R0uQemDHcKKyEzGZ1o654efLxjK+xxDs9fiiw22pta46R2tFRR/uIM4u33X0J8M7MXPjA111juR29DqKvr4Oe5tvO5NadqKNs18X9hUQ==</Modulus><Exponent>AQAB</Exponent><P>/Mg5ANw6biaB0zU8+LlvSyZg16KwdQsOySa5Of/ehSClEn27s/w3J4UH6w904mviyjYXRrwUAQ9C8MlNh7ZN2uQQUTzvaxFBHa+xJFQaUlWsp4WI8cH/P0GSbDM5pGtjzx+VwjtlzsgTO7rIz6v0UXEkZvF8yTN0E5ZAA8besJ0=</P><Q>3mWf1Y9jKbj+NidXOtc89/oyUG4mP6dZ/o7Kx3MV3Sgiv4ig2iSNEyC2hlLctB1IeGvlE7JaBoZ1nc+FLgeIzFAlqTS9wIZR33bFWSsnpDqoYfXsApWTS0SVQzDljB9E2SPY5hAbzGyjWg09wbvPFtLwQ5VbyBYTfLczBjMss0U=</Q><DP>lG+uqYao+Q27pp7YkuWxKNv8eiOaouA/andGxXwu2tX0mQskMeilKpu/rpSA+oSHxF5HBM5koMqpcGOFF3BB/4t02X+Cx8h2CEynJMIOQtL0c9rCM9TLYgXLSaY67wXwsivF8SyX9/kc8jIYwXokGb7qtViRAkUooGfWZ2FcWzE=</DP><DQ>mC7WVt8NrklGu2vkRwFuWQo+T8dwKPKtpIG1xRG9jl6emI438847MzGZdQVSvXWkV7MNSJMtA3YTGfAdZEgHljfp7YWHqyy+7blqhf//2mPBQXd1Dren2UOPGDFngqELDcN38sZnH1Xf2glhjyajKS0i+DxGV/6zSw5Zvg5asjk=</DQ><InverseQ>F/LlT8Q17sMCNHsUovJpPW6Kfdn1BMDdPvNyvxyqm6z/NsNogQtBpxWumI2VBk5QCyWm6TEN7reqUdOzae/0tBzh4vEviK6sJuElF3v0f+n+HXZ1KwqWphw6C3k4ToO0k437n5+TgpuVTY5fh1AchQ3UTGvgx+eBb4iyVignfs8=</InverseQ><D>L9f06fFFYi5N/y/hCvHN5yVF/GwYMYDWCXk9mJSK2B3GzdKGaKjAPWjueyYY4laZNkfW/yylkBpwLwjV80TVA36iCViuXblsUMoCO/dizTpR58RANX7nqRDFkO35plkQ4WA/LbHswhAzVHghSi34fwhixM6VGo8EXdrTBtFPS9d0JYOmmn2wWrVPYYHNevTJ2HLh+4tSq85d2RbfXlgQCLCqsPwEKMGAn9arTJNJVgLzBhZjxf+AgvnelcJUdPeRUlpVyfQLhZ5Ujpk4zCx7i8MUrth09C0CvqaJwpwdvQlzn4vlSSmpxoeMtNt0RIhzzim8jBxKfxr0XaUtOQkT/Q==</D></RSAKeyValue>";
         private readonly BlobServices _blobs;
 
         public readonly HashSet<string> ApplicationInstances = new HashSet<string>();
         public readonly Dictionary<string, SimplePersonDetails> Users = new Dictionary<string, SimplePersonDetails>();
-        /// <summary>The mail the service sends for a forgotten password: the new password per e-mail address.</summary>
+        /// <summary>The mail the service sends for a forgotten password: the new plain password per e-mail address.</summary>
         public readonly Dictionary<string, string> MailedPasswords = new Dictionary<string, string>();
         public readonly Dictionary<string, Device> Devices = new Dictionary<string, Device>();
         public readonly List<Firmware> Firmwares = new List<Firmware>();
@@ -83,6 +88,7 @@ namespace FirmwareUpdateService
         {
             if (Users.ContainsKey(data.ContactDetails.Username))
                 throw new FaultException("The user name is already registered.");
+            data.ContactDetails.Password = Decrypt(data.ContactDetails.Password);
             Users[data.ContactDetails.Username] = data.ContactDetails;
             return new UserRegistrationResponse { UserUniqueIdentifier = Users.Count };
         }
@@ -93,7 +99,7 @@ namespace FirmwareUpdateService
             if (data.ContactDetails.Username != user.Username)
                 throw new FaultException("The details are another user's.");
             // A form sent without a password keeps the one registered.
-            data.ContactDetails.Password = string.IsNullOrEmpty(data.ContactDetails.Password) ? user.Password : data.ContactDetails.Password;
+            data.ContactDetails.Password = string.IsNullOrEmpty(data.ContactDetails.Password) ? user.Password : Decrypt(data.ContactDetails.Password);
             Users[user.Username] = data.ContactDetails;
         }
 
@@ -148,6 +154,9 @@ namespace FirmwareUpdateService
         {
             SignedIn(request.Authentication);
             var latest = Firmwares.Where(f => f.Info.FirmwareId == request.DeviceInfo.FirmwareId).OrderByDescending(f => f.Number).FirstOrDefault();
+            // No version when the newest is not newer than the device's own.
+            if (latest != null && System.Version.TryParse(request.DeviceInfo.FirmwareVersion, out var current) && latest.Number <= current)
+                latest = null;
             return new LatestFirmwareVersionResponse { VersionInfo = latest?.Info };
         }
 
@@ -197,9 +206,18 @@ namespace FirmwareUpdateService
 
         private SimplePersonDetails SignedIn(RequestAuthentication authentication)
         {
-            if (authentication?.UserName != null && Users.TryGetValue(authentication.UserName, out var user) && user.Password == authentication.Password)
+            if (authentication?.UserName != null && Users.TryGetValue(authentication.UserName, out var user) && user.Password == Decrypt(authentication.Password))
                 return user;
             throw new FaultException("The user name or password is not correct.");
+        }
+
+        private static string Decrypt(string password)
+        {
+            using (var rsa = RSA.Create())
+            {
+                rsa.FromXmlString(PrivateKey);
+                return Encoding.ASCII.GetString(rsa.Decrypt(Convert.FromBase64String(password), RSAEncryptionPadding.OaepSHA1));
+            }
         }
 
         private Firmware Find(FirmwareVersionInfo version)

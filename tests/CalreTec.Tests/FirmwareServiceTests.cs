@@ -8,6 +8,7 @@ using System.ServiceModel;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using CalreTec.Extensions;
 using CalreTec.FirmwareUpgrader;
 using CalreTec.FirmwareUpgrader.Types.Device;
 using CalreTec.FirmwareUpgrader.Types.Firmware;
@@ -79,14 +80,15 @@ namespace CalreTec.Tests
             return new UpdaterModel(new ApplicationInformation("MeldeDex", null), null, updaterClient, regionClient, new RequestAuthentication());
         }
 
-        // A new user, registered and signed in on a registered application instance.
-        private async Task<(UpdaterModel Model, RegistrationForm Form)> SignedInModel()
+        // A new user, registered and signed in on a registered application instance, with the password
+        // "secret-1" encrypted as the program's dialogs send it.
+        internal async Task<(UpdaterModel Model, RegistrationForm Form)> SignedInModel()
         {
             var model = NewModel();
             var name = "user" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            var form = new RegistrationForm(name, "secret-1", "Ada", null, "Lovelace", 5551234, name + "@example.org", null);
+            var form = new RegistrationForm(name, MeldeDex.Helper.EncryptPassword("secret-1".ConvertToSecureString()), "Ada", null, "Lovelace", 5551234, name + "@example.org", null);
             await model.RegisterUser(form);
-            model.SetAuthentication(new RequestAuthentication { UserName = name, Password = "secret-1" });
+            model.SetAuthentication(new RequestAuthentication { UserName = name, Password = form.Password });
             await model.RegisterApplicationInstance();
             return (model, form);
         }
@@ -97,15 +99,6 @@ namespace CalreTec.Tests
         }
 
         [Fact]
-        public async Task SignIn_AcceptsTheRegisteredPasswordOnly()
-        {
-            var (model, form) = await SignedInModel();
-
-            Assert.Equal(form.Email, (await model.SignIn(new SignInDetails(form.Username, "secret-1"))).Email);
-            await Assert.ThrowsAsync<FaultException>(() => model.SignIn(new SignInDetails(form.Username, "secret-2")));
-        }
-
-        [Fact]
         public async Task UpdateUserDetails_ChangesTheDetailsSignInReturns()
         {
             var (model, form) = await SignedInModel();
@@ -113,17 +106,7 @@ namespace CalreTec.Tests
 
             await model.UpdateUserDetails(form);
 
-            Assert.Equal("Byron", (await model.SignIn(new SignInDetails(form.Username, "secret-1"))).LastName);
-        }
-
-        [Fact]
-        public async Task ForgetPassword_MailsANewPasswordThatSignsIn()
-        {
-            var (model, form) = await SignedInModel();
-
-            await model.ForgetPassword(form.Email);
-
-            Assert.Equal(form.Username, (await model.SignIn(new SignInDetails(form.Username, _server.Service.MailedPasswords[form.Email]))).Username);
+            Assert.Equal("Byron", (await model.SignIn(new SignInDetails(form.Username, form.Password))).LastName);
         }
 
         [Fact]

@@ -88,8 +88,8 @@ namespace MeldeDex.Properties
         [ApplicationScopedSetting, DefaultSettingValue("")]
         public string AesToken => (string)this[nameof(AesToken)];
 
-        /// <summary>The server's RSA public key (XML); left empty here.</summary>
-        [ApplicationScopedSetting, DefaultSettingValue("")]
+        /// <summary>The server's RSA public key (XML); the stand-in service (stubs/FirmwareUpdateService) holds its private key.</summary>
+        [ApplicationScopedSetting, DefaultSettingValue("<RSAKeyValue><Modulus>25n6QHfmR4qjNfzSWBxzgAX5DAJ3pPkezcDhgytUVo5ieEj6B0Fa76ft0jEeO3QWzdI0U73fLQHY7nFpdTtUMFA1JGxFMlr3IhypF2eK3EqWq8ZtqRJN4CyVb5j8/TqzSupo10efXElENfnD5bhgFWM7I5UoRHTcvnwq7zXwJOtZoT7qg0UJjo1PdSwd4lreSIVk/Quw5MqfmaqUdvum75cLwXHcwfRV/u8w2y144s/dr8R0uQemDHcKKyEzGZ1o654efLxjK+xxDs9fiiw22pta46R2tFRR/uIM4u33X0J8M7MXPjA111juR29DqKvr4Oe5tvO5NadqKNs18X9hUQ==</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>")]
         public string pk => (string)this[nameof(pk)];
 
         [ApplicationScopedSetting, DefaultSettingValue("support@calretec.example")]

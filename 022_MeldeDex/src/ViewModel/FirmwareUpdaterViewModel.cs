@@ -336,8 +336,9 @@ namespace MeldeDex.ViewModel
         /// The IsUpdateAvailable setter calls UpdateFirmware.RaiseCanExecuteChanged, which creates
         /// the command, so no command state is read before ApplicationInfo is assigned.
         /// </summary>
-        public FirmwareUpdaterViewModel(IUpdaterModel updater, IFirmwarePackageLocation firmwarePackageLocation, IApplicationInformation applicationInfo, IProgramConfigurationFactory configurationFactory)
+        public FirmwareUpdaterViewModel(IUpdaterModel updater, IFirmwarePackageLocation firmwarePackageLocation, IApplicationInformation applicationInfo, IProgramConfigurationFactory configurationFactory, ILogger<FirmwareUpdaterAction> logger = null)
         {
+            _logger = logger;
             ApplicationInfo = applicationInfo;
             
             RaisePropertyChanged(IsBusyPropertyName);

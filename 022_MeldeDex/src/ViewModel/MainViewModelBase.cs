@@ -120,7 +120,6 @@ namespace MeldeDex.ViewModel
             IsDevicesConnected = false;
             IsOnline = false;
             IsSignedIn = false;
-            ApplicationInfo = new CalreTec.Types.Application.ApplicationInformation();
 
             if (!IsInDesignModeStatic)
             {

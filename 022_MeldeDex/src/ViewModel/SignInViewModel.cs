@@ -255,6 +255,7 @@ namespace MeldeDex.ViewModel
                                // service while any rule fails.
                                if (!ValidateSync().IsValid)
                                    return;
+                               Model = new SignInDetails(Email, Password);
 
                                // The call is started outside the try, so a synchronous throw from
                                // SignIn is not caught here.

@@ -56,6 +56,7 @@ namespace MeldeDex.ViewModel
                 _dialogServices = value;
                 Main.DialogServices = _dialogServices;
                 ProgramConfiguration.DialogServices = _dialogServices;
+                FirmwareUpdater.DialogServices = _dialogServices;
             }
         }
 
