@@ -1,6 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 
+// CloseableTabItem's style is in this assembly's Themes/Generic.xaml.
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
+
 namespace CalreTec.WPF.Controls
 {
     /// <summary>

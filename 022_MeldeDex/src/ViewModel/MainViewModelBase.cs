@@ -602,7 +602,8 @@ namespace MeldeDex.ViewModel
         /// The <see cref="SignInVisibility" /> property's name.
         /// </summary>
         public const string SignInVisibilityPropertyName = "SignInVisibility";
-        private bool _signInVisibility;
+        // Shown until a session from the configuration file hides it.
+        private bool _signInVisibility = true;
 
         public bool SignInVisibility
         {
