@@ -1,5 +1,6 @@
 // Stand-in for the MvvmValidation package (not served here): the outcome of one validation rule.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace MvvmValidation
 {
@@ -21,6 +22,17 @@ namespace MvvmValidation
             var result = new RuleResult();
             result._errors.Add(error);
             return result;
+        }
+
+        // Results are equal when they hold the same errors, as callers compare with RuleResult.Valid().
+        public override bool Equals(object obj)
+        {
+            return obj is RuleResult other && _errors.SequenceEqual(other._errors);
+        }
+
+        public override int GetHashCode()
+        {
+            return _errors.Aggregate(0, (hash, error) => hash * 31 + (error?.GetHashCode() ?? 0));
         }
     }
 }

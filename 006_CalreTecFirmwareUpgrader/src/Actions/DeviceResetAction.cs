@@ -54,8 +54,7 @@ namespace CalreTec.FirmwareUpgrader.Actions
                 throw new NotSupportedCfuException("HERE");
             }
 
-            // With no arguments this sends Address 0 and a MemoryType of -1, the values set when
-            // Args is empty.
+            // With no options set this sends Address 0 and a MemoryType of -1.
             DeviceResetRequest request = new DeviceResetRequest() { Address = Address, Memory = MemoryType };
             await cfuDevice.Port.WriteAsync(request);
 
@@ -73,14 +72,12 @@ namespace CalreTec.FirmwareUpgrader.Actions
         /// </summary>
         protected override async Task<RuleResult> ArgsValidationRule()
         {
-            // An empty Args string skips base parsing and falls back to Address 0 with a
-            // MemoryType cast from -1.
+            // Without both options (an empty Args, or the bare verb the editor writes) the reset
+            // is Address 0 with a MemoryType cast from -1; an empty Args skips base parsing.
+            Address = 0;
+            MemoryType = (CommonStructs.MemoryType)(-1);
             if (string.IsNullOrEmpty(Args))
-            {
-                Address = 0;
-                MemoryType = (CommonStructs.MemoryType)(-1);
                 return RuleResult.Valid();
-            }
             var result = await base.ArgsValidationRule();
 
             if (result.IsValid)

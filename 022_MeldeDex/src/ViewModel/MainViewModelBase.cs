@@ -130,7 +130,7 @@ namespace MeldeDex.ViewModel
             }
             Messenger.Default.Register<PropertyChangedMessage<LocalizationProvider>>(this, message => OnLocalizationPropertyChanged(message.Sender, new System.ComponentModel.PropertyChangedEventArgs(message.PropertyName)));
 
-            Messenger.Default.Register<CalreTec.FirmwareUpgrader.ProgramConfiguration>(this, MessengerToken.MainViewModelBase, OnProgramConfigurationReceived);
+            Messenger.Default.Register<CalreTec.FirmwareUpgrader.IProgramConfiguration>(this, MessengerToken.MainViewModelBase, OnProgramConfigurationReceived);
             Messenger.Default.Register<string>(this, MessengerToken.MainViewModelBase, OnMessageReceived);
             // The updater comes first: assigning the user or the device manager reaches its service.
             FirmwareUpdater = firmwareUpdater;

@@ -197,12 +197,15 @@ namespace CalreTec.Actions
 
         /// <summary>
         /// A new action of the same type with the same arguments, for work that must not touch this one.
+        /// The parallely injected objects are shared references, not copies.
         /// </summary>
         public ArgumentsActionBase CloneForReadOnlyOperations()
         {
             var clone = (ArgumentsActionBase)Activator.CreateInstance(GetType());
             clone.Args = Args;
             clone.WorkingDir = WorkingDir;
+            foreach (var injectedObject in ParallelyInjectedObjects)
+                clone.ParallelyInjectedObjects.Add(injectedObject.Key, injectedObject.Value);
             return clone;
         }
 
