@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using CalreTec.Actions;
+using CalreTec.Extensions;
 using CalreTec.FirmwareUpgrader;
 using CalreTec.FirmwareUpgrader.Actions;
 using CalreTec.FirmwareUpgrader.Configuration.Configuration;
@@ -121,9 +122,9 @@ namespace CalreTec.Tests
         public async Task HomeFirmwareUpdate_BringsBothDevicesToTheNewVersion_AndReportsTheDownloadRead()
         {
             var model = _services.GetService<IUpdaterModel>();
-            var form = new RegistrationForm("home", "secret-1", "Ada", null, "Lovelace", 5551234, "home@example.org", null);
+            var form = new RegistrationForm("home", MeldeDex.Helper.EncryptPassword("secret-1".ConvertToSecureString()), "Ada", null, "Lovelace", 5551234, "home@example.org", null);
             await model.RegisterUser(form);
-            model.SetAuthentication(new RequestAuthentication { UserName = "home", Password = "secret-1" });
+            model.SetAuthentication(new RequestAuthentication { UserName = "home", Password = form.Password });
             await model.RegisterApplicationInstance();
             var published = new ProgramConfiguration();
             published.ProgramElements.Add(new ProgramElement { Name = "Update package version" });
