@@ -18,7 +18,7 @@ namespace CalreTec.Platforms
             StDfu,
             [CalreTecCfuAttribute(0xE101, "Aimo", "57ce04ae-f203-4e38-acbb-7aff89593be5", "Aimo")]
             Aimo,
-            [CalreTecCfuAttribute(0xE102, "Aimo BLE", "7b8a44e3-d792-4b10-badb-40113214db01", "Aimo BLE")]
+            [CalreTecCfuAttribute(0xE201, "Aimo BLE", "7b8a44e3-d792-4b10-badb-40113214db01", "Aimo BLE")]
             AimoBle,
             [CalreTecCfuAttribute(0xE103, "Aimo Prog", "44e9a85b-febb-4ef4-9c43-133b1c7c247f", "Aimo Prog")]
             AimoProgrammer,
@@ -28,13 +28,13 @@ namespace CalreTec.Platforms
             AimoBleProgrammerBootLoader,
             [CalreTecCfuAttribute(0xE201, "Smart Scale", "52023ac2-479c-4033-be96-83adb0fa108c", "Smart Scale")]
             WeightSmartScale,
-            [CalreTecCfuAttribute(0xE202, "BLE Dev Platf", "61c015c3-c740-484b-8e7b-a44f2b0f85e6", "BLE Dev Platf")]
+            [CalreTecCfuAttribute(0xE104, "BLE Dev Platf", "61c015c3-c740-484b-8e7b-a44f2b0f85e6", "BLE Dev Platf")]
             BleDevelopmentPlatform,
-            [CalreTecCfuAttribute(0xE203, "Dia DfIn DFU", "96a8a58a-daad-4233-a04b-1e9d954733ef", "Dia DfIn DFU")]
+            [CalreTecCfuAttribute(0xE101, "Dia DfIn DFU", "96a8a58a-daad-4233-a04b-1e9d954733ef", "Dia DfIn DFU")]
             CalreTecDiabetikerDfinDfu,
-            [CalreTecCfuAttribute(0xE204, "Chiaro Bonder", "948c863b-9f52-4b7a-80b3-4535a38c9885", "Chiaro Bonder")]
+            [CalreTecCfuAttribute(0xE103, "Chiaro Bonder", "948c863b-9f52-4b7a-80b3-4535a38c9885", "Chiaro Bonder")]
             ChiaroCoreBonder,
-            [CalreTecCfuAttribute(0xE205, "iChiaro BLE", "3e10f1e4-75b0-448a-b716-753fe45eff15", "iChiaro BLE")]
+            [CalreTecCfuAttribute(0xE105, "iChiaro BLE", "3e10f1e4-75b0-448a-b716-753fe45eff15", "iChiaro BLE")]
             iChiaroBle
         }
 

@@ -1,0 +1,48 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using CalreTec.IO.MemDotH;
+using CalreTec.IO.Ports;
+using CalreTec.IO.Ports.SP.CommonStructs;
+using Microsoft.Extensions.Logging;
+using static CalreTec.FirmwareUpgrader.Types.MemoryMappingElement;
+
+namespace CalreTec.FirmwareUpgrader.Devices.CFUDevices
+{
+    /// <summary>
+    /// A device in ST DFU mode: its memories are the flash sectors its DFU descriptor lists, read and
+    /// written through MemDotH, and its areas are CDeviceBase's default records at 0x0800xxxx. Nothing
+    /// places an information record, a licence or a memory mapping table on it, so none is read and
+    /// the information it holds is the empty one it was made with.
+    /// </summary>
+    public class StDfuDevice : CfuDeviceBase
+    {
+        private const string NoRecord = "Nothing places an information or licence record on an ST DFU device.";
+
+        public StDfuDevice(ILogger<StDfuDevice> logger, ISPPort port, IDeviceMemoryInterface memDotH) : base(logger, port, memDotH)
+        {
+        }
+
+        protected override int DeviceInformationAddress => throw new NotSupportedException(NoRecord);
+
+        protected override int DeviceLicenseAddress => throw new NotSupportedException(NoRecord);
+
+        protected override MemoryType DeviceInformationMemoryLocation => throw new NotSupportedException(NoRecord);
+
+        protected override MemoryType DeviceLicenseMemoryLocation => throw new NotSupportedException(NoRecord);
+
+        public override Task RefreshDeviceInformation(CancellationToken token) => UpdateDeviceInformationWithoutRefresh(DeviceInformation, token);
+
+        public override Task GetDeviceLicense(CancellationToken token) => Task.CompletedTask;
+
+        public override Task GetDeviceStatus(CancellationToken token) => Task.CompletedTask;
+
+        public override Task GetDeviceMemoryMappingTable(CancellationToken token) => Task.CompletedTask;
+
+        protected override void InitMemoryMapWithDefaultValue()
+        {
+            base.InitMemoryMapWithDefaultValue();
+            MemoryMapRecords.Remove(MemoryMappingRecordElement.MemoryMapping);
+        }
+    }
+}
