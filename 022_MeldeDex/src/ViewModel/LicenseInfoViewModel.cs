@@ -136,9 +136,9 @@ namespace MeldeDex.ViewModel
             {
                 if (args.PropertyName == "DeviceLicense")
                 {
-                    // Dereferences DeviceLicense without a null check, so a null license at this
-                    // point throws.
-                    MeasurementCount = model.DeviceLicense.MeasurementCount.ToString();
+                    // A device without a licence (a CFU device after a mode switch) counts 0, as
+                    // in the constructor.
+                    MeasurementCount = (model.DeviceLicense?.MeasurementCount ?? 0).ToString();
                     RaisePropertyChanged(MeasurementCountPropertyName);
                     RaisePropertyChanged(LicenceStatusPropertyName);
                     RaisePropertyChanged(ServerLicenceStatusPropertyName);

@@ -1,6 +1,7 @@
 using CalreTec.FirmwareUpgrader.Types.SDK_APIs;
 using CalreTec.IO.Ports;
 using CalreTec.IO.Ports.USB;
+using CalreTec.Serializers.AiOSerializer.Messages.BLE.Common.Requests;
 using CalreTec.WinWrappers.WinUSB;
 using Microsoft.Extensions.Logging;
 
@@ -18,6 +19,11 @@ namespace CalreTec.FirmwareUpgrader.Devices.AiODevices
         public string DeviceDisplayName => DeviceInformation.FirmwareDisplayName;
 
         public string DeviceAddress => USBHelper.GetSerialNumberFromDevicePath(Port.Port.DevicePath);
+
+        /// <summary>
+        /// The BLE message sets ask for the information with their own request.
+        /// </summary>
+        protected override object CreateInformationRequest() => new GetBLEDeviceInformationMessage();
 
         protected override object CreateCapabilitiesRequest() => null;
     }

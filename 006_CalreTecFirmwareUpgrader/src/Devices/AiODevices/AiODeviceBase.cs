@@ -6,11 +6,11 @@ using CalreTec.FirmwareUpgrader.Types.Device;
 using CalreTec.FirmwareUpgrader.Types.MeasurementResultsData;
 using CalreTec.FirmwareUpgrader.Types.SDK_APIs;
 using CalreTec.IO.Ports;
-using CalreTec.IO.Ports.SP.CommonStructs;
 using CalreTec.Platforms.Device;
 using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOAttributes;
 using CalreTec.Serializers.AiOSerializer.Messages.BLE.Common.Requests;
 using CalreTec.Serializers.AiOSerializer.Messages.BLE.Common.Responses;
+using CalreTec.Serializers.AiOSerializer.Messages.Common;
 using CalreTec.Serializers.AiOSerializer.Messages.Common.Request;
 using CalreTec.Serializers.AiOSerializer.Messages.Common.Response;
 using CalreTec.Serializers.AiOSerializer.Messages.MTX._108.Request;
@@ -58,7 +58,7 @@ namespace CalreTec.FirmwareUpgrader.Devices.AiODevices
 
         public override async Task RefreshDeviceInformation(CancellationToken token)
         {
-            var response = await RequestAsync<DeviceInformationResponse>(new GetDeviceInformationMessage(), token);
+            var response = await RequestAsync<DeviceInformationResponse>(CreateInformationRequest(), token);
             DeviceInformation = TypeMapper.Mapper.Map<DeviceInformation>(response);
             AddDeviceInformationIntoChache();
         }
@@ -90,14 +90,23 @@ namespace CalreTec.FirmwareUpgrader.Devices.AiODevices
         }
 
         /// <summary>
+        /// The request for the device's information; its answer is a DeviceInformationResponse.
+        /// </summary>
+        protected virtual object CreateInformationRequest() => new GetDeviceInformationMessage();
+
+        /// <summary>
         /// The request for the device's capabilities, or null for a device that has none to report.
         /// </summary>
         protected virtual object CreateCapabilitiesRequest() => new GetDeviceCapabilitiesAiOMessage();
 
+        /// <summary>
+        /// The capabilities are asked only where the port's message set holds the request (data
+        /// dictionary 1.8).
+        /// </summary>
         protected override async Task OpenInternal()
         {
             var request = CreateCapabilitiesRequest();
-            if (request != null)
+            if (request != null && Port.Serializer.IsSupportedObject(request))
                 DeviceCapabilities = TypeMapper.Mapper.Map<DeviceCapabilities>(await RequestAsync<DeviceCapabilitiesAiOMessage>(request, CancellationToken.None));
         }
 
