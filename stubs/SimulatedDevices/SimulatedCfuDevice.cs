@@ -5,13 +5,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CalreTec.IO.MemDotH.Structs;
+using CalreTec.IO.Ports;
 using CalreTec.IO.Ports.SP;
 using CalreTec.IO.Ports.SP.CommonStructs;
 using CalreTec.Serializers.ProtoBufStyle;
 
 namespace SimulatedDevices
 {
-    public class SimulatedCfuDevice
+    public class SimulatedCfuDevice : ISimulatedDevice
     {
         /// <summary>
         /// Where the device keeps its information record, as CfuDevice reads it.
@@ -61,6 +62,38 @@ namespace SimulatedDevices
         public bool IsShutDown { get; private set; }
 
         /// <summary>
+        /// Raised on a reset, after which the device starts what the request names.
+        /// </summary>
+        public event Action<DeviceResetRequest> WasReset;
+
+        public IPort NewPort() => new SimulatedPort(DevicePath, Answer);
+
+        /// <summary>
+        /// Reads the SP frames (SPM_Header, then the body) the host wrote; each answer goes back as a
+        /// frame with the request's token.
+        /// </summary>
+        public IEnumerable<byte[]> Answer(List<byte> fromHost)
+        {
+            var headerSize = SPM_Header.SizeOf();
+            while (fromHost.Count >= headerSize)
+            {
+                var frame = fromHost.ToArray();
+                var header = (SPM_Header)Serializer.Deserialize(frame);
+                if (frame.Length < headerSize + header.MessageLength) yield break;
+                fromHost.RemoveRange(0, headerSize + header.MessageLength);
+
+                var answer = Handle(Serializer.Deserialize(frame, headerSize));
+                if (answer == null) continue;
+                var body = Serializer.Serialize(answer);
+                var replyHeader = SPM_Header.New();
+                replyHeader.MessageLength = body.Length;
+                replyHeader.Token = header.Token;
+                yield return Serializer.Serialize(replyHeader);
+                yield return body;
+            }
+        }
+
+        /// <summary>
         /// The device's answer to one request, or null when it sends none: a reset or a shutdown
         /// ends the link, and a shut down device hears nothing.
         /// </summary>
@@ -87,6 +120,7 @@ namespace SimulatedDevices
                     return new SetFuModeResponse();
                 case DeviceResetRequest reset:
                     LastReset = reset;
+                    WasReset?.Invoke(reset);
                     return null;
                 case DeviceShutdownRequest _:
                     IsShutDown = true;

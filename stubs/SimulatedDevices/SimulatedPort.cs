@@ -1,6 +1,6 @@
-// Stands in for the USB port of a device in CFU mode (BulkInBulkOutDevice over WinUSB): the bytes
-// written are read as SP frames (SPM_Header, then the body) by the device, and its answer comes
-// back as a frame with the same token.
+// Stands in for the USB or BLE port of a simulated device (BulkInBulkOutDevice or AiODevice over
+// WinUSB, BleDevice over WinRT): the bytes written go to the device, which takes its requests from them
+// in its own framing, and its answers come back to be read.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -8,23 +8,34 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using CalreTec.IO.Ports;
-using CalreTec.IO.Ports.SP;
 using CalreTec.IO.Ports.USB;
 
 namespace SimulatedDevices
 {
+    /// <summary>
+    /// A simulated device as the port factory finds it: its device path and a new port on it.
+    /// </summary>
+    public interface ISimulatedDevice
+    {
+        string DevicePath { get; }
+        IPort NewPort();
+    }
+
     public class SimulatedPort : IPort
     {
-        private readonly SimulatedCfuDevice _device;
+        private readonly Func<List<byte>, IEnumerable<byte[]>> _answer;
         private readonly List<byte> _fromHost = new List<byte>();
         private BlockingCollection<byte[]> _toHost = new BlockingCollection<byte[]>();
         private byte[] _current;
         private int _currentOffset;
 
-        public SimulatedPort(SimulatedCfuDevice device)
+        /// <summary>
+        /// answer takes the whole requests from the bytes the host wrote and gives the device's answers.
+        /// </summary>
+        public SimulatedPort(string devicePath, Func<List<byte>, IEnumerable<byte[]>> answer)
         {
-            _device = device;
-            DevicePath = device.DevicePath;
+            _answer = answer;
+            DevicePath = devicePath;
             SerialNumber = USBHelper.GetSerialNumberFromDevicePath(DevicePath);
         }
 
@@ -96,29 +107,11 @@ namespace SimulatedDevices
             return Write(buffer, offset, size, CancellationToken.None);
         }
 
-        /// <summary>
-        /// Once a whole frame is in, the device handles its body and its answer is queued for Read.
-        /// </summary>
         public int Write(byte[] buffer, int offset, int size, CancellationToken token)
         {
             if (!IsOpen) throw new InvalidOperationException("Port is closed.");
             _fromHost.AddRange(buffer.Skip(offset).Take(size));
-            var serializer = _device.Serializer;
-            var headerSize = SPM_Header.SizeOf();
-            if (_fromHost.Count < headerSize) return size;
-            var frame = _fromHost.ToArray();
-            var header = (SPM_Header)serializer.Deserialize(frame);
-            if (frame.Length < headerSize + header.MessageLength) return size;
-            _fromHost.RemoveRange(0, headerSize + header.MessageLength);
-
-            var answer = _device.Handle(serializer.Deserialize(frame, headerSize));
-            if (answer == null) return size;
-            var body = serializer.Serialize(answer);
-            var replyHeader = SPM_Header.New();
-            replyHeader.MessageLength = body.Length;
-            replyHeader.Token = header.Token;
-            _toHost.Add(serializer.Serialize(replyHeader));
-            _toHost.Add(body);
+            foreach (var answer in _answer(_fromHost)) _toHost.Add(answer);
             return size;
         }
     }

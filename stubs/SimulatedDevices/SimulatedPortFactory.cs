@@ -1,6 +1,7 @@
-// Stands in for PortFactory and the USB detectors: the simulated devices plugged into this machine,
-// found by their device paths.
-using System.Collections.Generic;
+// Stands in for PortFactory and the USB and BLE detectors: the simulated devices plugged into this
+// machine, found by their device paths, and the paths reported as they come and go.
+using System;
+using System.Collections.Concurrent;
 using System.Linq;
 using CalreTec.FirmwareUpgrader.Factory;
 using CalreTec.IO.Ports;
@@ -9,11 +10,29 @@ namespace SimulatedDevices
 {
     public class SimulatedPortFactory : IPortFactory
     {
-        private readonly Dictionary<string, SimulatedCfuDevice> _devices;
+        private readonly ConcurrentDictionary<string, ISimulatedDevice> _devices;
 
-        public SimulatedPortFactory(params SimulatedCfuDevice[] devices)
+        public SimulatedPortFactory(params ISimulatedDevice[] devices)
         {
-            _devices = devices.ToDictionary(p => p.DevicePath);
+            _devices = new ConcurrentDictionary<string, ISimulatedDevice>(devices.ToDictionary(p => p.DevicePath));
+        }
+
+        /// <summary>
+        /// The device path of a device plugged in, as the detectors report it.
+        /// </summary>
+        public event Action<string> DeviceArrived;
+
+        public event Action<string> DeviceRemoved;
+
+        public void Plug(ISimulatedDevice device)
+        {
+            _devices[device.DevicePath] = device;
+            DeviceArrived?.Invoke(device.DevicePath);
+        }
+
+        public void Unplug(ISimulatedDevice device)
+        {
+            if (_devices.TryRemove(device.DevicePath, out _)) DeviceRemoved?.Invoke(device.DevicePath);
         }
 
         /// <summary>
@@ -21,7 +40,7 @@ namespace SimulatedDevices
         /// </summary>
         public IPort GetPort(string devicePath)
         {
-            return new SimulatedPort(_devices[devicePath]);
+            return _devices[devicePath].NewPort();
         }
     }
 }
