@@ -132,8 +132,9 @@ namespace CalreTec.Tests
             const int address = 0x08020000;
 
             _manager.Configuration = Configuration(
-                Element("Flash", file, Action<MemCpyAction>($"--dest 0x{address:x8} --destM FlashLow --src InputAsFile")),
-                Element("Verify", file, Action<MemCmpAction>($"--dest 0x{address:x8} --destM FlashLow --src InputAsFile")));
+                Element("Flash", file, Action<MemCpyAction>($"--dest 0x{address:x8} --destM InternalFlash --src InputAsFile")),
+                Element("Verify", file, Action<MemCmpAction>($"--dest 0x{address:x8} --destM InternalFlash --src InputAsFile")),
+                Element("Update Package Version", null, Action<UpdateDeviceInformation>("--fT Unknown --fV 1.0.0.0 --ddV 1.0.0.0")));
             var result = await _manager.ProgramAsync(CancellationToken.None);
 
             Assert.True(result.Result);

@@ -78,7 +78,7 @@ namespace CalreTec.FirmwareUpgrader.Devices.CFUDevices
         /// <summary>
         /// Writes the information record to the device, then holds the written values.
         /// </summary>
-        public async Task UpdateDeviceInformation(IDeviceInformation deviceInformation, CancellationToken token)
+        public virtual async Task UpdateDeviceInformation(IDeviceInformation deviceInformation, CancellationToken token)
         {
             var data = _recordSerializer.Serialize(TypeMapper.Mapper.Map<DeviceInformationResponse>(deviceInformation));
             await MemDotH.Memcpy((uint)DeviceInformationAddress, DeviceInformationMemoryLocation, data, 0, (uint)data.Length, null, token);

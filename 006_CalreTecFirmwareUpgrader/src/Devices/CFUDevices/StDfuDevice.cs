@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using CalreTec.IO.MemDotH;
 using CalreTec.IO.Ports;
 using CalreTec.IO.Ports.SP.CommonStructs;
+using CalreTec.Platforms.Device;
 using Microsoft.Extensions.Logging;
 using static CalreTec.FirmwareUpgrader.Types.MemoryMappingElement;
 
@@ -32,6 +33,11 @@ namespace CalreTec.FirmwareUpgrader.Devices.CFUDevices
         protected override MemoryType DeviceLicenseMemoryLocation => throw new NotSupportedException(NoRecord);
 
         public override Task RefreshDeviceInformation(CancellationToken token) => UpdateDeviceInformationWithoutRefresh(DeviceInformation, token);
+
+        /// <summary>
+        /// With no record to write, the information (a configuration's package version) is only held.
+        /// </summary>
+        public override Task UpdateDeviceInformation(IDeviceInformation deviceInformation, CancellationToken token) => UpdateDeviceInformationWithoutRefresh(deviceInformation, token);
 
         public override Task GetDeviceLicense(CancellationToken token) => Task.CompletedTask;
 
