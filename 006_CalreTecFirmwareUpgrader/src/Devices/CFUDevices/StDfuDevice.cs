@@ -13,8 +13,8 @@ namespace CalreTec.FirmwareUpgrader.Devices.CFUDevices
     /// <summary>
     /// A device in ST DFU mode: its memories are the flash sectors its DFU descriptor lists, read and
     /// written through MemDotH, and its areas are CDeviceBase's default records at 0x0800xxxx. Nothing
-    /// places an information record, a licence or a memory mapping table on it, so none is read and
-    /// the information it holds is the empty one it was made with.
+    /// places an information record, a licence or a memory mapping table on it, so none is read or
+    /// written: it holds the empty information it was made with, or the one a configuration gives it.
     /// </summary>
     public class StDfuDevice : CfuDeviceBase
     {
