@@ -26,6 +26,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using SimulatedDevices;
 using Xunit;
+using static CalreTec.Tests.SimulatedDeviceTests;
 
 namespace CalreTec.Tests
 {
@@ -178,18 +179,6 @@ namespace CalreTec.Tests
             var configuration = new ProgramConfiguration();
             foreach (var element in elements) configuration.ProgramElements.Add(element);
             return configuration;
-        }
-
-        private static ProgramElement Element(string name, string input, ArgumentsActionBase action)
-        {
-            var element = new ProgramElement { Name = name, InputObject = input };
-            element.Actions.Add(action);
-            return element;
-        }
-
-        private static T Action<T>(string args) where T : ArgumentsActionBase, new()
-        {
-            return new T { Args = args };
         }
 
         /// <summary>

@@ -87,24 +87,6 @@ namespace CalreTec.Tests
         }
 
         /// <summary>
-        /// What the device manager does when a device arrives: the device from the factory is opened once
-        /// to read its data, closed, and wrapped in a composite device.
-        /// </summary>
-        private async Task<CompositeDevice[]> Arrive()
-        {
-            var composites = new CompositeDevice[_devices.Length];
-            for (var i = 0; i < _devices.Length; i++)
-            {
-                var device = (CDeviceBase)_services.GetService<IDevicesFactory>().GetDevice(_devices[i].DevicePath);
-                await device.Open();
-                await device.Close();
-                composites[i] = await _services.GetService<ICompositeDeviceBuilder>().Build(device);
-            }
-
-            return composites;
-        }
-
-        /// <summary>
         /// Each device programmed as the manager's ProgramDevice does: open, a per-device copy of the
         /// manager's configuration, close. Home holds one device at a time, so they go one after another.
         /// </summary>
@@ -138,7 +120,7 @@ namespace CalreTec.Tests
             // As MainViewModel_Home checks the first device and FirmwareUpdaterViewModel's command builds
             // the configuration; the main view model puts it in the manager's configuration.
             var viewModel = _services.GetService<FirmwareUpdaterViewModel>();
-            var composites = await Arrive();
+            var composites = await SimulatedDeviceTests.Arrive(_services, _devices);
             await viewModel.AssignDeviceInfoAsync(composites[0].Model.DeviceInformation);
             var configuration = _services.GetService<IProgramConfiguration>();
             configuration.ReplaceThisLite(await viewModel.BuildProgramConfigurationWithDownload(viewModel.LatestVersion, viewModel.DeviceInfo));
@@ -158,7 +140,7 @@ namespace CalreTec.Tests
             // What the editor's action list (ProgramActionConverter) gives for the name it shows.
             configuration.ProgramElements[0].Actions.Add(ProgramConfiguration.ActionFactory.AvailableActions.First(p => p.Metadata.Name == "Device Reset").NewActionObject());
 
-            await Program(await Arrive(), configuration);
+            await Program(await SimulatedDeviceTests.Arrive(_services, _devices), configuration);
 
             Assert.All(_devices, device => Assert.Equal((0, (MemoryType)(-1)), (device.LastReset.Address, device.LastReset.Memory)));
         }

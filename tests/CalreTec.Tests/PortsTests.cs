@@ -19,6 +19,7 @@ using CalreTec.Serializers.ProtoBufStyle;
 using CalreTec.WinWrappers.WinUSB;
 using Microsoft.Extensions.Logging.Abstractions;
 using Microsoft.Win32.SafeHandles;
+using SimulatedDevices;
 using Xunit;
 
 namespace CalreTec.Tests
@@ -67,18 +68,18 @@ namespace CalreTec.Tests
         public async Task DFUDevice_MapsTheStSectorString()
         {
             var device = new DFUDevice(NullLogger<DFUDevice>.Instance,
-                new DfuWrapperFake { Descriptor = "@Internal Flash  /0x08000000/04*016Kg,01*064Kg,07*128Kg" });
+                new SimulatedStDfuDevice(@"\\?\usb#vid_0483&pid_df11#6&12345678&0&1#{00000000-0000-0000-0000-000000000000}"));
 
             await device.Open();
 
             var sectors = device.Sectors[MemoryType.FlashLow].Item2;
-            Assert.Equal(12, sectors.Count);
+            Assert.Equal(8, sectors.Count);
             Assert.Equal((0x08000000u, 16384u, SectorType.Read), (sectors[0].StartAddress, sectors[0].SectorSize, sectors[0].MappingSectorType));
             Assert.Equal((0x08010000u, 65536u, SectorType.ReadWriteAndErase), (sectors[4].StartAddress, sectors[4].SectorSize, sectors[4].MappingSectorType));
-            Assert.Equal(0x080E0000u, sectors[11].StartAddress);
-            Assert.Equal(1024 * 1024, device.SupportedMemories[MemoryType.FlashLow].Size);
+            Assert.Equal(0x08060000u, sectors[7].StartAddress);
+            Assert.Equal(512 * 1024, device.SupportedMemories[MemoryType.FlashLow].Size);
             await Assert.ThrowsAsync<ArgumentOutOfRangeException>(() =>
-                device.ReadAsync(MemoryType.FlashLow, 0x08100000, new byte[4], 0, 4, null, CancellationToken.None));
+                device.ReadAsync(MemoryType.FlashLow, 0x08080000, new byte[4], 0, 4, null, CancellationToken.None));
         }
 
         [Fact]
@@ -167,43 +168,6 @@ namespace CalreTec.Tests
                     default:
                         return new SPMsgErrorable();
                 }
-            }
-        }
-
-        /// <summary>
-        /// Answers the descriptor calls of DFUDevice.Open with one memory interface.
-        /// </summary>
-        private class DfuWrapperFake : IDFUWrapper
-        {
-            public string Descriptor;
-            public string DevicePath => @"\\?\usb#vid_0483&pid_df11#6&12345678&0&1#{00000000-0000-0000-0000-000000000000}";
-            public string SerialNumber => "DFU1";
-            public bool IsOpen { get; private set; }
-            public void SetSerialNumber(string serialNumber) { }
-            public void Open() => IsOpen = true;
-            public void Close() => IsOpen = false;
-            public void GetDeviceDescriptor(ref DeviceDescriptor deviceDescriptor) => deviceDescriptor.BcdDevice = 0x200;
-            public void SelectCurrentConfiguration(int configIndex, int interfaceIndex, int alternateSetIndex) { }
-            public Task DnloadAsync(byte[] pBuffer, int nBytes, int nBlocks, CancellationToken token) => Task.CompletedTask;
-            public Task UploadAsync(byte[] pBuffer, int nBytes, int nBlocks, CancellationToken token) => Task.CompletedTask;
-            public Task DetachAsync(int address, CancellationToken token) => Task.CompletedTask;
-
-            public void GetDFUDescriptor(out int dfuInterfaceNum, out int nbOfAlternates, FunctionalDescriptor dfuDescriptor)
-            {
-                dfuInterfaceNum = 0;
-                nbOfAlternates = 1;
-            }
-
-            public void GetInterfaceDescriptor(int configIndex, int interfaceIndex, int alternateIndex, InterfaceDescriptor usbDescriptor)
-            {
-                usbDescriptor.Interface = 4;
-                usbDescriptor.AlternateSetting = (byte)alternateIndex;
-            }
-
-            public void GetStringDescriptor(int index, IntPtr stringBuffer, int bufferSize)
-            {
-                var bytes = Encoding.ASCII.GetBytes(Descriptor + "\0");
-                Marshal.Copy(bytes, 0, stringBuffer, bytes.Length);
             }
         }
 

@@ -180,14 +180,14 @@ namespace CalreTec.Tests
             return path;
         }
 
-        private static ProgramElement Element(string name, string input, ArgumentsActionBase action)
+        internal static ProgramElement Element(string name, string input, ArgumentsActionBase action)
         {
             var element = new ProgramElement { Name = name, InputObject = input };
             element.Actions.Add(action);
             return element;
         }
 
-        private static T Action<T>(string args) where T : ArgumentsActionBase, new()
+        internal static T Action<T>(string args) where T : ArgumentsActionBase, new()
         {
             return new T { Args = args };
         }
@@ -196,15 +196,17 @@ namespace CalreTec.Tests
         /// What the device manager does when a device arrives: the device from the factory is opened once
         /// to read its data, closed, and wrapped in a composite device.
         /// </summary>
-        private async Task<CompositeDevice[]> Arrive()
+        private Task<CompositeDevice[]> Arrive() => Arrive(_services, _devices);
+
+        internal static async Task<CompositeDevice[]> Arrive(IServiceProvider services, SimulatedCfuDevice[] devices)
         {
-            var composites = new CompositeDevice[_devices.Length];
-            for (var i = 0; i < _devices.Length; i++)
+            var composites = new CompositeDevice[devices.Length];
+            for (var i = 0; i < devices.Length; i++)
             {
-                var device = (CDeviceBase)_services.GetService<IDevicesFactory>().GetDevice(_devices[i].DevicePath);
+                var device = (CDeviceBase)services.GetService<IDevicesFactory>().GetDevice(devices[i].DevicePath);
                 await device.Open();
                 await device.Close();
-                composites[i] = await _services.GetService<ICompositeDeviceBuilder>().Build(device);
+                composites[i] = await services.GetService<ICompositeDeviceBuilder>().Build(device);
             }
 
             return composites;
