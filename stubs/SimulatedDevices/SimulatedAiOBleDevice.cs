@@ -8,7 +8,6 @@ using System.Linq;
 using CalreTec.Cryptography.CRC;
 using CalreTec.IO.Ports;
 using CalreTec.IO.Ports.BLE;
-using CalreTec.IO.Ports.USB;
 using CalreTec.Serialization;
 using CalreTec.Serializers.AiOSerializer;
 using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOBleEnums;
@@ -31,12 +30,7 @@ namespace SimulatedDevices
         public SimulatedAiOBleDevice(string devicePath, ushort firmwareId, string firmwareVersion, string dataDictionaryVersion)
         {
             DevicePath = devicePath;
-            Information = new BLE_DeviceInformationMessage
-            {
-                SerialNumber = SimulatedAiODevice.Text(USBHelper.GetSerialNumberFromDevicePath(devicePath)), ModelVersion = SimulatedAiODevice.Text(""), CfuVersion = SimulatedAiODevice.Text(""),
-                FirmwareId = firmwareId, FirmwareVersion = SimulatedAiODevice.Text(firmwareVersion), MedicalLibraryVersion = SimulatedAiODevice.Text(""),
-                DataDictionaryVersion = SimulatedAiODevice.Text(dataDictionaryVersion)
-            };
+            Information = SimulatedAiODevice.NewInformation<BLE_DeviceInformationMessage>(devicePath, firmwareId, firmwareVersion, dataDictionaryVersion);
             Serializer = new AiOSerializerFactory().CreateInstance((AiOFactoryId)(2100 + Version.Parse(dataDictionaryVersion).Minor));
         }
 

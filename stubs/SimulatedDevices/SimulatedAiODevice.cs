@@ -37,11 +37,7 @@ namespace SimulatedDevices
             _factory = factory;
             _cfuMode = cfuMode;
             DevicePath = devicePath;
-            Information = new DeviceInformationResponse
-            {
-                SerialNumber = Text(USBHelper.GetSerialNumberFromDevicePath(devicePath)), ModelVersion = Text(""), CfuVersion = Text(""), FirmwareId = firmwareId,
-                FirmwareVersion = Text(firmwareVersion), MedicalLibraryVersion = Text(""), DataDictionaryVersion = Text(dataDictionaryVersion)
-            };
+            Information = NewInformation<DeviceInformationResponse>(devicePath, firmwareId, firmwareVersion, dataDictionaryVersion);
             Serializer = new AiOSerializerFactory().CreateInstance((AiOFactoryId)(1100 + Version.Parse(dataDictionaryVersion).Minor));
             _cfuMode.WasReset += reset =>
             {
@@ -113,8 +109,20 @@ namespace SimulatedDevices
         }
 
         /// <summary>
+        /// The information a device of this serial (the one in the device path) answers with.
+        /// </summary>
+        internal static T NewInformation<T>(string devicePath, ushort firmwareId, string firmwareVersion, string dataDictionaryVersion) where T : DeviceInformationResponse, new()
+        {
+            return new T
+            {
+                SerialNumber = Text(USBHelper.GetSerialNumberFromDevicePath(devicePath)), ModelVersion = Text(""), CfuVersion = Text(""), FirmwareId = firmwareId,
+                FirmwareVersion = Text(firmwareVersion), MedicalLibraryVersion = Text(""), DataDictionaryVersion = Text(dataDictionaryVersion)
+            };
+        }
+
+        /// <summary>
         /// The message's fixed 15-character text, padded with NULs.
         /// </summary>
-        internal static string Text(string value) => value.PadRight(15, '\0');
+        private static string Text(string value) => value.PadRight(15, '\0');
     }
 }

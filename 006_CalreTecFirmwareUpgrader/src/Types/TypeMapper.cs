@@ -53,10 +53,9 @@ namespace CalreTec.FirmwareUpgrader.Types
                                                          // ReverseMap registers both directions, so these
                                                          // types can be mapped to and from the protocol
                                                          // messages.
-                                                         // A record carries the ids only (its types are not on the wire); the types are looked up from them.
-                                                         configurator.CreateMap<DeviceInformation, DeviceInformationResponse>().ReverseMap().AfterMap((record, information) => { information.ModelType = CalreTec.Platforms.CalreTecDeviceModel.GetModelType(record.ModelId); information.CfuType = CalreTec.Platforms.CalreTecCfu.GetCfuType(record.CfuId); information.FirmwareType = CalreTec.Platforms.CalreTecFirmware.GetFirmwareType(record.FirmwareId); });
+                                                         configurator.CreateMap<DeviceInformation, DeviceInformationResponse>().ReverseMap().AfterMap((record, information) => SetTypes(information, record.ModelId, record.CfuId, record.FirmwareId));
                                                          // The AiO record's DataDictionaryVersion field hides the message's numeric property of that name.
-                                                         configurator.CreateMap<CalreTec.Serializers.AiOSerializer.Messages.Common.DeviceInformationResponse, DeviceInformation>().ForMember(information => information.DataDictionaryVersion, options => options.MapFrom(record => record.DataDictionaryVersion)).AfterMap((record, information) => { information.ModelType = CalreTec.Platforms.CalreTecDeviceModel.GetModelType(record.ModelId); information.CfuType = CalreTec.Platforms.CalreTecCfu.GetCfuType(record.CfuId); information.FirmwareType = CalreTec.Platforms.CalreTecFirmware.GetFirmwareType(record.FirmwareId); });
+                                                         configurator.CreateMap<CalreTec.Serializers.AiOSerializer.Messages.Common.DeviceInformationResponse, DeviceInformation>().ForMember(information => information.DataDictionaryVersion, options => options.MapFrom(record => record.DataDictionaryVersion)).AfterMap((record, information) => SetTypes(information, record.ModelId, record.CfuId, record.FirmwareId));
                                                          configurator.CreateMap<LicenseInfo, DeviceLicenseResponse>().ReverseMap();
                                                          configurator.CreateMap<LicenseInfo, SetDeviceLicenseMessage>().ReverseMap();
                                                          configurator.CreateMap<DeviceStatusInfo, DeviceStatsResponse>().ReverseMap();
@@ -94,6 +93,16 @@ namespace CalreTec.FirmwareUpgrader.Types
             });
 
             return config.CreateMapper();
+        }
+
+        /// <summary>
+        /// A record carries the ids only (its types are not on the wire); the types are looked up from them.
+        /// </summary>
+        private static void SetTypes(DeviceInformation information, ushort modelId, ushort cfuId, ushort firmwareId)
+        {
+            information.ModelType = CalreTec.Platforms.CalreTecDeviceModel.GetModelType(modelId);
+            information.CfuType = CalreTec.Platforms.CalreTecCfu.GetCfuType(cfuId);
+            information.FirmwareType = CalreTec.Platforms.CalreTecFirmware.GetFirmwareType(firmwareId);
         }
 
         internal class Mtx108MeasurementResultsResolver : IValueResolver<MTXMeasurementResultsWithPPWMessage_DD106DD108, MeasurementsResults, List<ClinicalParametersResults>>
