@@ -1,7 +1,7 @@
 // Stands in for a USB device in AiO mode, the far end that PortFactory reaches through WinUSB as an
 // AiODevice: it reads the AiO raw frames written to it (header, message id, classifier, length, body)
 // with the AiO serializer of its data dictionary version, answers the information, licence,
-// statistics and capability requests, and on the switch request leaves and comes back as its
+// statistics, capability and secured-DSP requests, and on the switch request leaves and comes back as its
 // simulated CFU device (the same serial); a reset of that device into its application brings it back.
 using System;
 using System.Collections.Generic;
@@ -88,6 +88,8 @@ namespace SimulatedDevices
                     return new DeviceStatsResponse();
                 case GetDeviceCapabilitiesAiOMessage _:
                     return new DeviceCapabilitiesAiOMessage();
+                case InitializeSecuredDSPRequest _:
+                    return new SecuredDSPMessage();
                 case SwitchModeOfOperationRequestMessage switchMode when switchMode.StartupApplication == StartupApplicationType.DFU:
                     Switch(this, _cfuMode);
                     return null;

@@ -111,6 +111,17 @@ namespace CalreTec.Tests
         }
 
         [Fact]
+        public async Task AiORequestIsExecutedOnAnAiODevice()
+        {
+            _ports.Plug(NewAiODevice("SIM0006", out _));
+
+            _manager.Configuration = Configuration(Element("Secured DSP", null, Action<ExecuteAiORequestAction>("--rqst InitializeSecuredDSPRequest")));
+            var result = await _manager.ProgramAsync(CancellationToken.None);
+
+            Assert.True(result.Result, result.Summary);
+        }
+
+        [Fact]
         public async Task ABleDeviceConnectsWithItsInformationRead()
         {
             _ports.Plug(new SimulatedAiOBleDevice(@"\\?\ble#vid_2395&pid_FFFE#aabbccddeeff#{119988ee-7755-0000-0000-000000000000}", 0xC001, "3.0.0.0", "1.8.0.0"));
@@ -124,12 +135,14 @@ namespace CalreTec.Tests
         }
 
         [Fact]
-        public async Task AnStDfuDeviceIsProgrammed()
+        public async Task StDfuDevicesAreProgrammedAndReportedByTheirSerialNumbers()
         {
-            var stDevice = new SimulatedStDfuDevice($@"\\?\usb#vid_0483&pid_e101#ST0001#{UsbGuid}");
-            _ports.Plug(stDevice);
+            var stDevices = new[] { "ST0001", "ST0002" }.Select(serial => new SimulatedStDfuDevice($@"\\?\usb#vid_0483&pid_e101#{serial}#{UsbGuid}")).ToArray();
+            foreach (var stDevice in stDevices) _ports.Plug(stDevice);
             var file = Path.Combine(_dir, "fw.bin");
             File.WriteAllBytes(file, Enumerable.Range(0, 70000).Select(i => (byte)(i * 3 + i / 256)).ToArray());
+            var other = Path.Combine(_dir, "other.bin");
+            File.WriteAllBytes(other, new byte[3000]);
             const int address = 0x08020000;
 
             _manager.Configuration = Configuration(
@@ -138,9 +151,17 @@ namespace CalreTec.Tests
                 Element("Update Package Version", null, Action<UpdateDeviceInformation>("--fT Unknown --fV 1.0.0.0 --ddV 1.0.0.0")));
             var result = await _manager.ProgramAsync(CancellationToken.None);
 
-            Assert.True(result.Result);
-            Assert.IsType<StDfuDevice>(_manager.Devices.Single().Model);
-            Assert.Equal(File.ReadAllBytes(file), stDevice.Flash.Skip(address - (int)SimulatedStDfuDevice.FlashAddress).Take(70000));
+            Assert.True(result.Result, result.Summary);
+            Assert.All(_manager.Devices, device => Assert.IsType<StDfuDevice>(device.Model));
+            Assert.Equal(new[] { "ST0001", "ST0002" }, _manager.Devices.Select(device => device.DeviceInformation.SerialNumber).OrderBy(serial => serial));
+            Assert.All(stDevices, stDevice => Assert.Equal(File.ReadAllBytes(file), stDevice.Flash.Skip(address - (int)SimulatedStDfuDevice.FlashAddress).Take(70000)));
+
+            _manager.Configuration = Configuration(Element("Verify", other, Action<MemCmpAction>($"--dest 0x{address:x8} --destM InternalFlash --src InputAsFile")));
+            result = await _manager.ProgramAsync(CancellationToken.None);
+
+            Assert.False(result.Result);
+            Assert.StartsWith("========== Program: 0 Succeeded, 2 Failed", result.Summary);
+            Assert.Equal(new[] { "ST0001", "ST0002" }, result.LastError.Keys.OrderBy(serial => serial));
         }
 
         [Fact]

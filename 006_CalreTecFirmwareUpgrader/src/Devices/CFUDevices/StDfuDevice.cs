@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using CalreTec.IO.MemDotH;
 using CalreTec.IO.Ports;
+using CalreTec.IO.Ports.USB;
 using CalreTec.IO.Ports.SP.CommonStructs;
 using CalreTec.Platforms.Device;
 using Microsoft.Extensions.Logging;
@@ -14,7 +15,8 @@ namespace CalreTec.FirmwareUpgrader.Devices.CFUDevices
     /// A device in ST DFU mode: its memories are the flash sectors its DFU descriptor lists, read and
     /// written through MemDotH, and its areas are CDeviceBase's default records at 0x0800xxxx. Nothing
     /// places an information record, a licence or a memory mapping table on it, so none is read or
-    /// written: it holds the empty information it was made with, or the one a configuration gives it.
+    /// written: it holds the information it was made with (with the serial number of its device path), or the one a
+    /// configuration gives it.
     /// </summary>
     public class StDfuDevice : CfuDeviceBase
     {
@@ -32,7 +34,14 @@ namespace CalreTec.FirmwareUpgrader.Devices.CFUDevices
 
         protected override MemoryType DeviceLicenseMemoryLocation => throw new NotSupportedException(NoRecord);
 
-        public override Task RefreshDeviceInformation(CancellationToken token) => UpdateDeviceInformationWithoutRefresh(DeviceInformation, token);
+        /// <summary>
+        /// The serial number is the USB one in the device path, as DFUWrapper reads it.
+        /// </summary>
+        public override Task RefreshDeviceInformation(CancellationToken token)
+        {
+            if (string.IsNullOrEmpty(DeviceInformation.SerialNumber)) DeviceInformation.SerialNumber = USBHelper.GetSerialNumberFromDevicePath(Port.Port.DevicePath);
+            return UpdateDeviceInformationWithoutRefresh(DeviceInformation, token);
+        }
 
         /// <summary>
         /// With no record to write, the information (a configuration's package version) is only held.
