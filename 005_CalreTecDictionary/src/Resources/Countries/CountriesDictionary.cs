@@ -48,9 +48,12 @@ namespace CalreTec.Dictionary.Resources.Countries
 
             // Returns a copy of the cached list when the culture matches the last one built; only
             // one culture is cached at a time.
-            if (Equals(cultureInfo, _cultureInfo))
+            lock (LockObject)
             {
-                return _regionInfos.ToArray();
+                if (Equals(cultureInfo, _cultureInfo))
+                {
+                    return _regionInfos.ToArray();
+                }
             }
 
             IOrderedEnumerable<DictionaryEntry> countries;
@@ -73,8 +76,8 @@ namespace CalreTec.Dictionary.Resources.Countries
 
             lock (LockObject)
             {
-                // Replaces rather than clears the list, so a caller reading the previous list
-                // outside the lock keeps a whole list.
+                // Replaces rather than clears the list; readers take the same lock, so none sees
+                // it half filled.
                 _regionInfos = new List<CRegionInfo>();
                 var countryIndex = 0;
                 foreach (DictionaryEntry item in countries)
