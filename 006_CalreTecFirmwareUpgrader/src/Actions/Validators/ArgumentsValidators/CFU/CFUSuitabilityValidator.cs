@@ -55,9 +55,12 @@ namespace CalreTec.FirmwareUpgrader.Actions.Validators.ArgumentsValidators.CFU
 
         private bool CfuTypeIsDifferent(string configurationCfuType, CfuType deviceCfuType)
         {
-            // Enum.Parse is case-sensitive and throws on an unknown or blank name. This happens,
-            // for example, when only a CFU version was given. The exception is not caught here.
-            var configurationType = (CfuType)Enum.Parse(typeof(CfuType), configurationCfuType);
+            // Enum.TryParse is case-sensitive and fails on an unknown or blank name. This happens,
+            // for example, when only a CFU version was given. Such a name counts as different.
+            if (!Enum.TryParse(configurationCfuType, out CfuType configurationType))
+            {
+                return true;
+            }
             return (configurationType != deviceCfuType);
         }
     }
