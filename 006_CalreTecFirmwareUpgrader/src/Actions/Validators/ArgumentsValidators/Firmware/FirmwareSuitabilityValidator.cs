@@ -43,8 +43,13 @@ namespace CalreTec.FirmwareUpgrader.Actions.Validators.ArgumentsValidators.Firmw
         private static bool FirmwareTypeIsDifferent(string configurationFirmwareType,
             FirmwareType deviceFirmwareType)
         {
-            // The configured type must be an exact, case-sensitive FirmwareType name. A missing or
-            // unknown name throws here instead of returning a failed result.
+            // The configured type must be an exact, case-sensitive FirmwareType name. A missing
+            // name is not a different type; an unknown name throws here instead of returning a failed result.
+            if (string.IsNullOrWhiteSpace(configurationFirmwareType))
+            {
+                return false;
+            }
+
             var parsedConfigurationFirmwareType = (FirmwareType) Enum.Parse(typeof(FirmwareType), configurationFirmwareType);
 
             return !(parsedConfigurationFirmwareType == deviceFirmwareType);
