@@ -293,14 +293,14 @@ namespace CalreTec.FirmwareUpgrader.Devices
         {
             if (disposing)
             {
+                // Runs on the Dispose path only. The port is closed while port_Error is
+                // still attached, so errors raised during closing still reach LastError. The port
+                // passed to the constructor is disposed here, so this device owns it. Close runs
+                // on the thread pool so the wait does not depend on the caller's context.
+                Task.Run(() => Close()).Wait();
+                _port.Error -= port_Error;
+                _port.Dispose();
             }
-
-            // Runs on both the Dispose and finalizer paths. The port is closed while port_Error is
-            // still attached, so errors raised during closing still reach LastError. The port
-            // passed to the constructor is disposed here, so this device owns it.
-            Close().Wait();
-            _port.Error -= port_Error;
-            _port.Dispose();
         }
 
         /// <summary>
