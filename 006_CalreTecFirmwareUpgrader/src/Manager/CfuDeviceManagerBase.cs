@@ -1401,10 +1401,10 @@ namespace CalreTec.FirmwareUpgrader.Manager
                                                                     continue;
                                                                 if (prop.Value.ToString().Equals("4"))//Can be System In Suspend state
                                                                 {
-                                                                    // Each removal takes Devices[0], so the loop depends
-                                                                    // on every removal shrinking Devices.
-                                                                    while (Devices.Count > 0)
-                                                                        UsbDeviceDetector_DeviceRemoved(this, new DeviceDetectedEventArgs(Devices[0].Model.Port.Port.DevicePath)).Wait();
+                                                                    // Each device in a snapshot of Devices is removed once,
+                                                                    // so the loop ends even when a removal is only queued.
+                                                                    foreach (CompositeDevice suspendedDevice in Devices.ToList())
+                                                                        UsbDeviceDetector_DeviceRemoved(this, new DeviceDetectedEventArgs(suspendedDevice.Model.Port.Port.DevicePath)).Wait();
                                                                 }
 
                                                                 if (prop.Value.ToString().Equals("7"))//Can be System Resume from Suspend state
