@@ -39,6 +39,7 @@ namespace CalreTec.FirmwareUpgrader.Manager {
 			var itemsEventHandlers = new Dictionary<CfuDeviceBase, PropertyChangedEventHandler>();
 			PropertyChangedEventHandler totalProgressHandler = null;
 			EventHandler<int> totalProgressEventHandler = null;
+			EventHandler<KeyValuePair<string, Tuple<string, int>>> itemProgressEventHandler = null;
 			// isCanceled records the token state at the start only.
 			var contextData = new ContextData(new {configurationFile, isCanceled = token.IsCancellationRequested});
 			try {
@@ -96,7 +97,7 @@ namespace CalreTec.FirmwareUpgrader.Manager {
 							}
 						}
 					});
-					EventHandler<KeyValuePair<string, Tuple<string, int>>> itemProgressEventHandler = (sender, value) => progressEventsCount.Signal();
+					itemProgressEventHandler = (sender, value) => progressEventsCount.Signal();
 					itemProgress.ProgressChanged += itemProgressEventHandler;
 					foreach (var cfuDevice in _programManager.CfuDevices) {
 						// Each device gets its own delegate instance, stored in the dictionary, so
@@ -132,6 +133,7 @@ namespace CalreTec.FirmwareUpgrader.Manager {
 				// Handlers are detached on success, failure and cancellation alike. Removing a
 				// null handler has no effect.
 				if (totalProgress != null) totalProgress.ProgressChanged -= totalProgressEventHandler;
+				if (itemProgress != null) itemProgress.ProgressChanged -= itemProgressEventHandler;
 				_programManager.PropertyChanged -= totalProgressHandler;
 				foreach (var handler in itemsEventHandlers)
 					handler.Key.PropertyChanged -= handler.Value;
@@ -154,8 +156,8 @@ namespace CalreTec.FirmwareUpgrader.Manager {
 
 		protected virtual void Dispose(bool disposing) {
 			if (disposing) {
+				_programManager?.Dispose();
 			}
-			_programManager?.Dispose();
 		}
 	}
 }
