@@ -175,15 +175,15 @@ namespace CalreTec.FirmwareUpgrader
 
         /// <summary>
         /// Element references are shared with src, not copied. Keys already present in the
-        /// dictionaries make Add throw partway through, after the elements have been cleared.
+        /// dictionaries are overwritten with the values from src.
         /// </summary>
         public void ReplaceThisLite(IProgramConfiguration src)
         {
             ProgramElements.Clear();
             foreach (var p in src.SequentiallyInjectedObjects)
-                SequentiallyInjectedObjects.Add(p.Key, p.Value);
+                SequentiallyInjectedObjects[p.Key] = p.Value;
             foreach (var p in src.ParallelyInjectedObjects)
-                ParallelyInjectedObjects.Add(p.Key, p.Value);
+                ParallelyInjectedObjects[p.Key] = p.Value;
             foreach (var p in src.ProgramElements)
                 this.ProgramElements.Add(p);
         }
