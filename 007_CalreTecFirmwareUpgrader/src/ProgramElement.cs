@@ -81,6 +81,10 @@ namespace CalreTec.FirmwareUpgrader
                     {
                         inputObjectAsFilePath = Path.GetFullPath(inputObject);
                     }
+                    else if (inputObject.Length == 0)
+                    {
+                        inputObjectAsFilePath = string.Empty;
+                    }
                     else
                     {
                         // Needs ConfigurationFilePath to be set first; with null, GetDirectoryName
@@ -321,14 +325,13 @@ namespace CalreTec.FirmwareUpgrader
         /// </summary>
         public async Task ProgramAsync(CancellationToken token)
         {
+            if (InProcess)
+                throw new InvalidOperationException("Already in process.");
+
             bool deleteTmpDir = false;
             try
             {
                 Logger.LogDebug($"Program element {Name} started.");
-
-
-                if (InProcess)
-                    throw new InvalidOperationException("Already in process.");
 
                 InProcess = true;
                 Progress = 0;
@@ -342,7 +345,7 @@ namespace CalreTec.FirmwareUpgrader
                 }
 
                 // With no WorkingDir set, a random temporary folder is used and removed
-                // afterwards. WorkingDir keeps pointing to that folder after the run.
+                // afterwards. WorkingDir is cleared again after the run.
                 if (string.IsNullOrWhiteSpace(WorkingDir))
                 {
                     WorkingDir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
@@ -387,8 +390,11 @@ namespace CalreTec.FirmwareUpgrader
                     action.PropertyChanged -= item_PropertyChanged;
 
                 if (deleteTmpDir)
+                {
                     if (!string.IsNullOrWhiteSpace(WorkingDir) && Directory.Exists(WorkingDir))
-                        Directory.Delete(WorkingDir);
+                        Directory.Delete(WorkingDir, true);
+                    WorkingDir = null;
+                }
 
                 InProcess = false;
 
