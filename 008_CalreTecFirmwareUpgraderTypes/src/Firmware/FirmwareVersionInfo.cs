@@ -145,7 +145,7 @@ namespace CalreTec.FirmwareUpgrader.Types.Firmware
         {
             // The hash is the product of the three hashes, so a FirmwareId of 0 always hashes to
             // 0.
-            return ProductName.GetHashCode() * Version.GetHashCode() * FirmwareId.GetHashCode();
+            return StringComparer.InvariantCultureIgnoreCase.GetHashCode(ProductName) * Version.GetHashCode() * FirmwareId.GetHashCode();
         }
 
         /// <summary>
