@@ -69,15 +69,22 @@ namespace CalreTec.FirmwareUpgrader.WCF.IUpdater
                     memStream._length = memStream._capacity;
                     memStream._isOpen = true;
 
-                    // Only one Read call is made, and its return value is ignored. If the source
-                    // returns fewer bytes than the length, the tail of the buffer stays zero while
-                    // the length still claims the full size.
-                    src.Stream.Read(memStream._buffer, 0, memStream._buffer.Length);
+                    // Read is repeated until the buffer is full or the source ends. If the source
+                    // ends early, the length is cut to the bytes actually read.
+                    int offset = 0;
+                    while (offset < memStream._buffer.Length)
+                    {
+                        int read = src.Stream.Read(memStream._buffer, offset, memStream._buffer.Length - offset);
+                        if (read <= 0)
+                            break;
+                        offset += read;
+                    }
+                    memStream._length = offset;
                     rs.Stream = memStream;
                     return rs;
                 });
 
-                // A custom converter is used so the version is rebuilt from its four parts.
+                // A custom converter is used so the version is rebuilt from its set parts.
                 // Designation rules always come back empty here and are never copied from the
                 // source.
                 configurator.CreateMap<FirmwareVersionDesignatedWCF, FirmwareVersionDesignated>().ConvertUsing((src, dest) =>
@@ -87,7 +94,9 @@ namespace CalreTec.FirmwareUpgrader.WCF.IUpdater
                         CreatedDateTime = src.CreatedDateTime,
                         IsPublic = src.IsPublic,
                         ModifiedDateTime = src.ModifiedDateTime,
-                        Version = new Version(src.Version._Major, src.Version._Minor, src.Version._Build, src.Version._Revision),
+                        Version = src.Version._Build < 0 ? new Version(src.Version._Major, src.Version._Minor)
+                            : src.Version._Revision < 0 ? new Version(src.Version._Major, src.Version._Minor, src.Version._Build)
+                            : new Version(src.Version._Major, src.Version._Minor, src.Version._Build, src.Version._Revision),
                         FirmwareId = src.FirmwareId,
                         ProductName = src.ProductName,
                         DesignationRules = new List<FirmwareVersionDesignationRule>(),
