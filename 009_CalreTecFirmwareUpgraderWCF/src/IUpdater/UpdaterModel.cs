@@ -102,10 +102,24 @@ namespace CalreTec.FirmwareUpgrader.WCF.IUpdater
         {
             if (disposing)
             {
+                CloseClient(UpdaterClient);
+                CloseClient(RegionClient);
             }
 
             if (UpdaterClient != null) UpdaterClient = null;
             if (RegionClient != null) RegionClient = null;
+        }
+
+        private static void CloseClient(ICommunicationObject client)
+        {
+            if (client == null) return;
+            try
+            {
+                if (client.State == CommunicationState.Faulted) client.Abort();
+                else client.Close();
+            }
+            catch (CommunicationException) { client.Abort(); }
+            catch (TimeoutException) { client.Abort(); }
         }
 
 
