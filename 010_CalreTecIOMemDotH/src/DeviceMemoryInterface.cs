@@ -356,7 +356,7 @@ namespace CalreTec.IO.MemDotH
                 var memoryType = (MemoryType) (sbyte) item;
                 // Properties are fetched one memory at a time. Each lookup reuses registry slot 7,
                 // so the lookups must not overlap.
-                var property = GetMemoryProperty(memoryType, token).Result;
+                var property = await GetMemoryProperty(memoryType, token);
 
                 // A memory type reported twice makes Add throw, and Initialize fails.
                 deviceMemoryMap.Add(memoryType, property);
@@ -417,14 +417,20 @@ namespace CalreTec.IO.MemDotH
 
             try
             {
-                // The token is checked only before sending. Once the request is written, only the
-                // port's OperationCanceled event ends the wait early.
+                // The token is checked before sending. Once the request is written, the port's
+                // OperationCanceled event or the token ends the wait early.
                 await Port.WriteAsync(request, regElement.Token);
 
-                // The wait is unbounded (-1), so the timeout argument only appears in the log
-                // data. It ends when the registered response callback, the port error handler or
-                // the cancel handler sets the handle.
-                var taskResult = await regElement.Mre.WaitHandle.WaitOneAsync(-1);
+                // The wait is bounded by the timeout argument. It ends earlier when the registered
+                // response callback, the port error handler, the cancel handler or the token sets
+                // the handle.
+                bool taskResult;
+                using (token.Register(() =>
+                       {
+                           operationWasCanceled = true;
+                           regElement.Mre.Set();
+                       }))
+                    taskResult = await regElement.Mre.WaitHandle.WaitOneAsync(timeout);
 
                 // Checks run in order: timeout, then cancellation, then the device's ErrorInfo. If
                 // none applies, an error stored by the port error handler is still thrown below.
