@@ -223,11 +223,10 @@ namespace CalreTec.IO.MemDotH {
                         if ( !inValidation ) {
 
                             byte[] srcTmpArray = Encoding.ASCII.GetBytes(srcString);
-                            length             = srcTmpArray.Length;
+                            length             = srcTmpArray.Length - srcOffset;
 
                             srcArray = new byte[length];
-                            // The length is the whole string, so any non-zero offset makes
-                            // BlockCopy run past the end and throw.
+                            // The length runs from the offset to the end of the string.
                             Buffer.BlockCopy(srcTmpArray, srcOffset, srcArray, 0, length);
                         }
                     }
@@ -295,7 +294,7 @@ namespace CalreTec.IO.MemDotH {
                         if ( !inValidation ) {
 
                             byte[] srcTmpArray = Encoding.ASCII.GetBytes(srcString);
-                            length             = srcTmpArray.Length;
+                            length             = srcTmpArray.Length - srcOffset;
 
                             srcArray = new byte[length];
                             Buffer.BlockCopy(srcTmpArray, srcOffset, srcArray, 0, length);
@@ -362,7 +361,7 @@ namespace CalreTec.IO.MemDotH {
                         if ( !inValidation ) {
 
                             byte[] srcTmpArray = Encoding.ASCII.GetBytes(srcString);
-                            length             = srcTmpArray.Length;
+                            length             = srcTmpArray.Length - srcOffset;
 
                             srcArray = new byte[length];
                             Buffer.BlockCopy(srcTmpArray, srcOffset, srcArray, 0, length);
