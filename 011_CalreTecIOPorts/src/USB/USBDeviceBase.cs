@@ -608,10 +608,10 @@ namespace CalreTec.IO.Ports.USB
                     OnError(exception);
                 }
 
-                // Any failure, including cancellation, releases the handles acquired so far while
-                // the semaphore is still held. A failed Open therefore leaves nothing for Close or
-                // the finalizer to free.
-                await CloseInternal();
+                // Any failure on a port not already open, including cancellation, releases the
+                // handles acquired so far while the semaphore is still held. A failed Open
+                // therefore leaves nothing for Close or the finalizer to free.
+                if (!IsOpen) await CloseInternal();
 
                 throw;
             }
