@@ -235,7 +235,8 @@ namespace CalreTec.IO.Ports.AiORaw
 
                 //Odczyt wiadomosci
                 Body = new byte[lenga];
-                port.Read(Body, 0, lenga, token);
+                br = port.Read(Body, 0, lenga, token);
+                if (br < Body.Length) throw new IOException("Invalid IPort Read operation, empty read in DeviceChunckMessage (Body field)!");
             }
 
             public override int HeaderSize() => 2;
@@ -530,8 +531,8 @@ namespace CalreTec.IO.Ports.AiORaw
                 {
                     j = 0;
                     // Later chunks take up to 1526 bytes and are then cut back to a whole number
-                    // of records. If the remaining bytes are fewer than one record, nothing is
-                    // copied and the loop never ends.
+                    // of records. If the remaining bytes are fewer than one record, they are
+                    // copied as they are.
                     bytesToSidePerFragmentCount = remainingLength > chunkMaxLength ? chunkMaxLength : remainingLength;
                     messageToWrite = new byte[bytesToSidePerFragmentCount];
                 }
@@ -545,7 +546,7 @@ namespace CalreTec.IO.Ports.AiORaw
                 }
 
                 var messagesCount = bytesToSidePerFragmentCount / messageSizeInfoSize;
-                var bytesToSideCount = messagesCount * messageSizeInfoSize;
+                var bytesToSideCount = messagesCount > 0 ? messagesCount * messageSizeInfoSize : bytesToSidePerFragmentCount;
 
                 if (totalLength == 7)
                     Array.Resize(ref messageToWrite, bytesToSideCount + 7);
