@@ -218,8 +218,10 @@ namespace CalreTec.IO.ST
                         break;
                 }
 
-                // Any failure, including cancellation, closes the wrapper before rethrowing.
-                await CloseInternal();
+                // Any failure on a device not already open, including cancellation, closes the
+                // wrapper before rethrowing.
+                if (!IsOpen)
+                    await CloseInternal();
                 throw;
             }
             finally
@@ -647,6 +649,7 @@ namespace CalreTec.IO.ST
                             return;
                         }
 
+                        index++;
                         break;
                     }
 
@@ -767,7 +770,7 @@ namespace CalreTec.IO.ST
                 currentSector = sectors[currentSectorIndex];
                 var sectorBuffer = new byte[currentSector.SectorSize];
                 await ReadSectorAsync(memType, currentSector.StartAddress, sectorBuffer, token);
-                Array.Copy(buffer, offset + writenBytes, sectorBuffer, 0, suffix);
+                Array.Copy(buffer, offset + writenBytes, sectorBuffer, 0, size - writenBytes);
                 await WriteSectorAsync(memType, currentSector.StartAddress, sectorBuffer, token);
                 currentProgress++;
                 await FireProgress(progress, currentProgress, totalProgress, currentPersentage);
