@@ -53,7 +53,7 @@ namespace CalreTec.IO.WCF
             if (disposing)
             {
             }
-            if (Stream != null)
+            if (disposing && Stream != null)
             {
                 Stream.Close();
                 // Clearing the field makes a repeated Dispose do nothing.
