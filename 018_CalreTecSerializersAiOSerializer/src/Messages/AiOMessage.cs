@@ -45,7 +45,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages
                                     // Value-type elements stay on one line; reference-type
                                     // elements get a line break each, since their own ToString may
                                     // span several lines.
-                                    if ((theValue as Array).GetValue(i).GetType().GetTypeInfo().IsValueType)
+                                    if ((theValue as Array).GetValue(i)?.GetType().GetTypeInfo().IsValueType == true)
                                     {
                                         ret.Append(theClassField.Name + ("[" + i));
                                         ret.Append("] = ");
