@@ -105,11 +105,11 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.COG._105.Response
 
 
         /// <summary>
-        /// The default length of 50 matches the fixed loop in ToString.
+        /// The default histogram length is 50.
         /// </summary>
         public MeasurementLogManagementMessage() { RefGroupsHistogram = new ushort[50]; }
         /// <summary>
-        /// With a length below 50, ToString throws. A length of 0 gives an empty array, not null.
+        /// A length of 0 gives an empty array, not null.
         /// </summary>
         public MeasurementLogManagementMessage(uint refGroupsHistogramLength) { refGroupsHistogram = new ushort[refGroupsHistogramLength]; }
 
@@ -129,9 +129,8 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.COG._105.Response
             toStr.AppendLine(", ClinicalTrialCompletedSuccessfully = " + ClinicalTrialConclusion);
             toStr.AppendLine(", CalibrationConclusion = " + CalibrationConclusion);
 
-            // Always prints exactly 50 entries, whatever the histogram's real length. It throws on
-            // a shorter array and leaves out the rest of a longer one.
-            for (int i = 0; i < 50; i++)
+            // Prints every entry of the histogram, whatever its length.
+            for (int i = 0; i < this.refGroupsHistogram.Length; i++)
             {
                 toStr.AppendLine("RefGroupsHistogram[" + i + "] = " + this.refGroupsHistogram[i]);
             }
