@@ -393,7 +393,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
         }
 
         [XmlElement("Param4")]
-        [VisualizeAttributeRange(0, 1000, 10, 0, 1000, "Param4")]
+        [VisualizeAttributeRange(0, 255, 10, 0, 255, "Param4")]
         [DataMember(IsRequired = false, Name = "Param_4", Order = 160)]
         public byte Param_4
         {
@@ -410,7 +410,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
         }
 
         [XmlElement("Param5")]
-        [VisualizeAttributeRange(0, 1000, 10, 0, 1000, "Param5")]
+        [VisualizeAttributeRange(0, 255, 10, 0, 255, "Param5")]
         [DataMember(IsRequired = false, Name = "Param_5", Order = 170)]
         public byte Param_5
         {
@@ -427,7 +427,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
         }
 
         [XmlElement("Param6")]
-        [VisualizeAttributeRange(0, 1000, 10, 0, 1000, "Param6")]
+        [VisualizeAttributeRange(0, 255, 10, 0, 255, "Param6")]
         [DataMember(IsRequired = false, Name = "Param_6", Order = 180)]
         public byte Param_6
         {
@@ -444,7 +444,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
         }
 
         [XmlElement("Param7")]
-        [VisualizeAttributeRange(0, 1000, 10, 0, 1000, "Param7")]
+        [VisualizeAttributeRange(0, 255, 10, 0, 255, "Param7")]
         [DataMember(IsRequired = false, Name = "Param_7", Order = 190)]
         public byte Param_7
         {
@@ -461,7 +461,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
         }
 
         [XmlElement("Param8")]
-        [VisualizeAttributeRange(0, 1000, 10, 0, 1000, "Param8")]
+        [VisualizeAttributeRange(0, 255, 10, 0, 255, "Param8")]
         [DataMember(IsRequired = false, Name = "Param_8", Order = 200)]
         public byte Param_8
         {
@@ -478,7 +478,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
         }
 
         [XmlElement("Param9")]
-        [VisualizeAttributeRange(0, 1000, 10, 0, 1000, "Param9")]
+        [VisualizeAttributeRange(0, 255, 10, 0, 255, "Param9")]
         [DataMember(IsRequired = false, Name = "Param_9", Order = 210)]
         public byte Param_9
         {
