@@ -352,15 +352,13 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
             // This changes the default culture for every new thread in the process, not just this
             // call; the parse below uses invariant culture anyway.
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CreateSpecificCulture(@"en-US");
-            double value = Convert.ToDouble(stringVesion, CultureInfo.InvariantCulture);
-            // The decimal digits are then read as hex, so "1.23" becomes 123, which parses as
-            // 0x0123 and gives major 1, minor 0x23 (35). Input with more than two decimal places
-            // is rounded.
-            value = value * 100;
-            stringVesion = ((int)Math.Round(value)).ToString();
-            // Throws FormatException or OverflowException if the scaled value is negative or above
-            // 0xFFFF read as hex, for example "100.00" gives 10000, which is 0x10000.
-            ushort convertedData = ushort.Parse(stringVesion, NumberStyles.HexNumber);
+            string[] parts = stringVesion.Trim().Split('.');
+            // The major and minor parts are read as decimal, so "1.23" gives major 1, minor 23. A
+            // single minor digit is a tenth, so "1.5" gives minor 50, matching "1.50".
+            string minorText = parts.Length > 1 ? parts[1].PadRight(2, '0') : "00";
+            // Throws FormatException or OverflowException if either part is not a number from 0
+            // to 255.
+            ushort convertedData = (ushort)((byte.Parse(parts[0], CultureInfo.InvariantCulture) << 8) | byte.Parse(minorText, CultureInfo.InvariantCulture));
             return convertedData;
         }
 
@@ -372,8 +370,8 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
         public string BuildVersionString(ushort version)
         {
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CreateSpecificCulture(@"en-US");
-            // The minor byte is printed in decimal, so 0x0123 comes out as "1.35" and does not
-            // round-trip to the "1.23" passed to BuildVersion.
+            // The minor byte is printed in decimal, so 0x0123 comes out as "1.35", which
+            // BuildVersion reads back as 0x0123.
             int lowByte = version & 0x00FF;
             int highByte = version & 0xFF00;
             highByte >>= 8;
