@@ -127,6 +127,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Response
 		/// The CommParameter numbers on this field and the next two repeat numbers already used
 		/// above. Whatever maps by position must be checked before any number here is changed.
 		/// </summary>
+		[XmlIgnoreAttribute]
 		[XmlArray("CBG_References")]
 		[XmlArrayItem("CBG_Reference")]
 		[CommParameter(22)]
@@ -395,8 +396,8 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Response
 		}
 
 		/// <summary>
-		/// This property shares its XML array and item names with the cbg_References field. The
-		/// reference values therefore appear in XML under the CBG_References element.
+		/// The cbg_References field is kept out of XML. The reference values therefore appear in
+		/// XML only through this property, under the CBG_References element.
 		/// </summary>
 		[System.Runtime.Serialization.DataMember(IsRequired = false, Name = "CBG_Reference", Order = 220)]
 		[XmlArray("CBG_References")]
