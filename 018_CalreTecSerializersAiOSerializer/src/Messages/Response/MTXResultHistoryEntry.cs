@@ -119,8 +119,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Response
         /// <summary>
         /// Holds three glucose reference values, allocated by the constructor.
         /// </summary>
-        [XmlArray("CBG_References")]
-        [XmlArrayItem("CBG_Reference")]
+        [XmlIgnore]
         [CommParameter(22)]
         public ushort[] cbg_References;
 
