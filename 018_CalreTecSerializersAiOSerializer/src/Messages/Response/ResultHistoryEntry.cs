@@ -47,8 +47,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Response
         /// <summary>
         /// Occupies wire position 9, after the eight measurement values.
         /// </summary>
-        [XmlArray("CBG_References")]
-        [XmlArrayItem("CBG_Reference")]
+        [XmlIgnore()]
         [CommParameter(9)]
         public ushort[] cbg_References;
 
