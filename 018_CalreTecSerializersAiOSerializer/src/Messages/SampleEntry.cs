@@ -441,9 +441,12 @@ namespace CalreTec.Serializers.AiOSerializer.Messages
 
             SampleEntry sampleEntryObject = obj as SampleEntry;
             // Only CoefficientValues decides equality: branches, accuracies, params, references
-            // and tag are ignored. The loop runs over this instance's length, so if obj holds
-            // fewer coefficients, indexing it throws IndexOutOfRangeException; if it holds more,
-            // the extra entries are not checked.
+            // and tag are ignored. Arrays of different lengths are never equal.
+            if (sampleEntryObject.CoefficientValues.Length != CoefficientValues.Length)
+            {
+                return false;
+            }
+
             for (var count = 0; count < CoefficientValues.Length; count++)
             {
                 // The type check above already guarantees obj is a SampleEntry, so the cast never
