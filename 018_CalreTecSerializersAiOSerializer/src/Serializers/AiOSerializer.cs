@@ -141,9 +141,8 @@ namespace CalreTec.Serializers.AiOSerializer.Serializers
             Array.Sort(typeInfo, new MessageFieldComparer());
             var dataDicVer = (uint)0;
 
-            // Unlike the check above, this one does not guard against null; a null version reaches
-            // Replace and throws.
-            if (DataDictionaryVersion != String.Empty)
+            // Like the check above, this one skips a null or empty version.
+            if (!String.IsNullOrEmpty(DataDictionaryVersion))
             {
                 dataDicVer = Convert.ToUInt32(DataDictionaryVersion.Replace(".", ""));
             }
@@ -399,11 +398,12 @@ namespace CalreTec.Serializers.AiOSerializer.Serializers
                 else
                     throw new ArgumentException("The string length was not defined.");
 
+                var stringValue = (string)fieldValue ?? string.Empty;
                 for (var stringIndex = 0; stringIndex < stringLength; stringIndex++)
                 {
-                    // Each char is written as two bytes. A string shorter than stringLength throws
-                    // an index error.
-                    var valueArray = BitConverter.GetBytes((UInt16)((string)fieldValue)[stringIndex]);
+                    // Each char is written as two bytes. A string shorter than stringLength is
+                    // padded with NUL chars.
+                    var valueArray = BitConverter.GetBytes((UInt16)(stringIndex < stringValue.Length ? stringValue[stringIndex] : '\0'));
                     byteArray[index] = valueArray[0];
                     byteArray[index + 1] = valueArray[1];
                     index += 2;
@@ -434,7 +434,7 @@ namespace CalreTec.Serializers.AiOSerializer.Serializers
                     }
                     else if (objectsType.IsEnum)
                     {
-                        //enum array elements are skipped
+                        HandleValueToDevice(ref byteArray, ref index, Convert.ChangeType(arrayFieldValue.GetValue(i), Enum.GetUnderlyingType(objectsType)));
                     }
                     else if (objectsType.IsValueType)
                     {
@@ -652,9 +652,9 @@ namespace CalreTec.Serializers.AiOSerializer.Serializers
                 reflectedField.SetValue(objectContainingString, result);
 
                 if (remainingLength > 0)
-                    index += remainingLength * 2;
+                    index += (stringLength - stringIndex + remainingLength) * 2;
                 else
-                    index += (maxLength - stringIndex) * 2;
+                    index += (stringLength - stringIndex) * 2;
             }
         }
         #endregion
