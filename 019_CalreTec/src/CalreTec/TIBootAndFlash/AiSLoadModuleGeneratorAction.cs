@@ -292,6 +292,8 @@ namespace CalreTec.TIBootAndFlash
             while (true)
             {
                 token.ThrowIfCancellationRequested();
+                if (bootImage.Position >= bootImage.Length)
+                    throw new EndOfStreamException("Input image ended before the end-of-image opcode.");
                 var getNextAISItem = GetNextAISItem(bootImage, token);
                 if (getNextAISItem == JumpAndClose)
                 {
