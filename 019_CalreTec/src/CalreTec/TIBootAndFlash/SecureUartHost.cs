@@ -15,7 +15,7 @@ namespace CalreTec.TIBootAndFlash
         private const int OpcodeDelay = 50;
         private const int IoTimeout = 2000;
 
-        private readonly CancellationTokenSource _cancellationSrc;
+        private CancellationTokenSource _cancellationSrc;
         private byte[] _ais;
         private Task _bootTask;
         private SerialPort _myUart;
@@ -91,6 +91,8 @@ namespace CalreTec.TIBootAndFlash
 
             // The boot task starts reading before the reset request goes out, so the target's
             // first output after reset can be caught.
+            if (_cancellationSrc.IsCancellationRequested)
+                _cancellationSrc = new CancellationTokenSource();
             _bootTask = Task.Factory.StartNew(UTIL_boot, _cancellationSrc.Token);
             ResetRequired?.Invoke(this, new TiBootAndFlashEventArgs("Reset target required."));
         }
