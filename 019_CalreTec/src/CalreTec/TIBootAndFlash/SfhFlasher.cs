@@ -142,11 +142,8 @@ namespace CalreTec.TIBootAndFlash
         {
             try
             {
-                if (_timeOutTimer != null)
-                {
-                    _timeOutTimer.Stop();
-                    _timeOutTimer = null;
-                }
+                _timeOutTimer?.Stop();
+                _timeOutTimer = null;
 
                 try
                 {
@@ -205,7 +202,9 @@ namespace CalreTec.TIBootAndFlash
         {
             // The timer is stopped while a line is handled and restarted at the end, so Timeout,
             // in milliseconds, limits the silence between output lines.
-            _timeOutTimer.Stop();
+            var timer = _timeOutTimer;
+            if (timer != null)
+                timer.Stop();
             lock (_lockObject)
             {
                 // Null data marks the end of redirected output. ExitCode can only be read once the
@@ -222,7 +221,9 @@ namespace CalreTec.TIBootAndFlash
 
                 if (e.Data.Contains("BOOTME received!") || e.Data.Contains("Please reset or power-cycle the board and try again..."))
                 {
-                    _timeOutTimer.Stop();
+                    var resetTimer = _timeOutTimer;
+                    if (resetTimer != null)
+                        resetTimer.Stop();
                     if (ResetDone != null)
                         Task.Factory.StartNew(() => ResetDone(this, new TiBootAndFlashEventArgs("Target was reset.")));
                 }
@@ -274,8 +275,9 @@ namespace CalreTec.TIBootAndFlash
                     else
                         AddLog(this, ea);
                 }
-                if (_timeOutTimer != null)
-                    _timeOutTimer.Start();
+                var restartTimer = _timeOutTimer;
+                if (restartTimer != null)
+                    restartTimer.Start();
             }
         }
 
