@@ -164,6 +164,8 @@ namespace CalreTec.TIBootAndFlash
 
         private void stop()
         {
+            if (_cancellationTokenSource == null || _executationTask == null) return;
+
             try
             {
                 _cancellationTokenSource.Cancel();
@@ -174,6 +176,9 @@ namespace CalreTec.TIBootAndFlash
                     if (_executationTask.Status == TaskStatus.Canceled) break;
                     else if (_executationTask.Status == TaskStatus.RanToCompletion) break;
                     else if (_executationTask.Status == TaskStatus.Faulted) break;
+
+                    // Lets the reading task take the lock while this thread waits for it.
+                    if (Monitor.IsEntered(_lockObject)) Monitor.Wait(_lockObject, 1);
                 }
 
                 InProcess = false;
@@ -246,7 +251,7 @@ namespace CalreTec.TIBootAndFlash
 
         private void error(string text)
         {
-            Stop();
+            _cancellationTokenSource.Cancel();
             if(Error != null) Task.Factory.StartNew(() => Error(this, new TiBootAndFlashEventArgs(@"Flash operation failed.  " + text)));
         }
 
