@@ -101,6 +101,7 @@ namespace CalreTec.TIBootAndFlash
 		private readonly Dictionary<string, ISfhFlasher> _registry;
 		private readonly SerialPortProperties _serialProps;
 		private readonly string _sfhPath;
+		private bool _starting;
 
 		protected abstract void CheckPorts(string[] ports, out string errorMsg, out Exception exc);
 		protected abstract ISfhFlasher GetFlasher();
@@ -245,7 +246,7 @@ namespace CalreTec.TIBootAndFlash
 					// Finished is raised exactly once, when the last one stops.
 					lock (_lockObject)
 					{
-						if (InProcess)
+						if (InProcess && !_starting)
 						{
 							InProcess = _registry.Aggregate(false, (current, r) => current | r.Value.InProcess);
 
@@ -268,7 +269,7 @@ namespace CalreTec.TIBootAndFlash
 
 					lock (_lockObject)
 					{
-						if (InProcess)
+						if (InProcess && !_starting)
 						{
 							InProcess = _registry.Aggregate(false, (current, r) => current | r.Value.InProcess);
 
@@ -285,11 +286,26 @@ namespace CalreTec.TIBootAndFlash
 
 			// Flashers are started only after all have been registered, so the progress average
 			// divides by the full port count from the start.
+			lock (_lockObject) _starting = true;
 			foreach (var process in _registry)
 			{
 				_logger.LogDebug(WpfLocExtHelper.GetUiEnglishString(ReflectionHelper.GetPropertyName(() => Strings.Starting_flasher)) + ": " + process.Value.SerialProps.PortName);
 				process.Value.Start(binaryFileName);
 				_logger.LogDebug(WpfLocExtHelper.GetUiEnglishString(ReflectionHelper.GetPropertyName(() => Strings.Flasher_started)) + ": " + process.Value.SerialProps.PortName);
+			}
+
+			lock (_lockObject)
+			{
+				_starting = false;
+				if (InProcess)
+				{
+					InProcess = _registry.Aggregate(false, (current, r) => current | r.Value.InProcess);
+
+					if (!InProcess)
+					{
+						Finished?.Invoke(this, new TiBootAndFlashEventArgs(LastError.Count > 0));
+					}
+				}
 			}
 
 			_logger.LogDebug(nameof(ISfhFlasher) + " " + WpfLocExtHelper.GetUiEnglishString(ReflectionHelper.GetPropertyName(() => Strings.Started)));
