@@ -15,11 +15,10 @@ namespace CalreTec.Windows
     /// <exception cref="System.Exception">Can't get ID.  The registry key dosn't exist.</exception>
     public static string GetApplicationUniqueId(string companyName, string productName, InstallationType type)
     {
-      // Both methods open the same subkey for writing, so callers need write access to it even
-      // just to read the ID; without it, opening throws instead of returning null.
+      // The subkey is opened read-only here, so reading the ID needs only read access to it.
       var registryApplicationInfo = type == InstallationType.PerUser ?
-        Registry.CurrentUser.OpenSubKey($@"SOFTWARE\{companyName}\{productName}", true) :
-        Registry.LocalMachine.OpenSubKey($@"SOFTWARE\{companyName}\{productName}", true);
+        Registry.CurrentUser.OpenSubKey($@"SOFTWARE\{companyName}\{productName}", false) :
+        Registry.LocalMachine.OpenSubKey($@"SOFTWARE\{companyName}\{productName}", false);
 
       // The key must already exist; neither method ever creates it.
       if (registryApplicationInfo == null) throw new Exception("Can't get ID.  The registry key dosn't exist");
