@@ -7,6 +7,7 @@ namespace CalreTec.WPF.Controls
     {
         protected override void OnSelectionChanged(System.Windows.Controls.SelectionChangedEventArgs e)
         {
+            base.OnSelectionChanged(e);
             if (SelectedItem != null)
             {
                 // Deferred so layout for new items finishes before scrolling; the selection is
