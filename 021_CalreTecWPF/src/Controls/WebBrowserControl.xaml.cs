@@ -79,7 +79,7 @@ namespace CalreTec.WPF.Controls
 
         public static readonly DependencyProperty IsAddressReadOnlyProperty = DependencyProperty.Register("IsAddressReadOnly", typeof(bool), typeof(WebBrowserControl), new FrameworkPropertyMetadata(OnIsAddressReadOnlyChanged));
 
-        public static readonly DependencyProperty IsAddressBarVisibleProperty = DependencyProperty.Register("IsAddressBar", typeof(bool), typeof(WebBrowserControl), new FrameworkPropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty IsAddressBarVisibleProperty = DependencyProperty.Register("IsAddressBarVisible", typeof(bool), typeof(WebBrowserControl), new FrameworkPropertyMetadata((PropertyChangedCallback)null));
 
 
         public string Address
