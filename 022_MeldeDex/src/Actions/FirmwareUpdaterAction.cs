@@ -59,10 +59,11 @@ namespace MeldeDex.Actions
             contextData = contextData.ChangeContextData(info: updater);
             firmware.UpdateButtonString = firmware.BtnUpdateFirmwareStrUpdating;
 
-            // Only logs; execution continues to the next line.
+            // Logs and stops the action when there is no updater model.
             if (updater == null)
             {
-                _logger.LogError("Updating couldn't happen, model updating is Null. {@contextData}", contextData);
+                Logger.LogError("Updating couldn't happen, model updating is Null. {@contextData}", contextData);
+                throw new InvalidOperationException("Updating couldn't happen, model updating is Null.");
             }
             // Blocks on .Result rather than awaiting, and any failure surfaces wrapped in an
             // AggregateException.
