@@ -288,7 +288,13 @@ namespace MeldeDex
                                   ReflectionHelper.GetPropertyName(() =>
                                       CalreTec.Dictionary.Resources.Strings.PleaseContactTechnicalSupport));
                 // An exception thrown before the App is constructed leaves application null here.
-                application.ShowError(message + " \n\n" + e.Message);
+                if (application != null)
+                    application.ShowError(message + " \n\n" + e.Message);
+                else
+                    new MessageBoxWindow(message + " \n\n" + e.Message,
+                        WpfLocExtHelper.GetUiString(
+                            ReflectionHelper.GetPropertyName(() => Strings.CalreTecFirmwareUpdater)),
+                        MessageBoxButton.OK, MessageBoxImage.Hand).ShowDialog();
             }
         }
 
@@ -314,12 +320,18 @@ namespace MeldeDex
         public MessageBoxResult ShowMessage(string message, MessageBoxButton button, MessageBoxImage image)
         {
             var result = MessageBoxResult.None;
-            // The dialog is owned by MainWindow and copies its look. Calls from other threads are
+            // When MainWindow is set, the dialog is owned by it and copies its look. Calls from other threads are
             // marshalled to the UI thread, and the result is returned synchronously.
             if (Dispatcher.CheckAccess())
             {
-                var messageBox =
-                    new MessageBoxWindow(
+                var messageBox = MainWindow == null
+                    ? new MessageBoxWindow(
+                        message,
+                        WpfLocExtHelper.GetUiString(
+                            ReflectionHelper.GetPropertyName(() => Strings.CalreTecFirmwareUpdater)),
+                        button,
+                        image)
+                    : new MessageBoxWindow(
                         MainWindow,
                         message,
                         WpfLocExtHelper.GetUiString(
