@@ -145,6 +145,10 @@ namespace MeldeDex.SerilogDir
         /// </summary>
         private bool FunctionIsNotTheLogItself(MethodBase method)
         {
+            if (method.DeclaringType == null)
+            {
+                return false;
+            }
             var assemblyFrameName = method.DeclaringType.Assembly.ToString();
             var logAssemblyName_Serilog = typeof(Serilog.Log).Assembly.ToString();
             var logAssemblyName_Ext = typeof(Microsoft.Extensions.Logging.ILogger).Assembly.ToString();
