@@ -152,9 +152,12 @@ namespace MeldeDex.ViewModel
                     return;
                 Model.SetModel(value);
 
-                // Only ModelType is announced; ModelId, ModelDisplayName and ModelVersion may
-                // change through SetModel but raise no notice here.
+                // SetModel also changes ModelId and ModelDisplayName (the field behind
+                // ProductDisplayName), so they are announced along with ModelType.
                 RaisePropertyChanged(ModelTypePropertyName);
+                RaisePropertyChanged(ModelIdPropertyName);
+                RaisePropertyChanged(ModelDisplayNamePropertyName);
+                RaisePropertyChanged(ProductDisplayNamePropertyDisplayName);
             }
         }
 
@@ -203,11 +206,14 @@ namespace MeldeDex.ViewModel
             {
                 if (Model.CfuType == value)
                     return;
-                // SetCfu may change CfuId, CfuDisplayName and CfuMainInterfaceGuid, but only
-                // CfuType is announced.
+                // SetCfu also changes CfuId, CfuDisplayName and CfuMainInterfaceGuid, so they are
+                // announced along with CfuType.
                 Model.SetCfu(value);
 
                 RaisePropertyChanged(CfuTypePropertyName);
+                RaisePropertyChanged(CfuIdPropertyName);
+                RaisePropertyChanged(CfuDisplayNamePropertyName);
+                RaisePropertyChanged(CfuMainInterfaceGuidPropertyName);
             }
         }
 
@@ -258,11 +264,15 @@ namespace MeldeDex.ViewModel
             {
                 if (Model.FirmwareType == value)
                     return;
-                // SetFirmware may change the firmware id, name and interface GUID, but only
-                // FirmwareType is announced.
+                // SetFirmware also changes the firmware id, name (the field behind DeviceDisplayName)
+                // and interface GUID, so they are announced along with FirmwareType.
                 Model.SetFirmware(value);
 
                 RaisePropertyChanged(FirmwareTypePropertyName);
+                RaisePropertyChanged(FirmwareIdPropertyName);
+                RaisePropertyChanged(FirmwareDisplayNamePropertyName);
+                RaisePropertyChanged("DeviceDisplayName");
+                RaisePropertyChanged(FirmwareMainInterfaceGuidPropertyName);
             }
         }
 
