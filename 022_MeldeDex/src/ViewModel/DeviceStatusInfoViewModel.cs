@@ -52,7 +52,7 @@ namespace MeldeDex.ViewModel
         /// </summary>
         public DeviceStatusInfoViewModel(CalreTec.FirmwareUpgrader.Types.Device.DeviceStatusInfo model)
         {
-            CurrentMeasurementsCount = model?.CurrentMeasurementsCount;
+            _currentMeasurementsCount = model?.CurrentMeasurementsCount;
         }
     }
 }
