@@ -377,7 +377,7 @@ namespace MeldeDex.ViewModel
                     }
                     else
                     {
-                      _logger.LogError("Not Implemented Exception.");
+                      _logger?.LogError("Not Implemented Exception.");
                         throw new NotImplementedException();
                     }
                 });
@@ -407,7 +407,7 @@ namespace MeldeDex.ViewModel
             var cfg = await tsk;
             if (cfg == null)
             {
-               _logger.LogError("Failed downloading configuration from the server. {@ContextData}",tsk);
+               _logger?.LogError("Failed downloading configuration from the server. {@ContextData}",tsk);
                 throw new Exception("Failed downloading configuration from the server.");
             }
             // Build the package download program element.
@@ -487,7 +487,7 @@ namespace MeldeDex.ViewModel
             catch (Exception err)
             {
                 IsUpdateAvailable = false;
-                _logger.LogError("Get firmware versions started.", err);
+                _logger?.LogError("Get firmware versions started.", err);
                 throw;
             }
             finally
