@@ -183,11 +183,15 @@ namespace MeldeDex.ViewModel
         /// </exception>
         private async void OnMessageReceived(string s)
         {
-            // Comparison ignores case and culture. Any other string, or "Program" arriving when
-            // the command cannot run, falls to the final branch and throws.
+            // Comparison ignores case and culture. "Program" arriving when the command cannot run
+            // is not programmed. Any other string falls to the final branch and throws.
             if (s.Equals("Program", StringComparison.InvariantCultureIgnoreCase) && ProgramOrCancel.CanExecute(null))
             {
                 await Program();
+            }
+            else if (s.Equals("Program", StringComparison.InvariantCultureIgnoreCase))
+            {
+                if (!IsDevicesConnected) MsgForOpenCfgWithoutConnectedDevice();
             }
             else if (s.Equals("Cancel", StringComparison.InvariantCultureIgnoreCase) && _cfuDeviceManager.Model.InProcess)
             {
@@ -675,11 +679,18 @@ namespace MeldeDex.ViewModel
                 {
                     // Parallel.ForEach with an async lambda runs each body as async void. Task.Run
                     // completes once the device updates have started, not when they finish, and
-                    // their exceptions are not observed here. ToArray takes a copy so the loop
-                    // does not see later collection changes.
+                    // their exceptions are logged inside each body. ToArray takes a copy so the
+                    // loop does not see later collection changes.
                     Parallel.ForEach(CfuDeviceManager.DevicesCollection.ToArray(), async (deviceViewModel) =>
                     {
-                        await UpdateDevice(deviceViewModel.Model);
+                        try
+                        {
+                            await UpdateDevice(deviceViewModel.Model);
+                        }
+                        catch (Exception x)
+                        {
+                            await OnError(x);
+                        }
                     });
                 });
             }
@@ -1166,23 +1177,30 @@ namespace MeldeDex.ViewModel
 
                 _cfuDeviceManager.DevicesCollection.CollectionChanged += async (s, e) =>
                 {
-                    switch (e.Action)
+                    try
                     {
-                        case NotifyCollectionChangedAction.Add:
-                            foreach (var item in e.NewItems)
-                            {
-                                // Items are cast to CompositeDeviceViewModel. Any other item type
-                                // added to the collection throws inside this async void handler.
-                                // Reset and Replace actions are ignored.
-                                await OnDeviceConnected(((CompositeDeviceViewModel)item).Model);
-                            }
-                            break;
-                        case NotifyCollectionChangedAction.Remove:
-                            foreach (var item in e.OldItems)
-                            {
-                                await OnDeviceDisconnected(((CompositeDeviceViewModel)item).Model);
-                            }
-                            break;
+                        switch (e.Action)
+                        {
+                            case NotifyCollectionChangedAction.Add:
+                                foreach (var item in e.NewItems)
+                                {
+                                    // Items are cast to CompositeDeviceViewModel. Any other item type
+                                    // added to the collection throws and is logged by the catch below.
+                                    // Reset and Replace actions are ignored.
+                                    await OnDeviceConnected(((CompositeDeviceViewModel)item).Model);
+                                }
+                                break;
+                            case NotifyCollectionChangedAction.Remove:
+                                foreach (var item in e.OldItems)
+                                {
+                                    await OnDeviceDisconnected(((CompositeDeviceViewModel)item).Model);
+                                }
+                                break;
+                        }
+                    }
+                    catch (Exception x)
+                    {
+                        await OnError(x);
                     }
                 };
 
