@@ -58,7 +58,11 @@ namespace MeldeDex.ViewModel
                 ProgramElements = new ObservableCollection<ProgramElementViewModel>();
                 ProgramElementsView = new ListCollectionView(ProgramElements);
                 foreach (var progEl in Model.ProgramElements)
-                    ProgramElements.Add(new ProgramElementViewModel(progEl,this));
+                {
+                    var progElVm = new ProgramElementViewModel(progEl,this);
+                    ProgramElements.Add(progElVm);
+                    Validator.AddChildValidatable(progElVm);
+                }
                 Model.ProgramElements.CollectionChanged += ProgramElements_CollectionChanged;
 
                 
