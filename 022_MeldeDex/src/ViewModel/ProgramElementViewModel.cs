@@ -73,6 +73,7 @@ namespace MeldeDex.ViewModel
             // actions are enumerated.
             foreach (ArgumentsActionBase p in Model.Actions.ToArray())
                 OnProgramActionAdded(p);
+            IsDirty = false;
 
             // Every element receives these broadcasts; the IndexOf check makes only the element
             // holding OldValue replace it, which then raises a Replace below.
@@ -225,11 +226,10 @@ namespace MeldeDex.ViewModel
                     }
                     else
                     {
-                        // The window binds to the parent's current item, which is this element
-                        // only if it is the selected one.
+                        // The window binds to this element.
                         var programActionsView = new ProgramActionsView
                         {
-                            DataContext = Parent.ProgramElementsView.CurrentItem,
+                            DataContext = this,
                             Title = Model.Name
                         };
                         Messenger.Default.Send(programActionsView, MessengerToken.ProgramConfigurationView);
