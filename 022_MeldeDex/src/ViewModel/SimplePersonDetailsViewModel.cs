@@ -284,9 +284,8 @@ namespace MeldeDex.ViewModel
                 if (result.IsValid)
                 {
 
-                    // NumberStyles.None accepts digits only, so text that passed validation with
-                    // signs, spaces or separators would throw here; the validator strips leading
-                    // zeros and a plus sign first.
+                    // NumberStyles.None accepts digits only, as the validator does; the validator
+                    // strips leading zeros, a plus sign and the country code first.
                     ModelShadow.PhoneNumber = decimal.Parse(_phoneNumber, NumberStyles.None);
 
                     RaisePropertyChanged(PhoneNumberPropertyName);
@@ -548,12 +547,12 @@ namespace MeldeDex.ViewModel
         /// </summary>
         RuleResult PhoneNumberValidate()
         {
-            // Assigning PhoneNumber here re-enters the setter, which validates again; leading
+            // The field is assigned directly so the setter is not re-entered; leading
             // zeros are dropped, e.g. "0049301" becomes "49301".
-            PhoneNumber = PhoneNumber.ToString(CultureInfo.InvariantCulture).TrimStart(new[] { '0' });
+            _phoneNumber = PhoneNumber.ToString(CultureInfo.InvariantCulture).TrimStart(new[] { '0' });
             if (_phoneNumber.StartsWith("+")) _phoneNumber = _phoneNumber.Remove(0, 1);
             decimal x;
-            if (decimal.TryParse(PhoneNumber, out x))
+            if (decimal.TryParse(PhoneNumber, NumberStyles.None, CultureInfo.InvariantCulture, out x))
             {
                 if (Address.SelectedCountry == null)
                 {
@@ -566,7 +565,7 @@ namespace MeldeDex.ViewModel
                         .ToString(CultureInfo.InvariantCulture);
                     // With country code 49, "49301234" is reduced to "301234"; this only changes
                     // the field, no notification or model update is raised from here.
-                    if (_phoneNumber.StartsWith(phoneCode))
+                    if (_phoneNumber.StartsWith(phoneCode) && _phoneNumber.Length > phoneCode.Length)
                     {
                         _phoneNumber = _phoneNumber.Remove(0, phoneCode.Length);
                     }
