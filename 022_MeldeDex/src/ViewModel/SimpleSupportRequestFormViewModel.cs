@@ -57,8 +57,9 @@ namespace MeldeDex.ViewModel
         {
             // The country and state lists hold only the model's own values, so the selection
             // lookups succeed; a null Address or Country on the model throws here.
-            Address.PopulateCountries(new[] { model.Address.Country });
-            if (model.Address.State != null)
+            if (model != null)
+                Address.PopulateCountries(new[] { model.Address.Country });
+            if (model?.Address.State != null)
                 Address.PopulateStates(new[] { model.Address.State });
 
             // Prepare validation rules
