@@ -26,7 +26,7 @@ namespace CalreTec.Serialization
         /// <summary>DataContract Deserialize from fileName to T</summary>
         public static object DataContractLoad(string fileName, System.Type T)
         {
-            using (FileStream reader = new FileStream(fileName, FileMode.Open))
+            using (FileStream reader = new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
                 using (XmlDictionaryReader dictionReader = XmlDictionaryReader.CreateTextReader(reader, new XmlDictionaryReaderQuotas()))
                 {
@@ -76,7 +76,7 @@ namespace CalreTec.Serialization
         public static object XmlLoad(string fileName, System.Type T, System.Type[] extraTypes, XmlElementEventHandler unknownElement = null)
         {
             SerializerHelper.RemoveAttribute(fileName, FileAttributes.ReadOnly);
-            using (FileStream reader = new FileStream(fileName, FileMode.Open))
+            using (FileStream reader = new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
                 XmlSerializer ser = new XmlSerializer(T, extraTypes);
                 if (unknownElement != null)
