@@ -122,7 +122,8 @@ namespace CalreTec.DeviceDetector.BLE
                 _isCurrentRadioStatusOn = (_radio.State == RadioState.On);
 
                 //Supported BT: Indicates that the bluetooth is supported by the device.
-                CommTypeHelper.GetSupportedCommTypes.Add(CommTypeHelper.CommType.BLE, new CommAttributs(_isCurrentRadioStatusOn));
+                if (false == CommTypeHelper.GetSupportedCommTypes.ContainsKey(CommTypeHelper.CommType.BLE))
+                    CommTypeHelper.GetSupportedCommTypes.Add(CommTypeHelper.CommType.BLE, new CommAttributs(_isCurrentRadioStatusOn));
             }
             catch (Exception)
             {
@@ -372,12 +373,12 @@ namespace CalreTec.DeviceDetector.BLE
         /// </summary>
         async private Task AddDevice(DeviceInformation deviceInfo)
         {
-            // Unboxing throws if any of these properties is absent or null, so they must stay in
-            // _additionalProperties.
+            // The lookup throws if any of these properties is absent, so they must stay in
+            // _additionalProperties. A null value counts as false.
             var currentlyActive =
-                (((bool)deviceInfo.Properties["System.Devices.Aep.Bluetooth.Le.IsConnectable"]) ||
-                  ((bool)deviceInfo.Properties["System.Devices.Aep.IsConnected"])) ||
-                 ((bool)deviceInfo.Properties["System.Devices.Aep.IsPaired"]);
+                (((deviceInfo.Properties["System.Devices.Aep.Bluetooth.Le.IsConnectable"] as bool?) == true) ||
+                  ((deviceInfo.Properties["System.Devices.Aep.IsConnected"] as bool?) == true)) ||
+                 ((deviceInfo.Properties["System.Devices.Aep.IsPaired"] as bool?) == true);
 
             if (currentlyActive)
             {
