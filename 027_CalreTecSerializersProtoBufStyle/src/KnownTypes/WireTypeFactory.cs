@@ -23,7 +23,7 @@ namespace CalreTec.Serializers.ProtoBufStyle.KnownTypes
         /// reads Types while AddCatalog holds the write lock.
         /// </summary>
         private static readonly ReaderWriterLockSlim Locker = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
-        private readonly ContainerConfiguration _containerConfiguration;
+        private ContainerConfiguration _containerConfiguration;
         private readonly Collection<ExportWireTypeAttribute> _types;
         private readonly List<string> _catalogs;
 
@@ -83,6 +83,15 @@ namespace CalreTec.Serializers.ProtoBufStyle.KnownTypes
                 // Recorded only after Refresh succeeds, so an assembly whose exports clash can be
                 // tried again.
                 _catalogs.Add(assembly.FullName);
+            }
+            catch
+            {
+                _containerConfiguration = new ContainerConfiguration().WithAssemblies(
+                    AppDomain.CurrentDomain.GetAssemblies()
+                        .Where(a => _catalogs.Contains(a.FullName))
+                        .GroupBy(a => a.FullName)
+                        .Select(g => g.First()));
+                throw;
             }
             finally
             {
