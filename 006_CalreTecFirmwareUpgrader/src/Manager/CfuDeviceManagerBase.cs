@@ -1446,6 +1446,8 @@ namespace CalreTec.FirmwareUpgrader.Manager
 
         protected virtual void Dispose(bool disposing)
         {
+            if (!disposing)
+                return;
             if (_compositeDeviceDetector != null)
             {
                 _compositeDeviceDetector.DeviceArrived -= async (sender, args) => await CompositeDeviceDetector_DeviceArrived(sender, args);
@@ -1455,9 +1457,9 @@ namespace CalreTec.FirmwareUpgrader.Manager
                 _compositeDeviceDetector.Dispose();
 
             }
-            // Blocks until each device has closed.
+            // Blocks until each device has closed; Close runs on the thread pool.
             foreach (var device in Devices)
-                device.Close().Wait();
+                Task.Run(() => device.Close()).Wait();
         }
         #endregion
 

@@ -1626,11 +1626,11 @@ namespace CalreTec.FirmwareUpgrader.Devices.Composite
         {
             if (disposing)
             {
-
+                // Only the Dispose path waits for Close, on the thread pool so the wait does not
+                // depend on the caller's context. With a programming run active, this blocks until
+                // ProgramAsync has finished unwinding.
+                Task.Run(() => Close()).Wait();
             }
-            // Both the Dispose path and the finalizer path wait for Close synchronously. With a
-            // programming run active, this blocks until ProgramAsync has finished unwinding.
-            Close().Wait();
         }
         #endregion
     }
