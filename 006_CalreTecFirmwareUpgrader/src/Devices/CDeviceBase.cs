@@ -232,9 +232,9 @@ namespace CalreTec.FirmwareUpgrader.Devices
                     }
                     OnError(ex);
                 }
-                // Any failure, including cancellation, closes the port through CloseInternal
-                // before the exception is rethrown.
-                await CloseInternal();
+                // Any failure on a device not already open, including cancellation, closes the port
+                // through CloseInternal before the exception is rethrown.
+                if (!IsOpen) await CloseInternal();
                 throw;
             }
             finally
