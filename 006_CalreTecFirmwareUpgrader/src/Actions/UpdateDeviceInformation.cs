@@ -311,7 +311,7 @@ namespace CalreTec.FirmwareUpgrader.Actions
             // Only the top nibble of the 16-bit ID is compared, which is the model part. For
             // example, IDs 0x3012 and 0x30A4 both mask to 0x3000 and match, while 0x4012 gives
             // 0x4000 and does not.
-            var modelFromPackageInfo = CalreTecFirmware.GetAttribute(firmwareType).Id & 0xF000;
+            var modelFromPackageInfo = (CalreTecFirmware.GetAttribute(firmwareType)?.Id ?? 0) & 0xF000;
             var modelFromDeviceInfo = deviceInformation.FirmwareId & 0xF000;
 
             if (modelFromPackageInfo != modelFromDeviceInfo)
