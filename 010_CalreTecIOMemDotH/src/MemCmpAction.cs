@@ -162,10 +162,10 @@ namespace CalreTec.IO.MemDotH {
                                      Object, "Input", inValidation) ) {
 
                         if ( !inValidation ) {
-                            // The text is turned into ASCII bytes, and its length is the whole
-                            // string regardless of the length option.
+                            // The text is turned into ASCII bytes, and its length runs from the offset
+                            // to the end of the string regardless of the length option.
                             srcArray = Encoding.ASCII.GetBytes(srcString);
-                            length = srcArray.Length;
+                            length = srcArray.Length - (int)srcOffset;
 
                             //  Call the cmp
                             cmpResult = await memDevice.Memcmp(srcArray, srcOffset,

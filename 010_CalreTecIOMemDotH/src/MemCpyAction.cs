@@ -136,10 +136,10 @@ namespace CalreTec.IO.MemDotH {
 
                         if ( !inValidation ) {
                             
-                            // A text source is written as ASCII bytes over its whole length; the
+                            // A text source is written as ASCII bytes from the offset to its end; the
                             // length option is not used.
                             srcArray = Encoding.ASCII.GetBytes(srcString);
-                            length   = srcArray.Length;
+                            length   = srcArray.Length - srcOffset;
 
                             //  Call the cpy
                             await memDevice.Memcpy((uint) destAddress, destMemoryType, srcArray, (uint) srcOffset, (uint) length,
