@@ -19,7 +19,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.COG._105.Request
     {
         /// <summary>
         /// The cast throws for other message types. Assigning the histogram shares it with the
-        /// source, so ToString's fixed count of 50 then applies to the source's array length.
+        /// source rather than copying it.
         /// </summary>
         public override void Initialize(AiOMessage aiOMessage)
         {

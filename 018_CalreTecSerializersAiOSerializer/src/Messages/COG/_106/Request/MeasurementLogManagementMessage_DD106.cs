@@ -287,8 +287,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.COG._106.Request
 
         public MeasurementLogManagementMessage_DD106()
         {
-            // A histogram shorter than 50 makes ToString throw IndexOutOfRangeException. A longer
-            // one is shown only up to index 49.
+            // The default histogram length is 50.
             this.RefGroupsHistogram = new ushort[50];
         }
         /// <summary>
@@ -310,7 +309,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.COG._106.Request
             Sb.Append(", Param4 = " + this.Param4);
             Sb.Append(", Status = " + this.Status);
             Sb.AppendLine(", CalibrationProcessPercentage = " + this.CalibrationProcessPercentage);
-            for (int i = 0; i < 50; i++)
+            for (int i = 0; i < this.RefGroupsHistogram.Length; i++)
             {
                 Sb.AppendLine("RefGroupsHistogram[" + i + "] = " + this.RefGroupsHistogram[i]);
             }
