@@ -212,8 +212,9 @@ namespace CalreTec.Serializers.AiOSerializer.Messages
                 return false;
             var test = obj as MeasurementLogEntry;
             // Equality compares only the domain values and the timestamp; other fields may differ.
-            // The loop runs over this instance's array length, so a shorter array in obj throws
-            // IndexOutOfRange.
+            // Arrays of different lengths are never equal.
+            if (test.DomainValues.Length != DomainValues.Length)
+                return false;
             for (var i = 0; i < DomainValues.Length; i++)
             {
                 if (test == null) throw new NullReferenceException();
