@@ -160,6 +160,7 @@ namespace MeldeDex.ViewModel
                     RaisePropertyChanged(SerialNumberPropertyName);
                     RaisePropertyChanged(FirmwareDisplayNamePropertyName);
                     RaisePropertyChanged(FirmwareVersionPropertyName);
+                    RaisePropertyChanged(ModelVersionPropertyName);
                     RaisePropertyChanged(DeviceImagePropertyName);
                 }
             };
