@@ -34,7 +34,7 @@ namespace CalreTec.Types.KnownTypes
         private static readonly ReaderWriterLockSlim Locker = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
 
         private readonly List<string> _catalogs;
-        private readonly ContainerConfiguration _containerConfiguration;
+        private ContainerConfiguration _containerConfiguration;
         private readonly Collection<Type> _types;
 
 
@@ -121,6 +121,15 @@ namespace CalreTec.Types.KnownTypes
                     Refresh();
                     _catalogs.Add(assembly.FullName);
                 
+            }
+            catch
+            {
+                _containerConfiguration = new ContainerConfiguration().WithAssemblies(
+                    AppDomain.CurrentDomain.GetAssemblies()
+                        .Where(a => _catalogs.Contains(a.FullName))
+                        .GroupBy(a => a.FullName)
+                        .Select(g => g.First()));
+                throw;
             }
             finally
             {
