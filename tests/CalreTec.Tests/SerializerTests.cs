@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Xml.Serialization;
 using CalreTec.FirmwareUpgrader.Types.Device;
 using CalreTec.Serializers.AiOSerializer;
 using CalreTec.Serializers.AiOSerializer.AiOMessageTypesFactory.Factory;
@@ -7,6 +8,7 @@ using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOAttributes;
 using CalreTec.Serializers.AiOSerializer.Messages.BLE.Common.Requests;
 using CalreTec.Serializers.AiOSerializer.Messages.Common.Request;
 using CalreTec.Serializers.AiOSerializer.Messages.Common.Response;
+using CalreTec.Serializers.AiOSerializer.Messages.Response;
 using CalreTec.Serializers.AiOSerializer.Serializers;
 using CalreTec.Serializers.ProtoBufStyle;
 using Xunit;
@@ -32,6 +34,42 @@ namespace CalreTec.Tests
             Assert.Equal("SN00000000000042", read.SerialNumber);
             Assert.Equal("1.05", read.McuFirmwareVer);
             Assert.Equal(responseBytes, serializer.Serialize(read));
+        }
+
+        [Fact]
+        public void AiO_VersionStringReadsBackAsTheSameVersion()
+        {
+            var message = new DeviceIdentificationMessage { McuFirmwareVersion = 0x0123, HardwareVersion = 0x0a63 };
+            message.McuFirmwareVer = message.McuFirmwareVer;
+            message.HardwareVer = message.HardwareVer;
+            Assert.Equal(0x0123, message.McuFirmwareVersion);
+            Assert.Equal(0x0a63, message.HardwareVersion);
+        }
+
+        [Fact]
+        public void AiO_StringsShorterThanTheirLengthRoundTrip()
+        {
+            var serializer = new AiOSerializerFactory().CreateInstance(AiOFactoryId.MTX108);
+
+            // A fixed-length string is padded with NUL chars.
+            var identification = (DeviceIdentificationMessage)serializer.Deserialize(serializer.Serialize(new DeviceIdentificationMessage { McuFirmwareVersion = 0x0105 }));
+            Assert.Equal("", identification.SerialNumber);
+            Assert.Equal(0x0105, identification.McuFirmwareVersion);
+
+            // A string ending before the length in its size field does not shift the fields after it.
+            var person = new DeviceAiOPersonalzationMessage { firstName = "Al", firstNameLength = 4, lastName = "Bo", lastNameLength = 2 };
+            var read = (DeviceAiOPersonalzationMessage)serializer.Deserialize(serializer.Serialize(person));
+            Assert.Equal("Al", read.firstName);
+            Assert.Equal("Bo", read.lastName);
+        }
+
+        [Fact]
+        public void Xml_ResultHistoryEntriesMapEachElementNameOnce()
+        {
+            // The mapping step of new XmlSerializer(type); the generated reader is not built here,
+            // as it also refuses CommonMessage's protected setters.
+            foreach (var type in new[] { typeof(ResultHistoryEntry), typeof(CGMResultHistoryEntry_DD106), typeof(MTXResultHistoryEntry) })
+                Assert.NotNull(new XmlReflectionImporter().ImportTypeMapping(type));
         }
 
         [Fact]

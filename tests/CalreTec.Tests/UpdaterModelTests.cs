@@ -104,6 +104,31 @@ namespace CalreTec.Tests
             Assert.Equal("instance-1", request.ApplicationInfo.ApplicationInstanceId);
         }
 
+        /// <summary>Returns at most three bytes per Read, as a network stream may.</summary>
+        private class TrickleStream : System.IO.MemoryStream
+        {
+            public TrickleStream(byte[] bytes) : base(bytes) { }
+            public override int Read(byte[] buffer, int offset, int count) => base.Read(buffer, offset, Math.Min(count, 3));
+        }
+
+        [Fact]
+        public async Task SaveFirmwareVersionSendsTheWholePackageOfAStreamReadInPieces()
+        {
+            var sent = new SentMessages();
+            var package = new byte[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };
+            var version = new CalreTec.FirmwareUpgrader.Types.Firmware.FirmwareVersionDesignated { Version = new System.Version(1, 2, 3, 4), ProductName = "Model" };
+            await Assert.ThrowsAsync<InvalidOperationException>(() => NewModel(sent).SaveFirmwareVersion(version,
+                new CalreTec.IO.WCF.RemoteStream("firmware.bin", package.Length, new TrickleStream(package))));
+
+            var message = Assert.Single(sent);
+            Assert.Equal(ServiceNs + "FirmwareUpdater/SaveFirmwareVersion", message.Headers.Action);
+            var body = message.GetReaderAtBodyContents();
+            body.ReadStartElement();
+            body.Skip(); // Version
+            var sentPackage = (RemoteStream)new DataContractSerializer(typeof(RemoteStream), "Package", body.NamespaceURI).ReadObject(body);
+            Assert.Equal(package, sentPackage.Stream._buffer[..sentPackage.Stream._length]);
+        }
+
         [Fact]
         public void PackageEndReadRefusesZeroDownloadIdentifierBeforeAnyCall()
         {
