@@ -104,6 +104,41 @@ namespace CalreTec.Tests
         }
 
         [Fact]
+        public async Task ElementWithoutWorkingDirRemovesItsTemporaryFolderWithTheFilesWrittenThere()
+        {
+            var ini = Path.Combine(_dir, "gen.ini");
+            File.WriteAllText(ini, "[SECURITY]\n");
+            var image = Path.Combine(_dir, "image.bin");
+            File.WriteAllBytes(image, new[] { 0x58535906, unchecked((int)0x80000010) }.SelectMany(BitConverter.GetBytes).ToArray());
+            var action = NewCataloguedAction("AiS load module generator");
+            action.Args = $"AiSLoadModuleGeneratorAction --exe {NewGenerator("exit 0")} --ini {ini}";
+            var element = NewElement(FirmwareIs2, "2.0.0.0", action);
+            element.InputObject = image;
+            element.WorkingDir = null;
+
+            await element.ProgramAsync(CancellationToken.None);
+
+            Assert.False(element.InProcess);
+            Assert.Null(element.WorkingDir);
+            Assert.False(Directory.Exists(action.WorkingDir));
+        }
+
+        [Fact]
+        public async Task AisLoadModuleGeneratorRejectsAnImageWithoutTheEndOpcode()
+        {
+            var ini = Path.Combine(_dir, "gen.ini");
+            File.WriteAllText(ini, "[SECURITY]\n");
+            var image = Path.Combine(_dir, "image.bin");
+            File.WriteAllBytes(image, new[] { 0x58535901, unchecked((int)0x80000000), 4, 0 }.SelectMany(BitConverter.GetBytes).ToArray());
+            var action = NewCataloguedAction("AiS load module generator");
+            action.Args = $"AiSLoadModuleGeneratorAction --exe {NewGenerator("exit 0")} --ini {ini}";
+            action.WorkingDir = _dir;
+            using var cancellation = new CancellationTokenSource(TimeSpan.FromSeconds(10));
+
+            await Assert.ThrowsAsync<EndOfStreamException>(() => action.PerformAsync(image, cancellation.Token));
+        }
+
+        [Fact]
         public async Task AisConverterRunsTheNamedProgramOnTheIniCopyAndTheCoffFile()
         {
             // Called as: -ini <ini copy> -o <bin> <out>.
@@ -138,6 +173,21 @@ namespace CalreTec.Tests
             Assert.False(await finished.Task.WaitAsync(TimeSpan.FromSeconds(30)));
             Assert.Equal(2, resets);
             Assert.Equal(100, flasher.Progress);
+        }
+
+        [Fact]
+        public async Task FlasherSimulatorAbortsBeforeStartAndReportsAReplayedTimeoutAsAnError()
+        {
+            var flasher = new SfhFlasherSimulator { SfhFileName = Path.Combine(_dir, "sfh.txt") };
+            File.WriteAllLines(flasher.SfhFileName, new[] { "Waiting for BOOTME...", "The operation has timed out.", "Done." });
+            var error = new TaskCompletionSource<string>();
+            flasher.AddLog += (s, e) => { };
+            flasher.Error += (s, e) => error.TrySetResult(((TiBootAndFlashEventArgs)e).Message);
+
+            flasher.Abort();
+            flasher.Start(flasher.SfhFileName);
+
+            Assert.Contains("The operation has timed out.", await error.Task.WaitAsync(TimeSpan.FromSeconds(10)));
         }
 
         [Fact]

@@ -6,6 +6,7 @@ using CalreTec.Dictionary.Resources;
 using CalreTec.Dictionary.Resources.Countries;
 using CalreTec.WPF.Localization;
 using CalreTec.WPF.Validation;
+using MeldeDex.ViewModel;
 using MvvmValidation;
 using Xunit;
 
@@ -81,6 +82,20 @@ namespace CalreTec.Tests
             Assert.Equal("eng", germany.ThreeLetterISOLanguageName);
 
             Assert.Throws<NotSupportedException>(() => CountriesDictionary.GetCountries(new CultureInfo("fr-FR")));
+        }
+
+        [Fact]
+        public void PhoneNumberDropsLeadingZerosAndTheCountryCodeOnceAndRefusesSeparators()
+        {
+            var vm = new RegistrationFormViewModel();
+            vm.Address.SelectedCountry = vm.Address.Countries.Single(c => c.InternationalPhoneCode == 49);
+
+            vm.PhoneNumber = "004949301234";
+            Assert.Equal("49301234", vm.PhoneNumber);
+            Assert.Null(vm[nameof(vm.PhoneNumber)]);
+
+            vm.PhoneNumber = "1,234";
+            Assert.NotNull(vm[nameof(vm.PhoneNumber)]);
         }
     }
 }

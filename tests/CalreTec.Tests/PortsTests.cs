@@ -83,6 +83,22 @@ namespace CalreTec.Tests
         }
 
         [Fact]
+        public async Task DFUDevice_WritesAcrossIntoALargerSectorAndRefusesRangesPastTheEnd()
+        {
+            var simulator = new SimulatedStDfuDevice(@"\\?\usb#vid_0483&pid_df11#6&12345678&0&1#{00000000-0000-0000-0000-000000000000}");
+            var device = new DFUDevice(NullLogger<DFUDevice>.Instance, simulator);
+            await device.Open();
+            // Starts 0x100 bytes before the end of the 64K sector and runs 0x10100 bytes into the next 128K one.
+            var data = Enumerable.Range(0, 0x10200).Select(i => (byte)(i * 7)).ToArray();
+
+            await device.WriteAsync(MemoryType.FlashLow, 0x0801FF00, data, 0, data.Length, null, CancellationToken.None);
+
+            Assert.Equal(data, simulator.Flash.Skip(0x1FF00).Take(data.Length));
+            await Assert.ThrowsAsync<ArgumentOutOfRangeException>(() =>
+                device.WriteAsync(MemoryType.FlashLow, 0x08070000, data, 0, data.Length, null, CancellationToken.None));
+        }
+
+        [Fact]
         public async Task USBDevice_OpensOnBulkInAndOutAndRefusesOtherPipeCounts()
         {
             var wrapper = new WinUsbFake { Endpoints = 2 };
