@@ -52,11 +52,13 @@ namespace CalreTec.Localization
     {
         public RegionInfo RegionInfo { get; set; }
 
+        private static readonly IMapper Mapper;
+
         static CRegionInfoExtended()
         {
-            // Mapper.Initialize sets the static AutoMapper configuration once for the process,
-            // before CopyBase can map.
-            AutoMapper.Mapper.Initialize(cfg => cfg.CreateMap<CRegionInfoExtended, CRegionInfo>());
+            // This class's own AutoMapper configuration, set once before CopyBase can map; the
+            // process-wide Mapper can be initialized only once, by the data dictionary factory.
+            Mapper = new MapperConfiguration(cfg => cfg.CreateMap<CRegionInfoExtended, CRegionInfo>()).CreateMapper();
         }
         public CRegionInfoExtended(CRegionInfo original): base(original.Id, 
             original.CulturedName, original.ThreeLetterISOLanguageName, 
@@ -79,7 +81,7 @@ namespace CalreTec.Localization
         {
             // Builds a new CRegionInfo from the map created in the static constructor, so the
             // result is the plain type and RegionInfo is left behind.
-            return AutoMapper.Mapper.Map<CRegionInfo>(this);
+            return Mapper.Map<CRegionInfo>(this);
         }
     }
 }

@@ -33,12 +33,15 @@ namespace CalreTec.FirmwareUpgrader.Types.Firmware
         #region Constructor
 
         /// <summary>
-        /// Sets up the static AutoMapper mapping once, before any instance exists, so CopyBase can
-        /// map to FirmwareVersionInfo.
+        /// Sets up this class's own AutoMapper mapping once, before any instance exists, so CopyBase
+        /// can map to FirmwareVersionInfo. The process-wide Mapper is initialized by the data
+        /// dictionary factory and can be initialized only once.
         /// </summary>
+        private static readonly IMapper Mapper;
+
         static FirmwareVersionDesignated()
         {
-            Mapper.Initialize(cfg => { cfg.CreateMap<FirmwareVersionDesignated, FirmwareVersionInfo>(); });
+            Mapper = new MapperConfiguration(cfg => { cfg.CreateMap<FirmwareVersionDesignated, FirmwareVersionInfo>(); }).CreateMapper();
         }
 
         public FirmwareVersionDesignated()
