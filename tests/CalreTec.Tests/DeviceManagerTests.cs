@@ -13,6 +13,8 @@ using CalreTec.FirmwareUpgrader;
 using CalreTec.FirmwareUpgrader.Actions;
 using CalreTec.FirmwareUpgrader.Configuration.Configuration;
 using CalreTec.FirmwareUpgrader.Devices;
+using CalreTec.FirmwareUpgrader.Devices.AiODevices;
+using CalreTec.FirmwareUpgrader.Devices.CFUDevices;
 using CalreTec.FirmwareUpgrader.Devices.Composite;
 using CalreTec.FirmwareUpgrader.Factory;
 using CalreTec.FirmwareUpgrader.Manager;
@@ -21,6 +23,7 @@ using CalreTec.FirmwareUpgrader.Types.Device;
 using CalreTec.IO.Ports;
 using CalreTec.Platforms;
 using CalreTec.Platforms.Device;
+using CalreTec.Threading;
 using CalreTec.Types.Application;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
@@ -87,6 +90,30 @@ namespace CalreTec.Tests
             }
 
             public IEnumerable<string> SerialsForProgram => GetDeviceCountForProgram();
+        }
+
+        /// <summary>A manager with no devices whose programming ends at once.</summary>
+        private class IdleManager : ICfuDeviceManager<CfuDeviceManagerProfessional>
+        {
+            public event PropertyChangedEventHandler PropertyChanged { add { } remove { } }
+            public event PropertyChangingEventHandler PropertyChanging { add { } remove { } }
+            public ObservableCollection<AiODeviceBase> AiODevices { get; } = new ObservableCollection<AiODeviceBase>();
+            public ObservableCollection<CompositeDevice> Devices { get; } = new ObservableCollection<CompositeDevice>();
+            public ObservableCollection<CfuDeviceBase> CfuDevices { get; } = new ObservableCollection<CfuDeviceBase>();
+            public bool IsInitialized => true;
+            public int Progress => 0;
+            public bool InProcess => false;
+            public IProgramConfiguration Configuration { get; set; }
+            public Task Initialize() => Task.CompletedTask;
+            public Task<ProgramResult> ProgramAsync(CancellationToken token) => Task.FromResult<ProgramResult>(null);
+            public void Dispose() { }
+        }
+
+        /// <summary>Raises ProgressChanged on the reporting thread.</summary>
+        private class InlineProgress<T> : ICProgress<T>
+        {
+            public event EventHandler<T> ProgressChanged;
+            public void Report(T value) => ProgressChanged?.Invoke(this, value);
         }
 
         private static CompositeDevice NewCompositeDevice(CalreTecFirmware.FirmwareType firmware, string serialNumber = "100000000000001")
@@ -162,6 +189,19 @@ namespace CalreTec.Tests
 
             Assert.Equal(error + ".", refused.Error);
             Assert.Null(device.CurrentProgramElement);
+        }
+
+        [Fact]
+        public async Task AnItemProgressReportsAgainAfterProgrammingFinished()
+        {
+            var configurationFile = Path.Combine(_dir, "CFU.cfu");
+            new ProgramConfiguration().Save(configurationFile);
+            var programmer = new CfuProgrammer(NullLogger<CfuDeviceManagerProfessional>.Instance, new IdleManager(), new ProgramConfigurationFactory(NullLoggerFactory.Instance));
+            var itemProgress = new InlineProgress<KeyValuePair<string, Tuple<string, int>>>();
+
+            await programmer.ProgramAsync(configurationFile, itemProgress, null, CancellationToken.None);
+
+            Assert.Null(Record.Exception(() => itemProgress.Report(new KeyValuePair<string, Tuple<string, int>>("100000000000001", Tuple.Create("NoName", 100)))));
         }
 
         [Fact]

@@ -10,11 +10,14 @@ using System.Threading.Tasks;
 using CalreTec.IO.MemDotH;
 using CalreTec.IO.MemDotH.Structs;
 using CalreTec.IO.Ports;
+using CalreTec.IO.Ports.AiORaw;
 using CalreTec.IO.Ports.SP;
 using CalreTec.IO.Ports.SP.CommonStructs;
 using CalreTec.IO.Ports.USB;
 using CalreTec.IO.ST;
 using CalreTec.IO.ST.Types;
+using CalreTec.Serialization;
+using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOEnums;
 using CalreTec.Serializers.ProtoBufStyle;
 using CalreTec.WinWrappers.WinUSB;
 using Microsoft.Extensions.Logging.Abstractions;
@@ -61,6 +64,60 @@ namespace CalreTec.Tests
                 Assert.True(await memory.Memcmp(data, 0, 0x10, MemoryType.SpiFlash, (uint)data.Length, null, CancellationToken.None));
                 data[999]++;
                 Assert.False(await memory.Memcmp(data, 0, 0x10, MemoryType.SpiFlash, (uint)data.Length, null, CancellationToken.None));
+            }
+        }
+
+        [Fact]
+        public async Task DeviceMemoryInterface_InitializesOnASingleThreadedContext()
+        {
+            var farEnd = new SpFarEnd();
+            using (var port = new SPPort(NullLogger<SPPort>.Instance, farEnd, new ProtoBufStyleSerializer()))
+            {
+                var memory = new DeviceMemoryInterface(NullLogger<DeviceMemoryInterface>.Instance, port);
+                await port.Open();
+                var context = new SingleThreadContext();
+                Task initialize = null;
+                // Like a UI thread: it starts Initialize, then runs only what is posted to it.
+                var uiThread = new Thread(() =>
+                {
+                    SynchronizationContext.SetSynchronizationContext(context);
+                    initialize = memory.Initialize();
+                    while (!initialize.IsCompleted)
+                        if (context.Posted.TryTake(out var work, 100)) work();
+                }) { IsBackground = true };
+                uiThread.Start();
+
+                Assert.True(uiThread.Join(10000), "Initialize did not finish on the single-threaded context.");
+                await initialize;
+            }
+        }
+
+        [Fact]
+        public async Task AiOPort_SendsALargeMessageWhoseTailIsShorterThanOneRecord()
+        {
+            var frames = new List<byte[]>();
+            var farEnd = new SimulatedPort(@"\\?\usb#vid_2395&pid_2001#SN42#{00000000-0000-0000-0000-000000000000}", fromHost =>
+            {
+                var frame = fromHost.ToArray();
+                fromHost.Clear();
+                frames.Add(frame);
+                // Acknowledges each chunk: header, message id, the ack classifier and the chunk number.
+                return new[] { frame.Take(4).Concat(BitConverter.GetBytes((ushort)AiOClassifier.Ack)).Concat(frame.Skip(6).Take(2)).ToArray() };
+            });
+            // 7 leading bytes, the last two giving a record size of 100, then 29 records and a 50-byte tail.
+            var payload = Enumerable.Range(0, 2957).Select(i => (byte)(i * 7)).ToArray();
+            payload[5] = 100;
+            payload[6] = 0;
+            using (var port = new AiOPort(NullLogger<AiOPort>.Instance, farEnd, new RawSerializer()))
+            {
+                await port.Open();
+
+                var write = Task.Run(() => port.WriteAsync(payload));
+
+                Assert.True(await Task.WhenAny(write, Task.Delay(10000)) == write, "The write did not finish.");
+                await write;
+                Assert.Equal(payload, frames.SelectMany(frame => frame.Skip(10)));
+                Assert.Equal((ushort)AiOClassifier.LastChunk, BitConverter.ToUInt16(frames.Last(), 4));
             }
         }
 
@@ -185,6 +242,28 @@ namespace CalreTec.Tests
                         return new SPMsgErrorable();
                 }
             }
+        }
+
+        /// <summary>
+        /// Like a UI thread's context: what is posted waits until the owning thread runs it.
+        /// </summary>
+        private class SingleThreadContext : SynchronizationContext
+        {
+            public readonly BlockingCollection<Action> Posted = new BlockingCollection<Action>();
+            public override void Post(SendOrPostCallback d, object state) => Posted.Add(() => d(state));
+        }
+
+        /// <summary>
+        /// Takes byte arrays as already serialized messages.
+        /// </summary>
+        private class RawSerializer : ISerializable
+        {
+            public byte[] Serialize(object message) => (byte[])message;
+            public object Deserialize(byte[] byteArray) => byteArray;
+            public object Deserialize(byte[] byteArray, int offset) => byteArray.Skip(offset).ToArray();
+            public bool IsSupportedObject(object message) => message is byte[];
+            public int GetObjectSize(ushort messageId) => 0;
+            public void AddCatalog(System.Reflection.Assembly assembly) { }
         }
 
         /// <summary>
