@@ -7,16 +7,16 @@ namespace CalreTec.WPF.Controls
     {
         public MatchedToolBar()
         {
-            Loaded += GetValue;
+            Loaded += HideOverflowGrid;
         }
 
-        private void GetValue(object sender, RoutedEventArgs e)
+        private void HideOverflowGrid(object sender, RoutedEventArgs e)
         {
             // Hides the overflow area after load; templates without an element named OverflowGrid
             // are left unchanged.
-            if (Template.FindName(@"OverflowGrid", this) is FrameworkElement overflowGri)
+            if (Template.FindName(@"OverflowGrid", this) is FrameworkElement overflowGrid)
             {
-                overflowGri.Visibility = Visibility.Collapsed;
+                overflowGrid.Visibility = Visibility.Collapsed;
             }
         }
 
