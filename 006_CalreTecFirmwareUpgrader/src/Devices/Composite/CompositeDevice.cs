@@ -86,7 +86,7 @@ namespace CalreTec.FirmwareUpgrader.Devices.Composite
         public const string IsUnpluggedPropertyName = "IsUnplugged";
         /// <summary>
         /// Static, so each constructor call replaces the logger for every instance and for the
-        /// static IsSuitableConfiguration.
+        /// static EnsureSuitableConfiguration.
         /// </summary>
         private static ILogger<CompositeDevice> _logger;
         private ArgumentsActionBase _currentAction;
@@ -965,7 +965,7 @@ namespace CalreTec.FirmwareUpgrader.Devices.Composite
                 LastError = null;
 
                 // Validation uses the model's live DeviceInformation, not this wrapper's clone.
-                await IsSuitableConfiguration(configuration, Model.DeviceInformation);
+                await EnsureSuitableConfiguration(configuration, Model.DeviceInformation);
                 await Program(configuration, cToken.Token);
                 _logger.LogDebug("Operation completed. {@ContextData}.", contextData);
             }
@@ -978,7 +978,7 @@ namespace CalreTec.FirmwareUpgrader.Devices.Composite
             catch (Exception e)
             {
                 // These two configuration errors are logged by context only, without the exception
-                // object. A mismatch has already been logged inside IsSuitableConfiguration.
+                // object. A mismatch has already been logged inside EnsureSuitableConfiguration.
                 if (contextData.ErrorInfo.IsNotNull() || e is WrongConfiguration || e is BadConfigurationMissingPackageInformation)
                 {
                     _logger.LogError("{@ContextData}.", contextData);
@@ -1505,7 +1505,7 @@ namespace CalreTec.FirmwareUpgrader.Devices.Composite
         }
 		
 		//----------------------------------------------------------------------
-		private async static Task IsSuitableConfiguration(IProgramConfiguration configuration, IDeviceInformation deviceInformation)
+		private async static Task EnsureSuitableConfiguration(IProgramConfiguration configuration, IDeviceInformation deviceInformation)
         {
             var isConfigurationForReadingPurposesOnly = IsConfigurationForReadingPurposesOnly(configuration);
             var programElement = GetPackageVersionProgramElement(configuration);
