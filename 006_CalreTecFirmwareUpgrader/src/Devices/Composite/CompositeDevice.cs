@@ -1542,14 +1542,14 @@ namespace CalreTec.FirmwareUpgrader.Devices.Composite
                         // when the configuration also contains an UpgradeDataDictionaryAction. The
                         // cast then requires a DefineDeviceInformation and throws
                         // InvalidCastException for anything else.
-                        var updateDeviceInformation = GetUpgradeDataDictionaryAction(configuration);
-                        if (updateDeviceInformation != null)
+                        var upgradeDataDictionaryAction = GetUpgradeDataDictionaryAction(configuration);
+                        if (upgradeDataDictionaryAction != null)
                         {
                             var actionObject = (DefineDeviceInformation)value;
                             // Both firmware types are lower-cased first, so case differences never
                             // cause a mismatch.
                             if (deviceInformation.FirmwareType.ToString().ToLower() != ((DefineDeviceInformation.LocalOptions)actionObject.ArgumentsStruct).FirmwareType.ToLower())
-                                throw new WrongConfiguration(actionObject.VersionInformation, deviceInformation, $"{updateDeviceInformation.Name} action can't be combined with different device types");
+                                throw new WrongConfiguration(actionObject.VersionInformation, deviceInformation, $"{upgradeDataDictionaryAction.Name} action can't be combined with different device types");
                         }
                     }
                 }
