@@ -47,9 +47,7 @@ namespace CalreTec.Logging.ContextData
         {
             var config = new MapperConfiguration(cfg => cfg.CreateMap<ContextData, ContextData>());
             var mapper = config.CreateMapper();
-            var curentProgress = mapper.Map<ContextData>(this);
-
-            return curentProgress;
+            return mapper.Map<ContextData>(this);
         }
     }
 }

@@ -35,8 +35,7 @@ namespace CalreTec.Logging.ContextData
         {
             var config = new MapperConfiguration(cfg => cfg.CreateMap<ContextDataWithProgress, ContextDataWithProgress>());
             var mapper = config.CreateMapper();
-            var curentProgress = mapper.Map<ContextDataWithProgress>(this);
-            return curentProgress;
+            return mapper.Map<ContextDataWithProgress>(this);
         }
 
         /// <summary>

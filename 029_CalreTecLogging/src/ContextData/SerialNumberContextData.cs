@@ -37,9 +37,7 @@ namespace CalreTec.Logging.ContextData
         {
             var config = new MapperConfiguration(cfg => cfg.CreateMap<SerialNumberContextData, SerialNumberContextData>());
             var mapper = config.CreateMapper();
-            var curentProgress = mapper.Map<SerialNumberContextData>(this);
-
-            return curentProgress;
+            return mapper.Map<SerialNumberContextData>(this);
         }
     }
 }

@@ -27,8 +27,7 @@ namespace CalreTec.Logging.ContextData
         {
             var config = new MapperConfiguration(cfg => cfg.CreateMap<SerialNumberContextDataWithProgress, SerialNumberContextDataWithProgress>());
             var mapper = config.CreateMapper();
-            var curentProgress = mapper.Map<SerialNumberContextDataWithProgress>(this);
-            return curentProgress;
+            return mapper.Map<SerialNumberContextDataWithProgress>(this);
         }
     }
 }

@@ -52,9 +52,7 @@ namespace CalreTec.Logging.ContextData
         {
             var config = new MapperConfiguration(cfg => cfg.CreateMap<SerialNumberContextDataWithRetries, SerialNumberContextDataWithRetries>());
             var mapper = config.CreateMapper();
-            var curentProgress = mapper.Map<SerialNumberContextDataWithRetries>(this);
-
-            return curentProgress;
+            return mapper.Map<SerialNumberContextDataWithRetries>(this);
         }
     }
 }
