@@ -315,27 +315,27 @@ namespace CalreTec.IO.MemDotH
             {
                 if (src.Length <= 2 && src.Length > 0)
                 {
-                    byte b1;
-                    if (byte.TryParse(src, ns, CultureInfo.InvariantCulture, out b1))
-                        valueArray = new byte[] { b1 };
+                    byte parsedByte;
+                    if (byte.TryParse(src, ns, CultureInfo.InvariantCulture, out parsedByte))
+                        valueArray = new byte[] { parsedByte };
                 }
                 else if (src.Length > 2 && src.Length <= 4)
                 {
-                    short b2;
-                    if (short.TryParse(src, ns, CultureInfo.InvariantCulture, out b2))
-                        valueArray = (BitConverter.GetBytes(b2));
+                    short parsedShort;
+                    if (short.TryParse(src, ns, CultureInfo.InvariantCulture, out parsedShort))
+                        valueArray = (BitConverter.GetBytes(parsedShort));
                 }
                 else if (src.Length > 4 && src.Length <= 8)
                 {
-                    int b2;
-                    if (int.TryParse(src, ns, CultureInfo.InvariantCulture, out b2))
-                        valueArray = (BitConverter.GetBytes(b2));
+                    int parsedInt;
+                    if (int.TryParse(src, ns, CultureInfo.InvariantCulture, out parsedInt))
+                        valueArray = (BitConverter.GetBytes(parsedInt));
                 }
                 else if (src.Length > 4 && src.Length <= 16)
                 {
-                    long b2;
-                    if (long.TryParse(src, ns, CultureInfo.InvariantCulture, out b2))
-                        valueArray = (BitConverter.GetBytes(b2));
+                    long parsedLong;
+                    if (long.TryParse(src, ns, CultureInfo.InvariantCulture, out parsedLong))
+                        valueArray = (BitConverter.GetBytes(parsedLong));
                 }
             }
             else
@@ -343,24 +343,24 @@ namespace CalreTec.IO.MemDotH
                 // With NumberStyles.None only plain digits parse, so no sign and no spaces are
                 // allowed. The value takes the smallest type that fits: "200" gives 1 byte and
                 // "300" gives 2.
-                byte res;
-                if (byte.TryParse(src, ns, CultureInfo.InvariantCulture, out res))
-                    valueArray = new byte[] { res };
+                byte parsedByte;
+                if (byte.TryParse(src, ns, CultureInfo.InvariantCulture, out parsedByte))
+                    valueArray = new byte[] { parsedByte };
                 else
                 {
-                    short res2;
-                    if (short.TryParse(src, ns, CultureInfo.InvariantCulture, out res2))
-                        valueArray = (BitConverter.GetBytes(res2));
+                    short parsedShort;
+                    if (short.TryParse(src, ns, CultureInfo.InvariantCulture, out parsedShort))
+                        valueArray = (BitConverter.GetBytes(parsedShort));
                     else
                     {
-                        int res4;
-                        if (int.TryParse(src, ns, CultureInfo.InvariantCulture, out res4))
-                            valueArray = (BitConverter.GetBytes(res4));
+                        int parsedInt;
+                        if (int.TryParse(src, ns, CultureInfo.InvariantCulture, out parsedInt))
+                            valueArray = (BitConverter.GetBytes(parsedInt));
                         else
                         {
-                            long res6;
-                            if (long.TryParse(src, ns, CultureInfo.InvariantCulture, out res6))
-                                valueArray = (BitConverter.GetBytes(res6));
+                            long parsedLong;
+                            if (long.TryParse(src, ns, CultureInfo.InvariantCulture, out parsedLong))
+                                valueArray = (BitConverter.GetBytes(parsedLong));
                         }
                     }
                 }
