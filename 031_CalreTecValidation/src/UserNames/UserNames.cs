@@ -80,14 +80,14 @@ namespace CalreTec.Validation.UserNames
             // The first format that matches wins, and the order does not change the outcome. The
             // error messages of the inner validators are discarded, and only the combined message
             // is returned.
-            var v = new EmailAddressValidator();
-            if (v.IsValid(val)) return ValidationResult.Success;
+            var emailValidator = new EmailAddressValidator();
+            if (emailValidator.IsValid(val)) return ValidationResult.Success;
 
-            var vv = new PhoneNumberValidator();
-            if (vv.IsValid(val)) return ValidationResult.Success;
+            var phoneNumberValidator = new PhoneNumberValidator();
+            if (phoneNumberValidator.IsValid(val)) return ValidationResult.Success;
 
-            var vvv = new WeChatIdValidator();
-            if (vvv.IsValid(val)) return ValidationResult.Success;
+            var weChatIdValidator = new WeChatIdValidator();
+            if (weChatIdValidator.IsValid(val)) return ValidationResult.Success;
 
             return new ValidationResult(ValidationErrorMsg);
         }
