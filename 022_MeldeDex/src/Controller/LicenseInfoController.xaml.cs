@@ -20,13 +20,13 @@ namespace MeldeDex.Controller
         {
             // Giving some space between two controls
             double maxValue = (((TextBlock)e.TargetObject).Text.Length) - 1;
-            TextBlock l_Object1 = (TextBlock)this.FindName("TextBlock_ServerLicense");
-            TextBlock l_Object2 = (TextBlock)this.FindName("TextBlock_CurrentMeasurementsCount");
+            TextBlock serverLicenseTextBlock = (TextBlock)this.FindName("TextBlock_ServerLicense");
+            TextBlock measurementsCountTextBlock = (TextBlock)this.FindName("TextBlock_CurrentMeasurementsCount");
 
             // Keeps the larger negative value, so −3 times the smaller length: a 10-character
             // licence gives −27, a 4-character count gives −12, and the margin becomes −12.
-            maxValue = (l_Object2.Text.Length * -3 > maxValue * -3) ? l_Object2.Text.Length * -3 : maxValue * -3;
-            l_Object1.Margin = new Thickness(maxValue, 0, 0, 0);
+            maxValue = (measurementsCountTextBlock.Text.Length * -3 > maxValue * -3) ? measurementsCountTextBlock.Text.Length * -3 : maxValue * -3;
+            serverLicenseTextBlock.Margin = new Thickness(maxValue, 0, 0, 0);
         }
     }
 }
