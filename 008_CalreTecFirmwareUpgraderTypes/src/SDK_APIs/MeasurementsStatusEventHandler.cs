@@ -1,21 +1,9 @@
 namespace CalreTec.FirmwareUpgrader.Types.SDK_APIs
 {
     /// <summary>
-    /// Event that occurs when measurements status has changed.
+    /// Occurs when measurements has started.
     /// </summary>
-    public delegate void MeasurementsStatusChangedEventHandler(object sender, MeasurementsStatus measurementsStatus);
-
-    /// <summary>
-    /// Status delivered through MeasurementsStatusChangedEventHandler; the obsolete handler carries
-    /// no status.
-    /// </summary>
-    public enum MeasurementsStatus
-    {
-        /// <summary>
-        /// Started is the default value.
-        /// </summary>
-        Started,
-        Stopped,
-    }
+    [System.Obsolete]
+    public delegate void MeasurementsStatusEventHandler(object sender);
 
 }
