@@ -636,13 +636,13 @@ namespace CalreTec.IO.ST
             var index = 0;
             for (; index < sectors.Count; index++)
             {
-                var tmp = sectors[index];
-                if ((address >= (long)tmp.StartAddress) && (address < tmp.StartAddress + tmp.SectorSize))
+                var sector = sectors[index];
+                if ((address >= (long)sector.StartAddress) && (address < sector.StartAddress + sector.SectorSize))
                 {
-                    if (((byte)tmp.MappingSectorType & (byte)permissions) > 0)
+                    if (((byte)sector.MappingSectorType & (byte)permissions) > 0)
                     {
                         firstSectorIndex = index;
-                        coveredSize += (tmp.StartAddress + tmp.SectorSize) - address;
+                        coveredSize += (sector.StartAddress + sector.SectorSize) - address;
                         if (coveredSize >= size)
                         {
                             lastSectorIndex = index;
@@ -665,10 +665,10 @@ namespace CalreTec.IO.ST
 
             for (; index < sectors.Count; index++)
             {
-                var tmp = sectors[index];
-                if (((byte)tmp.MappingSectorType & (byte)permissions) > 0)
+                var sector = sectors[index];
+                if (((byte)sector.MappingSectorType & (byte)permissions) > 0)
                 {
-                    coveredSize += tmp.SectorSize;
+                    coveredSize += sector.SectorSize;
                     if (coveredSize >= size)
                     {
                         lastSectorIndex = index;
