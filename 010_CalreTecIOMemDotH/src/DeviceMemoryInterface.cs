@@ -924,10 +924,10 @@ namespace CalreTec.IO.MemDotH
                 progress?.Report(0);
 
                 // Progress is not passed on, so the caller sees only 0 and 100 for the whole read.
-                var tmp = await Memcpy(srcAddress, srcMemoryType, size, null, token);
+                var readBytes = await Memcpy(srcAddress, srcMemoryType, size, null, token);
                 // The read returns exactly size bytes, which the bounds check above guarantees
                 // will fit after destOffset.
-                Array.Copy(tmp, 0, destBuffer, destOffset, tmp.Length);
+                Array.Copy(readBytes, 0, destBuffer, destOffset, readBytes.Length);
 
                 progress?.Report(100);
 
