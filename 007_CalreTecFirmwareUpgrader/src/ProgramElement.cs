@@ -306,8 +306,8 @@ namespace CalreTec.FirmwareUpgrader
                 // The conditions must parse as an expression without assignments; any result other
                 // than Success is reported with its message.
                 var validator = new ExpressionParserValidatorFactory().GetNoSetterConditionalValidator();
-                var result1 = validator.Validate(Conditions);
-                var result = result1 == System.ComponentModel.DataAnnotations.ValidationResult.Success ? RuleResult.Valid() : RuleResult.Invalid(result1.ErrorMessage);
+                var validationResult = validator.Validate(Conditions);
+                var result = validationResult == System.ComponentModel.DataAnnotations.ValidationResult.Success ? RuleResult.Valid() : RuleResult.Invalid(validationResult.ErrorMessage);
 
                 return result;
             });
