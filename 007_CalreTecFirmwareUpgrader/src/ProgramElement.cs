@@ -307,9 +307,7 @@ namespace CalreTec.FirmwareUpgrader
                 // than Success is reported with its message.
                 var validator = new ExpressionParserValidatorFactory().GetNoSetterConditionalValidator();
                 var validationResult = validator.Validate(Conditions);
-                var result = validationResult == System.ComponentModel.DataAnnotations.ValidationResult.Success ? RuleResult.Valid() : RuleResult.Invalid(validationResult.ErrorMessage);
-
-                return result;
+                return validationResult == System.ComponentModel.DataAnnotations.ValidationResult.Success ? RuleResult.Valid() : RuleResult.Invalid(validationResult.ErrorMessage);
             });
         }
 
