@@ -206,10 +206,10 @@ namespace MeldeDex.ViewModel
                                             // DeletePackage Property change to restore the status.
                                             action.PropertyChanged += (sender1, args1) =>
                                             {
-                                                var c = (CalreTec.FirmwareUpgrader.Actions.DeletePackage)(object) action;
-                                                if (args1.PropertyName == nameof(c.InProcess))
+                                                var deletePackage = (CalreTec.FirmwareUpgrader.Actions.DeletePackage) action;
+                                                if (args1.PropertyName == nameof(deletePackage.InProcess))
                                                 {
-                                                    if (c.InProcess == true)
+                                                    if (deletePackage.InProcess == true)
                                                     {
                                                         Unlock();
                                                     }
