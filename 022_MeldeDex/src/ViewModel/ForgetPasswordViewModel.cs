@@ -41,8 +41,7 @@ namespace MeldeDex.ViewModel
 
                         if (string.IsNullOrEmpty(Email))
                         {
-                            var tmp = WpfLocExtHelper.GetUiString(ReflectionHelper.GetPropertyName(() => Strings.YouCantLeaveThisEmpty));
-                            return RuleResult.Invalid(tmp);
+                            return RuleResult.Invalid(WpfLocExtHelper.GetUiString(ReflectionHelper.GetPropertyName(() => Strings.YouCantLeaveThisEmpty)));
                         }
                         // The MailAddress instance is built only so that a badly formed address
                         // throws into the catch below.
