@@ -159,8 +159,7 @@ namespace CalreTec.IO.Ports.SP.CommonStructs
         /// </summary>
         public DeviceInformationResponse Copy()
         {
-            var P = (DeviceInformationResponse)MemberwiseClone();
-            return P;
+            return (DeviceInformationResponse)MemberwiseClone();
         }
 
         /// <summary>
