@@ -26,7 +26,7 @@ namespace CalreTec.WPF.Helpers
             return default(T);
         }
 
-        public static void ExpandCollapseAll(bool isCollapse, string expanderName, ItemsControl itemsControl, string templateName, ResourceDictionary resources)
+        public static void ExpandCollapseAll(bool isExpand, string expanderName, ItemsControl itemsControl, string templateName, ResourceDictionary resources)
         {
             foreach (object item in itemsControl.Items)
             {
@@ -41,7 +41,7 @@ namespace CalreTec.WPF.Helpers
                     // FindName must be given the presenter the template was applied to. The
                     // template must contain an Expander named expanderName.
                     var expander = (Expander)defTemplate.FindName(expanderName, template);
-                    expander.IsExpanded = isCollapse;
+                    expander.IsExpanded = isExpand;
                 }
             }
         }
