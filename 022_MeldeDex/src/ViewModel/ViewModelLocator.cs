@@ -9,7 +9,7 @@ using CalreTec.FirmwareUpgrader;
 using CalreTec.FirmwareUpgrader.Configuration.Configuration;
 using CalreTec.FirmwareUpgrader.Types;
 using MeldeDex.References;
-using MeldeDex.SerilogDir;
+using MeldeDex.Logging;
 using MeldeDex.Types;
 using CalreTec.ApplicationInfo;
 using CalreTec.FirmwareUpgrader.Factory;

@@ -2,7 +2,7 @@ using System;
 using Serilog.Core;
 using Serilog.Events;
 
-namespace MeldeDex.SerilogDir
+namespace MeldeDex.Logging
 {
     /// <summary>
     /// Adds a named property to each event, with the value its function gives at that moment.

@@ -8,7 +8,7 @@ using Serilog.Core;
 using Serilog.Events;
 using Serilog.Extensions.Logging;
 
-namespace MeldeDex.SerilogDir
+namespace MeldeDex.Logging
 {
 
     /// <summary>

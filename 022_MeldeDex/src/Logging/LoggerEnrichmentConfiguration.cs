@@ -1,7 +1,7 @@
 using Serilog;
 using Serilog.Configuration;
 
-namespace MeldeDex.SerilogDir
+namespace MeldeDex.Logging
 {
     /// <summary>
     /// Registers the method enricher that supplies the {Method} property used in the log output
@@ -17,7 +17,7 @@ namespace MeldeDex.SerilogDir
         public static LoggerConfiguration WithMethod(this Serilog.Configuration.LoggerEnrichmentConfiguration enrichmentConfiguration)
         {
             // The enricher is created through its parameterless constructor.
-            return enrichmentConfiguration.With<MeldeDex.SerilogDir.MethodEnricher>();
+            return enrichmentConfiguration.With<MeldeDex.Logging.MethodEnricher>();
         }
 
         /// <summary>
