@@ -1,13 +1,16 @@
-/// <summary>
-/// A single value logged as the request of a context, such as the serial number of the device
-/// concerned.
-/// </summary>
-public class ContextDataBase<T>
+namespace CalreTec.FirmwareUpgrader
 {
-    public T Value { get; }
-
-    public ContextDataBase(T value)
+    /// <summary>
+    /// A single value logged as the request of a context, such as the serial number of the device
+    /// concerned.
+    /// </summary>
+    public class ContextDataBase<T>
     {
-        Value = value;
+        public T Value { get; }
+
+        public ContextDataBase(T value)
+        {
+            Value = value;
+        }
     }
 }

@@ -27,7 +27,7 @@ namespace CalreTec.FirmwareUpgrader.Manager
         {
             // The cast assumes every device's information exposes a serial number; otherwise this
             // throws InvalidCastException.
-            var contextBase = new global::ContextDataBase<string>(((Platforms.Device.Properties.IHasSerialNumberProperties)device.DeviceInformation).SerialNumber);
+            var contextBase = new ContextDataBase<string>(((Platforms.Device.Properties.IHasSerialNumberProperties)device.DeviceInformation).SerialNumber);
             var contextData = NewContextData(contextBase, null, null, null, null);
 
             // Any device already present blocks the new one, so a second device is ignored until
