@@ -31,12 +31,12 @@ namespace CalreTec.FirmwareUpgrader.Factory
 
             // The top four bits of the product ID select the product family, e.g. 0x2345 gives
             // prefix 0x2000.
-            var aoPrefix = (ushort) ((ushort) pid & 0xF000);
-            var aoStandardPrefix = (ushort) ((ushort) CalreTecFirmware.GetAttribute(CalreTecFirmware.FirmwareType.AoStandard).Id & 0xF000);
-            var aoProfessionalPrefix = (ushort)((ushort)CalreTecFirmware.GetAttribute((CalreTecFirmware.FirmwareType.AoProfessional)).Id & 0xF000);
-            var aoControlPrefix = (ushort) ((ushort) CalreTecFirmware.GetAttribute(CalreTecFirmware.FirmwareType.AoControl).Id & 0xF000);
-            var aoUpsPrefix = (ushort) ((ushort) CalreTecFirmware.GetAttribute(CalreTecFirmware.FirmwareType.AoUps).Id & 0xF000);
-            var aoHmiPrefix = (ushort) ((ushort) CalreTecFirmware.GetAttribute(CalreTecFirmware.FirmwareType.AoHmi).Id & 0xF000);
+            var aoPrefix = (ushort) (pid & 0xF000);
+            var aoStandardPrefix = (ushort) (CalreTecFirmware.GetAttribute(CalreTecFirmware.FirmwareType.AoStandard).Id & 0xF000);
+            var aoProfessionalPrefix = (ushort)(CalreTecFirmware.GetAttribute((CalreTecFirmware.FirmwareType.AoProfessional)).Id & 0xF000);
+            var aoControlPrefix = (ushort) (CalreTecFirmware.GetAttribute(CalreTecFirmware.FirmwareType.AoControl).Id & 0xF000);
+            var aoUpsPrefix = (ushort) (CalreTecFirmware.GetAttribute(CalreTecFirmware.FirmwareType.AoUps).Id & 0xF000);
+            var aoHmiPrefix = (ushort) (CalreTecFirmware.GetAttribute(CalreTecFirmware.FirmwareType.AoHmi).Id & 0xF000);
 
             // Exact CFU product IDs are checked before the family prefixes, so they win even when
             // they share a prefix with a family.
