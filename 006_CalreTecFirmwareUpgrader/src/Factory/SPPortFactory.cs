@@ -61,22 +61,19 @@ namespace CalreTec.FirmwareUpgrader.Factory
             }
             else if (productId == CalreTecCfu.GetAttribute(CalreTecCfu.CfuType.BleDevelopmentPlatform).Id)
             {
-                // The cast goes through object so it compiles whatever type the port factory
-                // returns. It throws InvalidCastException at run time if the device is not a
-                // DFUDevice.
-                port = new StDfuPort(_loggerFactory.CreateLogger<StDfuPort>(), (DFUDevice)(object)device);
+                port = new StDfuPort(_loggerFactory.CreateLogger<StDfuPort>(), (DFUDevice)device);
             }
             else if (productId == CalreTecCfu.GetAttribute(CalreTecCfu.CfuType.CalreTecDiabetikerDfinDfu).Id)
             {
-                port = new StDfuPort(_loggerFactory.CreateLogger<StDfuPort>(), (DFUDevice)(object)device);
+                port = new StDfuPort(_loggerFactory.CreateLogger<StDfuPort>(), (DFUDevice)device);
             }
             else if (productId == CalreTecCfu.GetAttribute(CalreTecCfu.CfuType.ChiaroCoreBonder).Id)
             {
-                port = new StDfuPort(_loggerFactory.CreateLogger<StDfuPort>(), (DFUDevice)(object)device);
+                port = new StDfuPort(_loggerFactory.CreateLogger<StDfuPort>(), (DFUDevice)device);
             }
             else if (productId == CalreTecCfu.GetAttribute(CalreTecCfu.CfuType.iChiaroBle).Id)
             {
-                port = new StDfuPort(_loggerFactory.CreateLogger<StDfuPort>(), (DFUDevice)(object)device);
+                port = new StDfuPort(_loggerFactory.CreateLogger<StDfuPort>(), (DFUDevice)device);
             }
             else if (family == banana)
             {
