@@ -31,9 +31,7 @@ namespace CalreTec.FirmwareUpgrader.Types.PersonalDetailsForms
         /// </summary>
         public virtual Object Clone()
         {
-            SignInDetails clone = (SignInDetails) MemberwiseClone();
-
-            return clone;
+            return MemberwiseClone();
         }
     }
 
