@@ -46,9 +46,7 @@ namespace CalreTec.Actions.Expression
                 .ToList();
 
             var parserFactory = new ExpressionParser<T>(input, (IExpressionParserGlobals)Activator.CreateInstance(item.Globals), references, (INullResult<T>)Activator.CreateInstance(item.NullResult), _validatorFactory.GetValidator(item.ValidatorType));
-            var parser = (IExpressionParser<T>)Activator.CreateInstance(item.ParserType, input, parserFactory);
-
-            return parser;
+            return (IExpressionParser<T>)Activator.CreateInstance(item.ParserType, input, parserFactory);
         }
 
         void LoadTypesICanReturn()

@@ -40,9 +40,7 @@ namespace CalreTec.Actions.Expression.Validators
                 .ToList();
 
             var parserFactory = new ExpressionParserValidator((IExpressionParserScope) Activator.CreateInstance(item.Scope), (IExpressionParserGlobals) Activator.CreateInstance(item.Globals), references);
-            var parser = (IValidator<string>)Activator.CreateInstance(item.ValidatorType, parserFactory);
-
-            return parser;
+            return (IValidator<string>)Activator.CreateInstance(item.ValidatorType, parserFactory);
         }
 
         void LoadTypesICanReturn()
