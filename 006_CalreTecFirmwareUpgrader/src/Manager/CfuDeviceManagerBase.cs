@@ -646,8 +646,7 @@ namespace CalreTec.FirmwareUpgrader.Manager
 
             // This is a deferred query over Devices. Count() and ToList() in ProgramAsync each run
             // it against Devices as it is at that moment.
-            IEnumerable<string> programSns = Devices.Select(device => device.DeviceInformation.SerialNumber).Take(deviceCount);
-            return programSns;
+            return Devices.Select(device => device.DeviceInformation.SerialNumber).Take(deviceCount);
         }
         protected void OnError(Exception exp, string message = null,
                                [CallerMemberName] string callerMemberName = null,
@@ -1352,8 +1351,7 @@ namespace CalreTec.FirmwareUpgrader.Manager
         /// </summary>
         private static string ExtractCommunicationTypeFromDevicePath(string devicePath)
         {
-            string commTypeName = devicePath.Split('#')[0].Replace(@"\", string.Empty).Replace(@"?", string.Empty).ToUpper();
-            return commTypeName;
+            return devicePath.Split('#')[0].Replace(@"\", string.Empty).Replace(@"?", string.Empty).ToUpper();
         }
        
         private bool IsDetectorRequired(Type detectorType)

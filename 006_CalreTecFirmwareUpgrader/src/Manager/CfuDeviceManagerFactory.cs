@@ -29,9 +29,7 @@ namespace CalreTec.FirmwareUpgrader.Manager
 
             // The argument order must match the edition constructors exactly, since Activator
             // picks the constructor by these runtime types.
-            var inst = (ICfuDeviceManager) Activator.CreateInstance(typeof(T), logger, appInfo, configuration, configurationFactory, devicesFactory, compositeDeviceBuilder, classes);
-
-            return inst;
+            return (ICfuDeviceManager) Activator.CreateInstance(typeof(T), logger, appInfo, configuration, configurationFactory, devicesFactory, compositeDeviceBuilder, classes);
         }
 
         private void LoadTypesICanReturn()

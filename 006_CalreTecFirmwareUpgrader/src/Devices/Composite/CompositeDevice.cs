@@ -1566,8 +1566,7 @@ namespace CalreTec.FirmwareUpgrader.Devices.Composite
             // Returns the first element whose name contains both "package" and "version", ignoring
             // case. "Update Package Version" matches; "PackageVer" does not. Returns null when
             // nothing matches.
-            var res = configuration.ProgramElements.FirstOrDefault(element => element.Name.ToLowerInvariant().Contains("package") && element.Name.ToLowerInvariant().Contains("version"));
-            return res;
+            return configuration.ProgramElements.FirstOrDefault(element => element.Name.ToLowerInvariant().Contains("package") && element.Name.ToLowerInvariant().Contains("version"));
         }
 
         //----------------------------------------------------------------------
