@@ -36,9 +36,7 @@ namespace CalreTec.FirmwareUpgrader.Types.Device
         /// </summary>
         public virtual Object Clone()
         {
-            object clone = MemberwiseClone();
-
-            return clone;
+            return MemberwiseClone();
         }
 
         public override bool Equals(object obj)
