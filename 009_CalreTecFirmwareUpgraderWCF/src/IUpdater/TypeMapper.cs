@@ -136,8 +136,7 @@ namespace CalreTec.FirmwareUpgrader.WCF.IUpdater
 
             // The configuration is built on each call, so callers should keep the returned mapper
             // instead of calling this repeatedly.
-            IMapper mapper = mapperConfiguration.CreateMapper();
-            return mapper;
+            return mapperConfiguration.CreateMapper();
         }
     }
 }

@@ -249,9 +249,7 @@ namespace CalreTec.FirmwareUpgrader.WCF.IUpdater
             var localVersion = _mapper.Map<IFirmwareUpdater.FirmwareVersionDesignated>(version);
             var localRemote = _mapper.Map<RemoteStream>(stream);
             var response = await UpdaterClient.SaveFirmwareVersionAsync(localVersion, localRemote, ApplicationInfo, Authentication);
-            var result = _mapper.Map<FirmwareVersionDesignated>(response.Result);
-          
-            return result;
+            return _mapper.Map<FirmwareVersionDesignated>(response.Result);
         }
 
         public FirmwareVersionDesignated SaveFirmwareVersionSync(FirmwareVersionDesignated version, IO.WCF.RemoteStream stream)
@@ -260,8 +258,7 @@ namespace CalreTec.FirmwareUpgrader.WCF.IUpdater
                var localVersion = _mapper.Map<IFirmwareUpdater.FirmwareVersionDesignated>(version);
                 var localRemote = _mapper.Map<RemoteStream>(stream);
                   var response = UpdaterClient.SaveFirmwareVersion(localVersion, localRemote, ApplicationInfo, Authentication);
-                   var result = _mapper.Map<FirmwareVersionDesignated>(response);
-                    return result;
+                    return _mapper.Map<FirmwareVersionDesignated>(response);
 
            
         }
