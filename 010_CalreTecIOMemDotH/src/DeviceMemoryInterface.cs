@@ -376,9 +376,7 @@ namespace CalreTec.IO.MemDotH
             await WriteToPort(request, regElement, TimeoutForAllOperations, token);
 
             var response = (GetMemoryPropertiesResponse) regElement.Response;
-            var memoryProperies = new MemoryProperties(response.StartAddress, response.Size, response.SectorSize);
-
-            return memoryProperies;
+            return new MemoryProperties(response.StartAddress, response.Size, response.SectorSize);
         }
 
         /// <summary>

@@ -72,8 +72,7 @@ namespace CalreTec.IO.MemDotH
             // deep-copied.
             var configuration = new MapperConfiguration(cfg => cfg.CreateMap<SerialNumberContextDataWithChunk, SerialNumberContextDataWithChunk>());
             var mapper = configuration.CreateMapper();
-            var dest = mapper.Map<SerialNumberContextDataWithChunk>(this);
-            return dest;
+            return mapper.Map<SerialNumberContextDataWithChunk>(this);
         }
     }
 }

@@ -29,8 +29,7 @@ namespace CalreTec.IO.MemDotH
         {
             var configuration = new MapperConfiguration(cfg => cfg.CreateMap<SerialNumberContextDataWithOverload, SerialNumberContextDataWithOverload>());
             var mapper = configuration.CreateMapper();
-            var dest = mapper.Map<SerialNumberContextDataWithOverload>(this);
-            return dest;
+            return mapper.Map<SerialNumberContextDataWithOverload>(this);
         }
     }
 }
