@@ -1109,9 +1109,7 @@ namespace CalreTec.IO.ST
 
 				// Assumes every named member has a DescriptionAttribute. A member without one
 				// throws IndexOutOfRangeException here.
-				var description = ((System.ComponentModel.DescriptionAttribute)descAttributes[0]).Description;
-
-				return description;
+				return ((System.ComponentModel.DescriptionAttribute)descAttributes[0]).Description;
 			}
 			else
 				return null;
