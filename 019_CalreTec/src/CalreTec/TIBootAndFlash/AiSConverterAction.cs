@@ -133,10 +133,8 @@ namespace CalreTec.TIBootAndFlash
                 converter.OutFileName = opt.InputFileName;
             }
             //Start execution
-            var result = await converter.StartAsync(token);
-            
             //Return result bin file name
-            return result;
+            return await converter.StartAsync(token);
         }
 
         /// <summary>
@@ -353,9 +351,8 @@ namespace CalreTec.TIBootAndFlash
             //Decrypt it
             var rawData = Cryptography.AesEncryptor.DecryptWithSignSha512(encryptedData, keyAndIv.Item1, keyAndIv.Item2, System.Security.Cryptography.CipherMode.CBC);
             //Convert to secure string
-            var result = System.Text.Encoding.UTF8.GetString(rawData).ConvertToSecureString();
             // The plain key is returned only in memory and never written back to disk here.
-            return result;
+            return System.Text.Encoding.UTF8.GetString(rawData).ConvertToSecureString();
         }
 
         /// <summary>
