@@ -24,9 +24,7 @@ namespace CalreTec.Windows
       if (registryApplicationInfo == null) throw new Exception("Can't get ID.  The registry key dosn't exist");
 
       // Yields null when the key exists but has no ID value, so callers must handle a null ID.
-      var id = (string)registryApplicationInfo.GetValue("ID");
-
-      return id;
+      return (string)registryApplicationInfo.GetValue("ID");
     }
 
     /// <summary>
