@@ -186,8 +186,7 @@ namespace MeldeDex.ViewModel
                     uriString = "pack://application:,,,/CalreTec.WPF;component/Resources/Images/CalreTec/png/VSM.png";
                     break;
             }
-            var uri = !string.IsNullOrEmpty(uriString) ? new Uri(uriString, UriKind.Absolute) : null;
-            return uri;
+            return !string.IsNullOrEmpty(uriString) ? new Uri(uriString, UriKind.Absolute) : null;
         }
 
         /// <summary>
