@@ -43,8 +43,7 @@ namespace CalreTec.Localization
         {
             // MemberwiseClone is shallow: the copy shares the same string and RegionInfo
             // references.
-            object clonedObject = this.MemberwiseClone();
-            return clonedObject;
+            return this.MemberwiseClone();
         }
     }
 
