@@ -483,8 +483,7 @@ namespace CalreTec.DeviceDetector.BLE
             // dashes already inserted.
             string formattedDeviceID2 = formattedDeviceID.Insert(0, "{").Insert(9, "-").Insert(14, "-").Insert(19, "-").Insert(24, "-") + "}";
 
-            string retVal = @"\\?\ble#vid_" + DeviceVendorId + @"&pid_" + DeviceProductId + @"#" + remoteDevice.Replace(":", string.Empty) + @"#" + formattedDeviceID2;
-            return retVal;
+            return @"\\?\ble#vid_" + DeviceVendorId + @"&pid_" + DeviceProductId + @"#" + remoteDevice.Replace(":", string.Empty) + @"#" + formattedDeviceID2;
         }
 
         private static Radio GetRadio()
