@@ -12,8 +12,7 @@ namespace CalreTec.Logging
         public static Dictionary<Type, int> LoggerEventBases { get; private set; }
         public ILoggingEvents CreateLogger(Type t)
         {
-            var logger = new LoggingEvents(t);
-            return logger;
+            return new LoggingEvents(t);
         }
 
         /// <summary>

@@ -30,8 +30,7 @@ namespace CalreTec.Logging.ContextData
         public new SerialNumberContextDataWithRetries ChangeContextData(object response = null, object status = null, Error errorInfo = null, object info = null)
         {
             // The cast holds because the overridden Clone produces this type.
-            var res = (SerialNumberContextDataWithRetries)base.ChangeContextData(response, status, errorInfo, info);
-            return res;
+            return (SerialNumberContextDataWithRetries)base.ChangeContextData(response, status, errorInfo, info);
         }
 
         /// <summary>
