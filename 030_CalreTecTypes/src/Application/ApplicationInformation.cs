@@ -30,8 +30,7 @@ namespace CalreTec.Types.Application
         /// </summary>
         public virtual object Clone()
         {
-            var applicationInformation = MemberwiseClone();
-            return applicationInformation;
+            return MemberwiseClone();
         }
 
         public override bool Equals(object obj)
