@@ -15,7 +15,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common
     [Serializable]
     [Export(typeof(IAiOMessageType))]
     [Export(typeof(IAiOMessageTypeInit))]
-    [ExportAiOMessageType(8192, typeof(RequestStatusMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.RequestStatus, typeof(RequestStatusMessage))]
     [AiOSerializerMessage(AiOMessageIDType.RequestStatus, AiOMessageTypeType.RequestRequiringResponse)]
     public class RequestStatusMessage : AiOMessage, IAiOMessageTypeInit, IAiOMessageType
     {

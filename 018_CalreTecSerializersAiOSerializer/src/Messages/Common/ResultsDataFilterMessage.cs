@@ -14,7 +14,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common
     [Serializable]
     [AiOSerializerMessage(AiOMessageIDType.ResultsDataFilter)]
     [Export(typeof(IAiOMessage.IAiOMessageType))]
-    [ExportAiOMessageType(3331, typeof(ResultsDataFilterMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.ResultsDataFilter, typeof(ResultsDataFilterMessage))]
     [AiOSerializerMessage(AiOMessageIDType.ResultsDataFilter, AiOMessageTypeType.RequestRequiringResponse)]
     public class ResultsDataFilterMessage : AiOMessage
     {

@@ -10,7 +10,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.DSPPowerOff, AiOSerializer.KnownTypes.AiOEnums.AiOMessageTypeType.RequestRequiringResponse)]
     [System.Composition.Export(typeof(IAiOMessageTypeDD108))]
     [System.Composition.Export(typeof(IAiOMessageTypeDD106))]
-    [ExportAiOMessageType(72, typeof(DSPPowerOffMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.DSPPowerOff, typeof(DSPPowerOffMessage))]
     public class DSPPowerOffMessage : AiOMessage, IAiOMessageTypeDD108, IAiOMessageTypeMTX, IAiOMessageTypeDD106, IAiOMessageTypeCog
     {
     }

@@ -11,7 +11,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.DSPPowerOn, AiOSerializer.KnownTypes.AiOEnums.AiOMessageTypeType.RequestRequiringResponse)]
     [System.Composition.Export(typeof(IAiOMessageTypeDD108))]
     [System.Composition.Export(typeof(IAiOMessageTypeDD106))]
-    [ExportAiOMessageType(71, typeof(DSPPowerOnMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.DSPPowerOn, typeof(DSPPowerOnMessage))]
     public class DSPPowerOnMessage : AiOMessage, IAiOMessageTypeDD108, IAiOMessageTypeMTX, IAiOMessageTypeDD106, IAiOMessageTypeCog
     {
     }

@@ -11,7 +11,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     /// </summary>
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOMessageIDType.DeleteHistoryResults, AiOMessageTypeType.RequestRequiringResponse)]
     [System.Composition.Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(30, typeof(DeleteResultHistoryMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.DeleteHistoryResults, typeof(DeleteResultHistoryMessage))]
     public class DeleteResultHistoryMessage : AiOMessage
     {
     }

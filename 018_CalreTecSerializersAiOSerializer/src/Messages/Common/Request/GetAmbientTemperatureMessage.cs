@@ -11,7 +11,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [Serializable()]
     [System.Composition.Export(typeof(IAiOMessageType))]
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetAmbientTemperature)]
-    [ExportAiOMessageType(41, typeof(GetAmbientTemperatureMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetAmbientTemperature, typeof(GetAmbientTemperatureMessage))]
     public class GetAmbientTemperatureMessage : AiOMessage
     {
     }

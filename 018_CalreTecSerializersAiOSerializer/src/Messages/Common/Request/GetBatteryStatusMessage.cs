@@ -9,7 +9,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     /// </summary>
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetBatteryStatus)]
     [System.Composition.Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(2, typeof(GetBatteryStatusMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetBatteryStatus, typeof(GetBatteryStatusMessage))]
     public class GetBatteryStatusMessage : AiOMessage
     {
     }

@@ -11,7 +11,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [Serializable()]
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDeviceCalibration)]
     [System.Composition.Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(20, typeof(GetDeviceCalibrationMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDeviceCalibration, typeof(GetDeviceCalibrationMessage))]
     public class GetDeviceCalibrationMessage : AiOMessage
     {
     }

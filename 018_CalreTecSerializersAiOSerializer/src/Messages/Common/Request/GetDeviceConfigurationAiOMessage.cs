@@ -12,7 +12,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [Serializable()]
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDeviceAiOConfiguration)]
     [System.Composition.Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(3, typeof(GetDeviceConfigurationAiOMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDeviceAiOConfiguration, typeof(GetDeviceConfigurationAiOMessage))]
     public class GetDeviceConfigurationAiOMessage : AiOMessage
     {
     }

@@ -13,7 +13,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDeviceIdentification)]
     [System.Composition.Export(typeof(IAiOMessageType))]
     [System.Composition.Export(typeof(CalreTec.Serializers.AiOSerializer.IAiOMessage.IAiOMessageTypeInit))]
-    [ExportAiOMessageType(1, typeof(GetDeviceIdentificationMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDeviceIdentification, typeof(GetDeviceIdentificationMessage))]
     public class GetDeviceIdentificationMessage : AiOMessage, IAiOMessageTypeInit
     {
     }

@@ -13,7 +13,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDeviceInformation)]
     [System.Composition.Export(typeof(IAiOMessageType))]
     [System.Composition.Export(typeof(IAiOMessageTypeInit))]
-    [ExportAiOMessageType(65, typeof(GetDeviceInformationMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDeviceInformation, typeof(GetDeviceInformationMessage))]
     public class GetDeviceInformationMessage : AiOMessage, IAiOMessageTypeInit
     {
     }

@@ -13,7 +13,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDeviceLicense)]
     [System.Composition.Export(typeof(IAiOMessageTypeInit))]
     [System.Composition.Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(80, typeof(GetDeviceLicenseMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDeviceLicense, typeof(GetDeviceLicenseMessage))]
     public class GetDeviceLicenseMessage : AiOMessage, IAiOMessageTypeInit
     {
     }

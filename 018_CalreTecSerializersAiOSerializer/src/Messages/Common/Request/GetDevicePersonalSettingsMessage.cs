@@ -11,7 +11,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [Serializable()]
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDevicePersonalSettings)]
     [System.Composition.Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(5, typeof(GetDevicePersonalSettingsMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDevicePersonalSettings, typeof(GetDevicePersonalSettingsMessage))]
     public class GetDevicePersonalSettingsMessage : AiOMessage
     {
     }

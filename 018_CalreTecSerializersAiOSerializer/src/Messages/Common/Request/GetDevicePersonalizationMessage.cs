@@ -12,7 +12,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [Serializable()]
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDevicePersonalizationSettings)]
     [System.Composition.Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(7, typeof(GetDevicePersonalizationMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDevicePersonalizationSettings, typeof(GetDevicePersonalizationMessage))]
     public class GetDevicePersonalizationMessage : AiOMessage
     {
     }

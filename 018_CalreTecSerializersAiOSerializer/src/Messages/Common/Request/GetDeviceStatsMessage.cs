@@ -13,7 +13,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDeviceStats)]
     [System.Composition.Export(typeof(IAiOMessageTypeInit))]
     [System.Composition.Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(82, typeof(GetDeviceStatsMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDeviceStats, typeof(GetDeviceStatsMessage))]
     public class GetDeviceStatsMessage : AiOMessage, IAiOMessageTypeInit
     {
     }

@@ -11,7 +11,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDeviceStatus, AiOSerializer.KnownTypes.AiOEnums.AiOMessageTypeType.RequestRequiringResponse)]
     [System.Composition.Export(typeof(IAiOMessageTypeDD108))]
     [System.Composition.Export(typeof(IAiOMessageTypeDD106))]
-    [ExportAiOMessageType(73, typeof(GetDeviceStatusMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetDeviceStatus, typeof(GetDeviceStatusMessage))]
     public class GetDeviceStatusMessage : AiOMessage, IAiOMessageTypeDD108, IAiOMessageTypeMTX, IAiOMessageTypeDD106, IAiOMessageTypeCog
     {
 

@@ -11,7 +11,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [Serializable()]
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetHistoryResults)]
     [System.Composition.Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(28, typeof(GetHistoryResultsMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetHistoryResults, typeof(GetHistoryResultsMessage))]
     public class GetHistoryResultsMessage : AiOMessage
     {
     }

@@ -13,7 +13,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetMTXMeasurementResultsWithPPW)]
     [System.Composition.Export(typeof(IAiOMessageTypeMTX))]
     [System.Composition.Export(typeof(IAiOMessageTypeDD106))]
-    [ExportAiOMessageType(12, typeof(GetMTXMeasurementResultsWithPPWMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetMTXMeasurementResultsWithPPW, typeof(GetMTXMeasurementResultsWithPPWMessage))]
     public class GetMTXMeasurementResultsWithPPWMessage : AiOMessage, IAiOMessageTypeMTX, IAiOMessageTypeDD106, IAiOMessageTypeCog
     {
     }

@@ -11,7 +11,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [Serializable()]
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetMedicalLibraryConfiguration)]
     [System.Composition.Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(10, typeof(GetMedicalLibraryConfigurationMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetMedicalLibraryConfiguration, typeof(GetMedicalLibraryConfigurationMessage))]
     public class GetMedicalLibraryConfigurationMessage : AiOMessage
     {
     }

@@ -12,7 +12,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [Serializable()]
     [System.Composition.Export(typeof(IAiOMessageType))]
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetMedicalLibraryStatus)]
-    [ExportAiOMessageType(56, typeof(GetMedicalLibraryStatusMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.GetMedicalLibraryStatus, typeof(GetMedicalLibraryStatusMessage))]
     public class GetMedicalLibraryStatusMessage : AiOMessage
     {
     }

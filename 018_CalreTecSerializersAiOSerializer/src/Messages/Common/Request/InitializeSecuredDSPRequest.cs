@@ -12,7 +12,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     /// </summary>
     [Serializable()]
     [System.Composition.Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(16385, typeof(InitializeSecuredDSPRequest))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.GetInitializeSecuredDSP, typeof(InitializeSecuredDSPRequest))]
     [CalreTec.Serializers.AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOMessageIDType.GetInitializeSecuredDSP, AiOMessageTypeType.RequestNotRequiringResponse)]
     public class InitializeSecuredDSPRequest : AiOMessage
     {

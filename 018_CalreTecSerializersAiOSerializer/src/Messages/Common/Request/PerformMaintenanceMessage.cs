@@ -13,7 +13,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     /// </summary>
     [Serializable()]
     [System.Composition.Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(22, typeof(PerformMaintenanceMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.PerformMaintenance, typeof(PerformMaintenanceMessage))]
     [AiOSerializerMessage(AiOMessageIDType.PerformMaintenance, AiOMessageTypeType.RequestRequiringResponse)]
     public class PerformMaintenanceMessage : AiOMessage
     {

@@ -16,7 +16,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [Serializable()]
     [AiOAttributes1.AiOSerializerMessage(AiOEnums1.AiOMessageIDType.SetDeviceCalibration, AiOEnums1.AiOMessageTypeType.RequestRequiringResponse)]
     [System.Composition.Export(typeof(IAiOMessage1))]
-    [ExportAiOMessageType(21, typeof(SetDeviceCalibrationMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.SetDeviceCalibration, typeof(SetDeviceCalibrationMessage))]
     public class SetDeviceCalibrationMessage : DeviceCalibrationMessage
     {
         /// <summary>

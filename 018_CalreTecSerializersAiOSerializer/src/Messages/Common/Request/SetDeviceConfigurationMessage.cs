@@ -11,7 +11,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     /// </summary>
     [Serializable()]
     [System.Composition.Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(4, typeof(SetDeviceConfigurationMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.SetDeviceConfiguration, typeof(SetDeviceConfigurationMessage))]
     [CalreTec.Serializers.AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.SetDeviceConfiguration, AiOSerializer.KnownTypes.AiOEnums.AiOMessageTypeType.RequestRequiringResponse)]
     public class SetDeviceConfigurationMessage : CalreTec.Serializers.AiOSerializer.Messages.Common.Response.DeviceAiOConfigurationMessage
     {

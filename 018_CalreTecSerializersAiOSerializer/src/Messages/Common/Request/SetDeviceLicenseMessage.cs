@@ -13,7 +13,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     [Serializable()]
     [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.SetDeviceLicense)]
     [System.Composition.Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(81, typeof(SetDeviceLicenseMessage))]
+    [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.SetDeviceLicense, typeof(SetDeviceLicenseMessage))]
     public class SetDeviceLicenseMessage : DeviceLicenseResponse
     {
     }

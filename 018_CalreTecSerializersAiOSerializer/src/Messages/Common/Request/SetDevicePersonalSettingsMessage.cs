@@ -14,7 +14,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     /// </summary>
     [Serializable()]
     [System.Composition.Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(6, typeof(SetDevicePersonalSettingsMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.SetDevicePersonalSettings, typeof(SetDevicePersonalSettingsMessage))]
     [AiOSerializerMessage(AiOMessageIDType.GetVirtualArmCuff, AiOMessageTypeType.RequestRequiringResponse)]
     public class SetDevicePersonalSettingsMessage : CalreTec.Serializers.AiOSerializer.Messages.Common.Response.DeviceAiOPersonalSettingsMessage
     {

@@ -15,7 +15,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
     [Serializable()]
     [AiOSerializerMessage(AiOMessageIDType.AmbientTemperature)]
     [Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(4137, typeof(AmbientTemperatureMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.AmbientTemperature, typeof(AmbientTemperatureMessage))]
     public class AmbientTemperatureMessage : AiOMessage
     {
         public AmbientTemperatureMessage()

@@ -15,7 +15,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
     [Serializable()]
     [AiOSerializerMessage(AiOMessageIDType.BatteryStatus)]
     [Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(4098, typeof(BatteryStatusMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.BatteryStatus, typeof(BatteryStatusMessage))]
     public class BatteryStatusMessage : AiOMessage
     {
         public BatteryStatusMessage()

@@ -15,7 +15,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
     /// </summary>
     [AiOSerializerMessage(AiOMessageIDType.ConfigDateTimeWasSet)]
     [Export(typeof(IAiOMessageType))]
-    [ExportAiOMessageType(4145, typeof(ConfigDateTimeWasSetMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.ConfigDateTimeWasSet, typeof(ConfigDateTimeWasSetMessage))]
     public class ConfigDateTimeWasSetMessage : AiOMessage
     {
         /// <summary>

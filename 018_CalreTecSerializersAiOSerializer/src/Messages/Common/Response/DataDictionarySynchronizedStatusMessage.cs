@@ -18,7 +18,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
     [Export(typeof(IAiOMessageTypeDD106))]
     [Export(typeof(IAiOMessageTypeDD107))]
     [Export(typeof(IAiOMessageTypeDD108))]
-    [ExportAiOMessageType(4146, typeof(DataDictionarySynchronizedStatusMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.DataDictionarySynchronizedStatus, typeof(DataDictionarySynchronizedStatusMessage))]
     public class DataDictionarySynchronizedStatusMessage : AiOMessage, IAiOMessageTypeDD106, IAiOMessageTypeCog, IAiOMessageType, IAiOMessageTypeDD107, IAiOMessageTypeMTX, IAiOMessageTypeDD108
     {
         /// <summary>

@@ -15,7 +15,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
     /// The device ai o personalization message.
     /// </summary>
     [Serializable]
-    [ExportAiOMessageType(4103, typeof(DeviceAiOPersonalzationMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.DeviceAiOPersonalization, typeof(DeviceAiOPersonalzationMessage))]
     [Export(typeof(IAiOMessageType))]
     [AiOSerializerMessage(AiOMessageIDType.DeviceAiOPersonalization)]
     public class DeviceAiOPersonalzationMessage : AiOMessage

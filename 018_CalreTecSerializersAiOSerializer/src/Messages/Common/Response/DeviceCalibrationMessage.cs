@@ -12,7 +12,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
     /// The device calibration message.
     /// </summary>
     [Serializable]
-    [ExportAiOMessageType(4116, typeof(DeviceCalibrationMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.DeviceCalibration, typeof(DeviceCalibrationMessage))]
     [Export(typeof(IAiOMessageType))]
     [AiOSerializerMessage(AiOMessageIDType.DeviceCalibration)]
     public class DeviceCalibrationMessage : AiOMessage

@@ -15,7 +15,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
     /// The device identification message.
     /// </summary>
     [Serializable]
-    [ExportAiOMessageType(4097, typeof(DeviceIdentificationMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.DeviceIdentification, typeof(DeviceIdentificationMessage))]
     [Export(typeof(IAiOMessageType))]
     [Export(typeof(IAiOMessageTypeInit))]
     [AiOSerializerMessage(AiOMessageIDType.DeviceIdentification)]

@@ -19,7 +19,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
     [AiOSerializerMessage(AiOMessageIDType.StopMeasurementResponse)]
     [Export(typeof(IAiOMessageTypeDD108))]
     [Export(typeof(IAiOMessageTypeDD106))]
-    [ExportAiOMessageType(4171, typeof(StopMeasurementResponse))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.StopMeasurementResponse, typeof(StopMeasurementResponse))]
     public class StopMeasurementResponse : AiOMessage, IAiOMessageTypeDD108, IAiOMessageTypeMTX, IAiOMessageTypeDD106, IAiOMessageTypeCog
     {
         /// <summary>

@@ -14,7 +14,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.COG._105.Request
     /// </summary>
     [Serializable]
     [AiOSerializerMessage(AiOMessageIDType.SetHistoryResults, AiOMessageTypeType.RequestRequiringResponse)]
-    [ExportAiOMessageType(29, typeof(SetCGMHistoryResultsMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.SetHistoryResults, typeof(SetCGMHistoryResultsMessage))]
     [Export(typeof(IAiOMessageTypeDD105))]
     public class SetCGMHistoryResultsMessage : CGMHistoryResultsMessage
     {

@@ -13,7 +13,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.COG._105.Request
     /// </summary>
     [Serializable]
     [AiOSerializerMessage(AiOMessageIDType.SetLastMeasurementResult, AiOMessageTypeType.RequestRequiringResponse)]
-    [ExportAiOMessageType(27, typeof(SetCGMLastMeasurementResultMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.SetLastMeasurementResult, typeof(SetCGMLastMeasurementResultMessage))]
     [Export(typeof(IAiOMessageTypeDD105))]
     public class SetCGMLastMeasurementResultMessage : CGMLastMeasurementResultMessage
     {

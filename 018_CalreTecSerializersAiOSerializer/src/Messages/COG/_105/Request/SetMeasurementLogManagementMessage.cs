@@ -13,7 +13,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.COG._105.Request
     /// </summary>
     [Serializable]
     [AiOSerializerMessage(AiOMessageIDType.SetMeasurementLogManagement, AiOMessageTypeType.RequestRequiringResponse)]
-    [ExportAiOMessageType(53, typeof(SetMeasurementLogManagementMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.SetMeasurementLogManagement, typeof(SetMeasurementLogManagementMessage))]
     [Export(typeof(IAiOMessageTypeDD105))]
     public class SetMeasurementLogManagementMessage : MeasurementLogManagementMessage
     {

@@ -16,7 +16,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.COG._105.Response
     /// </summary>
     [Serializable]
     [AiOSerializerMessage(AiOMessageIDType.CGMHistoryResultsMessage)]
-    [ExportAiOMessageType(4148, typeof(CGMHistoryResultsMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.CGMHistoryResultsMessage, typeof(CGMHistoryResultsMessage))]
     [Export(typeof(IAiOMessageTypeDD105))]
     public class CGMHistoryResultsMessage : AiOMessage, IAiOMessageTypeDD105
     {

@@ -14,7 +14,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.COG._105.Response
     /// </summary>
     [Serializable]
     [AiOSerializerMessage(AiOMessageIDType.CGMLastMeasurementResult)]
-    [ExportAiOMessageType(4149, typeof(CGMLastMeasurementResultMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.CGMLastMeasurementResult, typeof(CGMLastMeasurementResultMessage))]
     [Export(typeof(IAiOMessageTypeDD105))]
     public class CGMLastMeasurementResultMessage : LastMeasurementResultAiOMessage, IAiOMessageTypeDD105
     {

@@ -16,7 +16,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.COG._105.Response
     /// </summary>
     [Serializable]
     [AiOSerializerMessage(AiOMessageIDType.MeasurementLogManagement)]
-    [ExportAiOMessageType(4126, typeof(MeasurementLogManagementMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.MeasurementLogManagement, typeof(MeasurementLogManagementMessage))]
     [Export(typeof(IAiOMessageTypeDD105))]
     public class MeasurementLogManagementMessage : AiOMessage, IAiOMessageTypeDD105
     {

@@ -15,7 +15,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.COG._105.Response
     /// </summary>
     [Serializable]
     [AiOSerializerMessage(AiOMessageIDType.SampleVectorManagement)]
-    [ExportAiOMessageType(4125, typeof(SampleManagementMessage))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.SampleVectorManagement, typeof(SampleManagementMessage))]
     [Export(typeof(IAiOMessageTypeDD105))]
     public class SampleManagementMessage : AiOMessage, IAiOMessageTypeDD105
     {

@@ -14,7 +14,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.COG._106.Request
     /// </summary>
     [Serializable]
     [AiOSerializerMessage(AiOMessageIDType.SetHistoryResults, AiOMessageTypeType.RequestRequiringResponse)]
-    [ExportAiOMessageType(29, typeof(SetCGMHistoryResultsMessage_DD106))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.SetHistoryResults, typeof(SetCGMHistoryResultsMessage_DD106))]
     [Export(typeof(IAiOMessageTypeDD106))]
     public class SetCGMHistoryResultsMessage_DD106 : CGMHistoryResultsMessage_DD106
     {

@@ -14,7 +14,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.COG._106.Request
     /// </summary>
     [Serializable]
     [AiOSerializerMessage(AiOMessageIDType.SetLastMeasurementResult, AiOMessageTypeType.RequestRequiringResponse)]
-    [ExportAiOMessageType(27, typeof(SetCGMLastMeasurementResultMessage_DD106))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.SetLastMeasurementResult, typeof(SetCGMLastMeasurementResultMessage_DD106))]
     [Export(typeof(IAiOMessageTypeDD106))]
     public class SetCGMLastMeasurementResultMessage_DD106 : CGMLastMeasurementResultMessage_DD106
     {

@@ -13,7 +13,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.COG._106.Request
     /// </summary>
     [Serializable]
     [AiOSerializerMessage(AiOMessageIDType.SetMeasurementLogManagement, AiOMessageTypeType.RequestRequiringResponse)]
-    [ExportAiOMessageType(53, typeof(SetMeasurementLogManagementMessage_DD106))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.SetMeasurementLogManagement, typeof(SetMeasurementLogManagementMessage_DD106))]
     [Export(typeof(IAiOMessageTypeDD106))]
     public class SetMeasurementLogManagementMessage_DD106 : MeasurementLogManagementMessage_DD106
     {

@@ -13,7 +13,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.COG._106.Request
     /// </summary>
     [Serializable]
     [AiOSerializerMessage(AiOMessageIDType.SetSampleManagement, AiOMessageTypeType.RequestRequiringResponse)]
-    [ExportAiOMessageType(51, typeof(SetSampleManagementMessage_DD106))]
+    [ExportAiOMessageType((ushort)AiOMessageIDType.SetSampleManagement, typeof(SetSampleManagementMessage_DD106))]
     [Export(typeof(IAiOMessageTypeDD106))]
     public class SetSampleManagementMessage_DD106 : SampleManagementMessage_DD106
     {
