@@ -59,14 +59,14 @@ namespace CalreTec.Serializers.ProtoBufStyle
         /// Codes here must match the WireTypes enum values; the factory rejects two different types
         /// sharing one code, so a new entry needs an unused number.
         /// </summary>
-        [Export(typeof(IWireType)), ExportWireType(0, typeof(Nullable))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.Empty, typeof(Nullable))]
         public IWireType Empty
         {
             get { return _empty; }
             set { _empty = value; }
         }
 
-        [Export(typeof(IWireType)), ExportWireType(1, typeof(object))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.Object, typeof(object))]
         public IWireType Object
         {
             get { return _object; }
@@ -77,105 +77,105 @@ namespace CalreTec.Serializers.ProtoBufStyle
         /// The setter is private, unlike the other entries, so only code inside this class can
         /// assign this slot.
         /// </summary>
-        [Export(typeof(IWireType)), ExportWireType(2, typeof(DBNull))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.DBNull, typeof(DBNull))]
         public IWireType DBNull
         {
             get { return _dDbNull; }
             private set { _dDbNull = value; }
         }
 
-        [Export(typeof(IWireType)), ExportWireType(3, typeof(bool))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.Boolean, typeof(bool))]
         public IWireType Boolean
         {
             get { return _boolean; }
             set { _boolean = value; }
         }
 
-        [Export(typeof(IWireType)), ExportWireType(4, typeof(char))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.Char, typeof(char))]
         public IWireType Char
         {
             get { return _char; }
             set { _char = value; }
         }
 
-        [Export(typeof(IWireType)), ExportWireType(5, typeof(sbyte))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.SByte, typeof(sbyte))]
         public IWireType SByte
         {
             get { return _sByte; }
             set { _sByte = value; }
         }
 
-        [Export(typeof(IWireType)), ExportWireType(6, typeof(byte))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.Byte, typeof(byte))]
         public IWireType Byte
         {
             get { return _byte; }
             set { _byte = value; }
         }
 
-        [Export(typeof(IWireType)), ExportWireType(7, typeof(short))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.Int16, typeof(short))]
         public IWireType Int16
         {
             get { return _int16; }
             set { _int16 = value; }
         }
 
-        [Export(typeof(IWireType)), ExportWireType(8, typeof(ushort))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.UInt16, typeof(ushort))]
         public IWireType Uint16
         {
             get { return _uint16; }
             set { _uint16 = value; }
         }
 
-        [Export(typeof(IWireType)), ExportWireType(9, typeof(int))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.Int32, typeof(int))]
         public IWireType Int32
         {
             get { return _int32; }
             set { _int32 = value; }
         }
 
-        [Export(typeof(IWireType)), ExportWireType(10, typeof(uint))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.UInt32, typeof(uint))]
         public IWireType Uint32
         {
             get { return _uint32; }
             set { _uint32 = value; }
         }
 
-        [Export(typeof(IWireType)), ExportWireType(11, typeof(long))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.Int64, typeof(long))]
         public IWireType Int64
         {
             get { return _int64; }
             set { _int64 = value; }
         }
 
-        [Export(typeof(IWireType)), ExportWireType(12, typeof(ulong))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.UInt64, typeof(ulong))]
         public IWireType Uint64
         {
             get { return _uint64; }
             set { _uint64 = value; }
         }
 
-        [Export(typeof(IWireType)), ExportWireType(13, typeof(float))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.Single, typeof(float))]
         public IWireType Single
         {
             get { return _single; }
             set { _single = value; }
         }
 
-        [Export(typeof(IWireType)), ExportWireType(14, typeof(double))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.Double, typeof(double))]
         public IWireType Double
         {
             get { return _double; }
             set { _double = value; }
         }
 
-        [Export(typeof(IWireType)), ExportWireType(15, typeof(decimal))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.Decimal, typeof(decimal))]
         public IWireType Decimal
         {
             get { return _decimal; }
             set { _decimal = value; }
         }
 
-        [Export(typeof(IWireType)), ExportWireType(16, typeof(DateTime))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.DateTime, typeof(DateTime))]
         public IWireType Datetime
         {
             get { return _datetime; }
@@ -186,14 +186,14 @@ namespace CalreTec.Serializers.ProtoBufStyle
         /// Code 17 is skipped both here and in WireTypes, so String is 18; reusing 17 later would
         /// not clash with any entry shown.
         /// </summary>
-        [Export(typeof(IWireType)), ExportWireType(18, typeof(string))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.String, typeof(string))]
         public IWireType String
         {
             get { return _string; }
             set { _string = value; }
         }
 
-        [Export(typeof(IWireType)), ExportWireType(19, typeof(Guid))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.Guid, typeof(Guid))]
         public IWireType Guid
         {
             get { return _guid; }
@@ -203,7 +203,7 @@ namespace CalreTec.Serializers.ProtoBufStyle
         /// <summary>
         /// Array uses 20, which sits one below WireTypes.LastType (21).
         /// </summary>
-        [Export(typeof(IWireType)), ExportWireType(20, typeof(Array))]
+        [Export(typeof(IWireType)), ExportWireType((int)WireTypes.Array, typeof(Array))]
         public IWireType Array
         {
             get { return _array; }
