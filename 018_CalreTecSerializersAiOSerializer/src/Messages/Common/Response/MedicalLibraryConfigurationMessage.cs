@@ -243,7 +243,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
         /// <summary>
         /// The weights are shown on a 0 to 128 scale, matching MaxPixelWeight.
         /// </summary>
-        [VisualizeAttributeRange(0, 128u, 1, 0, 1, "Red original weight")]
+        [VisualizeAttributeRange(0, MaxPixelWeight, 1, 0, 1, "Red original weight")]
         public ushort OriginalWeightR
         {
             get
@@ -257,7 +257,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
             }
         }
 
-        [VisualizeAttributeRange(0, 128u, 1, 0, 1, "Red fluctuation weight")]
+        [VisualizeAttributeRange(0, MaxPixelWeight, 1, 0, 1, "Red fluctuation weight")]
         public ushort FluctuationWeightR
         {
             get
@@ -271,7 +271,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
             }
         }
 
-        [VisualizeAttributeRange(0, 128u, 1, 0, 1, "Green original weight")]
+        [VisualizeAttributeRange(0, MaxPixelWeight, 1, 0, 1, "Green original weight")]
         public ushort OriginalWeightG
         {
             get
@@ -285,7 +285,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
             }
         }
 
-        [VisualizeAttributeRange(0, 128u, 1, 0, 1, "Green fluctuation weight")]
+        [VisualizeAttributeRange(0, MaxPixelWeight, 1, 0, 1, "Green fluctuation weight")]
         public ushort FluctuationWeightG
         {
             get
@@ -299,7 +299,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
             }
         }
 
-        [VisualizeAttributeRange(0, 128u, 1, 0, 1, "Blue original weight")]
+        [VisualizeAttributeRange(0, MaxPixelWeight, 1, 0, 1, "Blue original weight")]
         public ushort OriginalWeightB
         {
             get
@@ -313,7 +313,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
             }
         }
 
-        [VisualizeAttributeRange(0, 128u, 1, 0, 1, "Blue fluctuation weight")]
+        [VisualizeAttributeRange(0, MaxPixelWeight, 1, 0, 1, "Blue fluctuation weight")]
         public ushort FluctuationWeightB
         {
             get
@@ -331,7 +331,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
         /// The editor caps this at 1024, the same value as MaxOfMaxAllowedQuadrantDiscrepancy,
         /// although the ushort field could hold up to 65535.
         /// </summary>
-        [VisualizeAttributeRange(0, 1024u, 1, 0, 1024, "Max quadrant discrepancy")]
+        [VisualizeAttributeRange(0, MaxOfMaxAllowedQuadrantDiscrepancy, 1, 0, MaxOfMaxAllowedQuadrantDiscrepancy, "Max quadrant discrepancy")]
         public ushort MaxAllowedQuadrantDiscrepancy
         {
             get
@@ -345,7 +345,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
             }
         }
 
-        [VisualizeAttributeRange(0u, 4095u, 1, 0u, 4095, "Target auto-light R")]
+        [VisualizeAttributeRange(AutoLightTargetMin, AutoLightTargetMax, 1, AutoLightTargetMin, AutoLightTargetMax, "Target auto-light R")]
         public ushort AutoLightTargetR
         {
             get
@@ -359,7 +359,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
             }
         }
 
-        [VisualizeAttributeRange(0u, 4095u, 1, 0u, 4095, "Target auto-light G")]
+        [VisualizeAttributeRange(AutoLightTargetMin, AutoLightTargetMax, 1, AutoLightTargetMin, AutoLightTargetMax, "Target auto-light G")]
         public ushort AutoLightTargetG
         {
             get
@@ -376,7 +376,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
         /// <summary>
         /// The label reads "G" although this property sets the blue channel.
         /// </summary>
-        [VisualizeAttributeRange(0u, 4095u, 1, 0u, 4095, "Target auto-light G")]
+        [VisualizeAttributeRange(AutoLightTargetMin, AutoLightTargetMax, 1, AutoLightTargetMin, AutoLightTargetMax, "Target auto-light G")]
         public ushort AutoLightTargetB
         {
             get
@@ -557,7 +557,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
         /// <summary>
         /// The upper bound of 50 matches MaxSpo2Discrepancy.
         /// </summary>
-        [VisualizeAttributeRange(0, 50, 1, 0, 50, "SpO2 discrepancy")]
+        [VisualizeAttributeRange(0, MaxSpo2Discrepancy, 1, 0, MaxSpo2Discrepancy, "SpO2 discrepancy")]
         public ushort SpO2Discrepancy
         {
             get
