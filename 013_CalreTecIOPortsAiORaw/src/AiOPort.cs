@@ -514,8 +514,8 @@ namespace CalreTec.IO.Ports.AiORaw
             // The first chunk keeps the payload's first 7 bytes, as in the code comment, and adds
             // whole records after them.
             Array.Copy(aiOMessageData, totalLength, messageToWrite, 0,
-                   7); //pierwsze 7 bajtow to stale informacji o naglowku,typie odpowiedzi i liczbie chunkow
-            totalLength += 7;
+                   FirstEntryOffset); //pierwsze 7 bajtow to stale informacji o naglowku,typie odpowiedzi i liczbie chunkow
+            totalLength += FirstEntryOffset;
 
             int bytesToSidePerFragmentCount = MaxMessageDataSize;
            
@@ -527,7 +527,7 @@ namespace CalreTec.IO.Ports.AiORaw
             {
                 int j;
                 var remainingLength = aiOMessageData.Length - totalLength;
-                if (totalLength > 7)
+                if (totalLength > FirstEntryOffset)
                 {
                     j = 0;
                     // Later chunks take up to 1526 bytes and are then cut back to a whole number
@@ -541,15 +541,15 @@ namespace CalreTec.IO.Ports.AiORaw
                     // First chunk: 1490 - 7 = 1483 bytes for records. For example, with a record
                     // size of 100, 14 records (1400 bytes) go after the 7-byte prefix, giving a
                     // 1407-byte body.
-                    bytesToSidePerFragmentCount -= 7;
-                    j = 7;
+                    bytesToSidePerFragmentCount -= FirstEntryOffset;
+                    j = FirstEntryOffset;
                 }
 
                 var messagesCount = bytesToSidePerFragmentCount / messageSizeInfoSize;
                 var bytesToSideCount = messagesCount > 0 ? messagesCount * messageSizeInfoSize : bytesToSidePerFragmentCount;
 
-                if (totalLength == 7)
-                    Array.Resize(ref messageToWrite, bytesToSideCount + 7);
+                if (totalLength == FirstEntryOffset)
+                    Array.Resize(ref messageToWrite, bytesToSideCount + FirstEntryOffset);
                 else
                     Array.Resize(ref messageToWrite, bytesToSideCount);
 
