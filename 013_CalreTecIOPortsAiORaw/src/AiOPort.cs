@@ -192,11 +192,11 @@ namespace CalreTec.IO.Ports.AiORaw
                 var br = port.Read(buffer, 0, buffer.Length, token);
                 if (br < buffer.Length) throw new IOException("Invalid IPort Read operation, empty read in DeviceDataMessage (Length field)!");
                 // The length is a ushort, so one data body holds at most 65535 bytes.
-                var lenga = BitConverter.ToUInt16(buffer, 0);
+                var bodyLength = BitConverter.ToUInt16(buffer, 0);
 
                 //Odczyt wiadomosci
-                Body = new byte[lenga];
-                br = port.Read(Body, 0, lenga, token);
+                Body = new byte[bodyLength];
+                br = port.Read(Body, 0, bodyLength, token);
                 if (br < Body.Length) throw new IOException("Invalid IPort Read operation, empty read in DeviceDataMessage (Body field)!");
 
             } //ReadMessage
@@ -231,11 +231,11 @@ namespace CalreTec.IO.Ports.AiORaw
                 //Odczyt wiadomosci
                 br = port.Read(buffer, 0, buffer.Length, token);
                 if (br < buffer.Length) throw new IOException("Invalid IPort Read operation, empty read in DeviceDataMessage (Length field)!");
-                var lenga = BitConverter.ToUInt16(buffer, 0);
+                var bodyLength = BitConverter.ToUInt16(buffer, 0);
 
                 //Odczyt wiadomosci
-                Body = new byte[lenga];
-                br = port.Read(Body, 0, lenga, token);
+                Body = new byte[bodyLength];
+                br = port.Read(Body, 0, bodyLength, token);
                 if (br < Body.Length) throw new IOException("Invalid IPort Read operation, empty read in DeviceChunckMessage (Body field)!");
             }
 
@@ -407,12 +407,12 @@ namespace CalreTec.IO.Ports.AiORaw
                         if (chunckMess.ChunkNumber != 1)
                             throw new Exception("Invalid chunk number");
 
-                        var nowa = new MultiChunkStorage
+                        var storage = new MultiChunkStorage
                         {
                             LastChunkNumber = 1,
                             Data = chunckMess.Body
                         };
-                        _fromDeviceMultiChunkMessages.Add(chunckMess.ID, nowa);
+                        _fromDeviceMultiChunkMessages.Add(chunckMess.ID, storage);
                     }
                     break;
                 #endregion Chunk
