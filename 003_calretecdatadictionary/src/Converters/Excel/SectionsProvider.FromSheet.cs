@@ -35,7 +35,7 @@ namespace calretec.datadictionary.Converters.Excel
                 }
 
                 result = o;
-                return UpdateDataDictionaryHeader1(headerSheet, o);
+                return ReadDataDictionaryHeader(headerSheet, o);
             }
         #endregion
 
@@ -59,7 +59,7 @@ namespace calretec.datadictionary.Converters.Excel
                              .OrderBy(f => f.MetadataToken))
                         fieldInfo.SetValue(str, CellValue(objectSheet.Cells[element + 2, column++].Value, fieldInfo.FieldType));
 
-                    bundles[element].Header = UpdateDataDictionaryHeader1(headerSheet, str, element + 1);
+                    bundles[element].Header = ReadDataDictionaryHeader(headerSheet, str, element + 1);
                     bundles[element].DataDictionaryStructure = (T)str;
                 }
 

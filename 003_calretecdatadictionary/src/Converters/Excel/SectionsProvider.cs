@@ -50,7 +50,7 @@ namespace calretec.datadictionary.Converters.Excel
             /// plus a CRC16 computed over the marshalled bytes of o. The CRC therefore reflects o's
             /// current contents, and o must be marshallable by Marshal.SizeOf.
             /// </summary>
-            protected DataDictionaryHeader UpdateDataDictionaryHeader1(ExcelWorksheet headerSheet, object o, int startRow = 1)
+            protected DataDictionaryHeader ReadDataDictionaryHeader(ExcelWorksheet headerSheet, object o, int startRow = 1)
             {
                 // Convert.ChangeType throws if the cell is empty, or if its value is not numeric
                 // or falls outside 0 to 65535.
@@ -110,7 +110,7 @@ namespace calretec.datadictionary.Converters.Excel
                                                                    object o, out object result)
             {
                 result = o;              
-                return UpdateDataDictionaryHeader1(headerSheet, o);
+                return ReadDataDictionaryHeader(headerSheet, o);
             }
         #endregion
 
