@@ -203,9 +203,7 @@ namespace calretec.datadictionary
                 throw new NotSupportedException("Conversion to same Data Dictionary version is not supported.");
             }
 
-            var destDD = (IDataDictionary)Mapper.Map(sourceDD, sourceDD.GetType(), destDDType);
-
-            return destDD;
+            return (IDataDictionary)Mapper.Map(sourceDD, sourceDD.GetType(), destDDType);
         }
 
         private Type GetDataDictionaryWrapperType(DataDictionaryVersion dataDictionaryVersion)

@@ -258,8 +258,7 @@ namespace CalreTec.Serializers.AiOSerializer.Serializers
 
             // A new default instance is created only to ask it for its size.
             var massage = (AiOMessage)Activator.CreateInstance(type);
-            int messageSize = massage.GetSize(dataDictionaryVersion);
-            return messageSize;
+            return massage.GetSize(dataDictionaryVersion);
         }
 
         /// <summary>

@@ -18,17 +18,15 @@ namespace calretec.datadictionary.Converters.Excel
         public List<DataDictionarySectionToExcell> GetToExcellSections(object dataDictionary,
             DataDictionaryVersion dataDictionaryVersion)
         {
-            var sections = GetSections(dataDictionaryVersion,
+            return GetSections(dataDictionaryVersion,
                 provider => provider.GetToExcellSections(dataDictionary));
-            return sections;
         }
 
         public List<DataDictionarySectionFromExcell> GetFromExcellSections(object dataDictionary,
             DataDictionaryVersion dataDictionaryVersion)
         {
-            var sections = GetSections(dataDictionaryVersion,
+            return GetSections(dataDictionaryVersion,
                 provider => provider.GetFromExcellSections(dataDictionary));
-            return sections;
         }
 
         /// <summary>
@@ -39,8 +37,7 @@ namespace calretec.datadictionary.Converters.Excel
             System.Func<ISectionsProvider, List<T>> func) where T : DataDictionarySectionBase
         {
             var provider = _sectionsProviderFactory.GetSectionsProvider(dataDictionaryVersion);
-            var sections = func(provider);
-            return sections;
+            return func(provider);
         }
     }
 }

@@ -91,8 +91,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
                 // DateTime(1970,1,1) has Kind Unspecified, so no time zone is applied; for example
                 // a stored value of 86400 reads back as 1970-01-02 00:00.
                 var startDate = new DateTime(1970, 1, 1);
-                var millnow = startDate.AddSeconds(Convert.ToDouble(this.lastCalibrationDate));
-                return millnow;
+                return startDate.AddSeconds(Convert.ToDouble(this.lastCalibrationDate));
             }
 
             set

@@ -358,8 +358,7 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Response
             string minorText = parts.Length > 1 ? parts[1].PadRight(2, '0') : "00";
             // Throws FormatException or OverflowException if either part is not a number from 0
             // to 255.
-            ushort convertedData = (ushort)((byte.Parse(parts[0], CultureInfo.InvariantCulture) << 8) | byte.Parse(minorText, CultureInfo.InvariantCulture));
-            return convertedData;
+            return (ushort)((byte.Parse(parts[0], CultureInfo.InvariantCulture) << 8) | byte.Parse(minorText, CultureInfo.InvariantCulture));
         }
 
         /// <summary>
