@@ -180,10 +180,9 @@ namespace calretec.datadictionary.Converters.Excel
                 var startRow = 1;
                 foreach (var bundle in o)
                 {
-                    var tmp = bundle;
-                    headerSheet.Cells[ startRow, 1].Value = tmp.Header.Validity;
+                    headerSheet.Cells[ startRow, 1].Value = bundle.Header.Validity;
 
-                    var str = tmp.DataDictionaryStructure;
+                    var str = bundle.DataDictionaryStructure;
                     var row = 1;
                     foreach (var fieldInfo in typeof (T).GetFields(BindingFlags.Instance | BindingFlags.Public)
                          .OrderBy(f => f.MetadataToken))
