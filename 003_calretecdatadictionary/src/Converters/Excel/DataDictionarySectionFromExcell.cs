@@ -14,8 +14,8 @@ namespace calretec.datadictionary.Converters.Excel
         /// Reads a header sheet and an object sheet, using input as the template for the object's
         /// type and shape, and returns the parsed header with the rebuilt object in output.
         /// </summary>
-        public delegate DataDictionaryHeader MyDelegate(ExcelWorksheet headerSheet, ExcelWorksheet objectSheet, Object input, out object output);
+        public delegate DataDictionaryHeader SheetReader(ExcelWorksheet headerSheet, ExcelWorksheet objectSheet, Object input, out object output);
 
-        public MyDelegate Handler { get; set; }
+        public SheetReader Handler { get; set; }
     }
 }
