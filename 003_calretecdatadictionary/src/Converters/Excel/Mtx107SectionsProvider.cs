@@ -226,23 +226,23 @@ namespace calretec.datadictionary.Converters.Excel
         /// Overridden to supply the MTX 1.07 element type to the generic bundle writer. A different
         /// array type in the dictionary would make the cast throw.
         /// </summary>
-        protected override void SampleVectorManagementsToSheet(ExcelWorksheet arg1, DataDictionaryHeader arg2, ExcelWorksheet arg3, object arg4)
+        protected override void SampleVectorManagementsToSheet(ExcelWorksheet headerSheet, DataDictionaryHeader header, ExcelWorksheet objectSheet, object o)
         {
             var data = (DataDictionaryElementBundle<DataDictionaryHeader,
-                DataDictCommon.Legacy.MEDLIB_CBP_SampleVectorManagementType>[])arg4;
-            ComplicatedStructToSheet(arg1, arg2, arg3, data);
+                DataDictCommon.Legacy.MEDLIB_CBP_SampleVectorManagementType>[])o;
+            ComplicatedStructToSheet(headerSheet, header, objectSheet, data);
         }
 
         /// <summary>
         /// History bundles carry per-element headers, so this returns a default section header and
-        /// passes the rebuilt array out through arg4.
+        /// passes the rebuilt array out through result.
         /// </summary>
-        private DataDictionaryHeader HistoryFromSheetForMtx(ExcelWorksheet arg1, ExcelWorksheet arg2, object arg3,
-            out object arg4)
+        private DataDictionaryHeader HistoryFromSheetForMtx(ExcelWorksheet headerSheet, ExcelWorksheet objectSheet, object o,
+            out object result)
         {
             var data = (DataDictionaryElementBundle<DataDictionaryHeader,
-                AIO_DEF_MTX_ResultHistoryType>[])arg3;
-            ComplicatedStructFromSheet(arg1, arg2, data, out arg4);
+                AIO_DEF_MTX_ResultHistoryType>[])o;
+            ComplicatedStructFromSheet(headerSheet, objectSheet, data, out result);
             return default(DataDictionaryHeader);
         }
 
@@ -250,11 +250,11 @@ namespace calretec.datadictionary.Converters.Excel
         /// Uses the MTX-specific history element type, which the common handlers in the base class
         /// do not cover.
         /// </summary>
-        private void HistoryToSheetForMtx(ExcelWorksheet arg1, DataDictionaryHeader arg2, ExcelWorksheet arg3, object arg4)
+        private void HistoryToSheetForMtx(ExcelWorksheet headerSheet, DataDictionaryHeader header, ExcelWorksheet objectSheet, object o)
         {
             var data = (DataDictionaryElementBundle<DataDictionaryHeader,
-                AIO_DEF_MTX_ResultHistoryType>[])arg4;
-            ComplicatedStructToSheet(arg1, arg2, arg3, data);
+                AIO_DEF_MTX_ResultHistoryType>[])o;
+            ComplicatedStructToSheet(headerSheet, header, objectSheet, data);
         }
     }
 }
