@@ -26,24 +26,24 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
         /// </summary>
         public override void Initialize(AiOMessage aiOMessage)
         {
-            DeviceCalibrationMessage message1 = (DeviceCalibrationMessage) aiOMessage;
-            LastCalibrationDate = (message1.LastCalibrationDate);
-            LastCalibrationResult = message1.LastCalibrationResult;
-            CalibrationTemperature = message1.CalibrationTemperature;
-            RScaleFactor = message1.RScaleFactor;
-            GScaleFactor = message1.GScaleFactor;
-            BScaleFactor = message1.BScaleFactor;
-            OccRScaleFactor = message1.OccRScaleFactor;
-            OccGScaleFactor = message1.OccGScaleFactor;
-            OccBScaleFactor = message1.OccBScaleFactor;
-            Led740ScaleFactor = message1.Led740ScaleFactor;
-            Led850ScaleFactor = message1.Led850ScaleFactor;
-            Led940ScaleFactor = message1.Led940ScaleFactor;
-            Led625ScaleFactor = message1.Led625ScaleFactor;
+            DeviceCalibrationMessage message = (DeviceCalibrationMessage) aiOMessage;
+            LastCalibrationDate = (message.LastCalibrationDate);
+            LastCalibrationResult = message.LastCalibrationResult;
+            CalibrationTemperature = message.CalibrationTemperature;
+            RScaleFactor = message.RScaleFactor;
+            GScaleFactor = message.GScaleFactor;
+            BScaleFactor = message.BScaleFactor;
+            OccRScaleFactor = message.OccRScaleFactor;
+            OccGScaleFactor = message.OccGScaleFactor;
+            OccBScaleFactor = message.OccBScaleFactor;
+            Led740ScaleFactor = message.Led740ScaleFactor;
+            Led850ScaleFactor = message.Led850ScaleFactor;
+            Led940ScaleFactor = message.Led940ScaleFactor;
+            Led625ScaleFactor = message.Led625ScaleFactor;
             // Only Param5 and Param6 are copied here, so any other inherited parameters keep this
             // instance's own values.
-            Param5 = message1.Param5;
-            Param6 = message1.Param6;
+            Param5 = message.Param5;
+            Param6 = message.Param6;
         }
     }
 }

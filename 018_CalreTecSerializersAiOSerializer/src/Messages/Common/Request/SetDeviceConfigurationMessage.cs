@@ -22,32 +22,32 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
         {
             // The argument must be a DeviceAiOConfigurationMessage, otherwise this cast throws
             // before any field is copied.
-            CalreTec.Serializers.AiOSerializer.Messages.Common.Response.DeviceAiOConfigurationMessage message1 = (CalreTec.Serializers.AiOSerializer.Messages.Common.Response.DeviceAiOConfigurationMessage) aiOMessage;
-            base.DeviceDateTime = message1.DeviceDateTime;
-            base.DisplayBrightness = message1.DisplayBrightness;
-            base.UnitSystem = message1.UnitSystem;
-            base.BloodGlucoseUnitsFormats = message1.BloodGlucoseUnitsFormats;
-            base.DateFormat = message1.DateFormat;
-            base.TimeFormat = message1.TimeFormat;
-            base.TimeZone = message1.TimeZone;
-            base.DaylightSaving = message1.DaylightSaving;
-            base.Language = message1.Language;
-            base.MeasurementMode = message1.MeasurementMode;
+            CalreTec.Serializers.AiOSerializer.Messages.Common.Response.DeviceAiOConfigurationMessage message = (CalreTec.Serializers.AiOSerializer.Messages.Common.Response.DeviceAiOConfigurationMessage) aiOMessage;
+            base.DeviceDateTime = message.DeviceDateTime;
+            base.DisplayBrightness = message.DisplayBrightness;
+            base.UnitSystem = message.UnitSystem;
+            base.BloodGlucoseUnitsFormats = message.BloodGlucoseUnitsFormats;
+            base.DateFormat = message.DateFormat;
+            base.TimeFormat = message.TimeFormat;
+            base.TimeZone = message.TimeZone;
+            base.DaylightSaving = message.DaylightSaving;
+            base.Language = message.Language;
+            base.MeasurementMode = message.MeasurementMode;
             // Reads the historyAutoSaveMode field directly rather than through a property. A
             // change to that member's accessibility would break this line.
             base.HistoryAutoSaveMode = ((DeviceAiOConfigurationMessage) aiOMessage).historyAutoSaveMode;
             base.NumberOfCBGReferences = (((DeviceAiOConfigurationMessage) aiOMessage).NumberOfCBGReferences);
             // The nine generic parameters are copied too, so values this code does not interpret
             // still go back to the device unchanged.
-            base.Param1 = message1.Param1;
-            base.Param2 = message1.Param2;
-            base.Param3 = message1.Param3;
-            base.Param4 = message1.Param4;
-            base.Param5 = message1.Param5;
-            base.Param6 = message1.Param6;
-            base.Param7 = message1.Param7;
-            base.Param8 = message1.Param8;
-            base.Param9 = message1.Param9;
+            base.Param1 = message.Param1;
+            base.Param2 = message.Param2;
+            base.Param3 = message.Param3;
+            base.Param4 = message.Param4;
+            base.Param5 = message.Param5;
+            base.Param6 = message.Param6;
+            base.Param7 = message.Param7;
+            base.Param8 = message.Param8;
+            base.Param9 = message.Param9;
         }
     }
 }

@@ -32,72 +32,72 @@ public class
         // The cast throws InvalidCastException unless the argument is a
         // MedicalLibraryConfigurationMessage or a subclass of it; a null argument passes the cast
         // and then throws NullReferenceException on the first read.
-        MedicalLibraryConfigurationMessage q = (MedicalLibraryConfigurationMessage)aiOMessage;
+        MedicalLibraryConfigurationMessage message = (MedicalLibraryConfigurationMessage)aiOMessage;
 
         // Every configuration field is copied one by one, so a field added to the base class stays
         // at its default here until a line is added for it.
-        MinGoodR = q.MinGoodR;
-        MinGoodG = q.MinGoodG;
-        MinGoodB = q.MinGoodB;
+        MinGoodR = message.MinGoodR;
+        MinGoodG = message.MinGoodG;
+        MinGoodB = message.MinGoodB;
 
-        MaxGoodR = q.MaxGoodR;
-        MaxGoodG = q.MaxGoodG;
-        MaxGoodB = q.MaxGoodB;
+        MaxGoodR = message.MaxGoodR;
+        MaxGoodG = message.MaxGoodG;
+        MaxGoodB = message.MaxGoodB;
 
-        OriginalWeightR = q.OriginalWeightR;
-        FluctuationWeightR = q.FluctuationWeightR;
-        OriginalWeightG = q.OriginalWeightG;
-        FluctuationWeightG = q.FluctuationWeightG;
-        OriginalWeightB = q.OriginalWeightB;
-        FluctuationWeightB = q.FluctuationWeightB;
+        OriginalWeightR = message.OriginalWeightR;
+        FluctuationWeightR = message.FluctuationWeightR;
+        OriginalWeightG = message.OriginalWeightG;
+        FluctuationWeightG = message.FluctuationWeightG;
+        OriginalWeightB = message.OriginalWeightB;
+        FluctuationWeightB = message.FluctuationWeightB;
 
         // The settings are grouped per colour channel (R, G, B); keep each group complete when
         // adding or removing a channel setting.
-        MaxAllowedQuadrantDiscrepancy = q.MaxAllowedQuadrantDiscrepancy;
+        MaxAllowedQuadrantDiscrepancy = message.MaxAllowedQuadrantDiscrepancy;
 
-        AutoLightTargetR = q.AutoLightTargetR;
-        AutoLightTargetG = q.AutoLightTargetG;
-        AutoLightTargetB = q.AutoLightTargetB;
-        AutoLightActive = q.AutoLightActive;
-        FramesToWaitBeforeAutoLight = q.FramesToWaitBeforeAutoLight;
-        AutoLightResolution = q.AutoLightResolution;
-        AutoLightTargetRadius = q.AutoLightTargetRadius;
+        AutoLightTargetR = message.AutoLightTargetR;
+        AutoLightTargetG = message.AutoLightTargetG;
+        AutoLightTargetB = message.AutoLightTargetB;
+        AutoLightActive = message.AutoLightActive;
+        FramesToWaitBeforeAutoLight = message.FramesToWaitBeforeAutoLight;
+        AutoLightResolution = message.AutoLightResolution;
+        AutoLightTargetRadius = message.AutoLightTargetRadius;
 
-        MaxReLowerThresholdR = q.MaxReLowerThresholdR;
-        MaxReLowerThresholdG = q.MaxReLowerThresholdG;
-        MaxReLowerThresholdB = q.MaxReLowerThresholdB;
+        MaxReLowerThresholdR = message.MaxReLowerThresholdR;
+        MaxReLowerThresholdG = message.MaxReLowerThresholdG;
+        MaxReLowerThresholdB = message.MaxReLowerThresholdB;
 
-        MaxReUpperThresholdR = q.MaxReUpperThresholdR;
-        MaxReUpperThresholdG = q.MaxReUpperThresholdG;
-        MaxReUpperThresholdB = q.MaxReUpperThresholdB;
+        MaxReUpperThresholdR = message.MaxReUpperThresholdR;
+        MaxReUpperThresholdG = message.MaxReUpperThresholdG;
+        MaxReUpperThresholdB = message.MaxReUpperThresholdB;
 
-        HistogramWidthEdgeThreshold = q.HistogramWidthEdgeThreshold;
-        SpO2Discrepancy = q.SpO2Discrepancy;
+        HistogramWidthEdgeThreshold = message.HistogramWidthEdgeThreshold;
+        SpO2Discrepancy = message.SpO2Discrepancy;
 
-        AvgSphericalQuadHistogramScanStartR = q.AvgSphericalQuadHistogramScanStartR;
-        AvgSphericalQuadHistogramScanStopR = q.AvgSphericalQuadHistogramScanStopR;
-        AvgSphericalQuadHistogramScanStartG = q.AvgSphericalQuadHistogramScanStartG;
-        AvgSphericalQuadHistogramScanStopG = q.AvgSphericalQuadHistogramScanStopG;
-        AvgSphericalQuadHistogramScanStartB = q.AvgSphericalQuadHistogramScanStartB;
-        AvgSphericalQuadHistogramScanStopB = q.AvgSphericalQuadHistogramScanStopB;
+        AvgSphericalQuadHistogramScanStartR = message.AvgSphericalQuadHistogramScanStartR;
+        AvgSphericalQuadHistogramScanStopR = message.AvgSphericalQuadHistogramScanStopR;
+        AvgSphericalQuadHistogramScanStartG = message.AvgSphericalQuadHistogramScanStartG;
+        AvgSphericalQuadHistogramScanStopG = message.AvgSphericalQuadHistogramScanStopG;
+        AvgSphericalQuadHistogramScanStartB = message.AvgSphericalQuadHistogramScanStartB;
+        AvgSphericalQuadHistogramScanStopB = message.AvgSphericalQuadHistogramScanStopB;
 
-        CycleHistogramDynamicRange = q.CycleHistogramDynamicRange;
+        CycleHistogramDynamicRange = message.CycleHistogramDynamicRange;
 
-        BloodPressureSensitivity = q.BloodPressureSensitivity;
+        BloodPressureSensitivity = message.BloodPressureSensitivity;
 
-        Led740NmIntensity = q.Led740NmIntensity;
-        Led940NmIntensity = q.Led940NmIntensity;
-        Led850NmIntensity = q.Led850NmIntensity;
-        Led625NmIntensity = q.Led625NmIntensity;
+        Led740NmIntensity = message.Led740NmIntensity;
+        Led940NmIntensity = message.Led940NmIntensity;
+        Led850NmIntensity = message.Led850NmIntensity;
+        Led625NmIntensity = message.Led625NmIntensity;
 
         // Array or reference-typed members would be shared with the source message, not
         // duplicated.
-        TensorTipPerfusion = q.TensorTipPerfusion;
-        Param2 = q.Param2;
-        Param3 = q.Param3;
-        Param4 = q.Param4;
-        Param5 = q.Param5;
-        Param6 = q.Param6;
+        TensorTipPerfusion = message.TensorTipPerfusion;
+        Param2 = message.Param2;
+        Param3 = message.Param3;
+        Param4 = message.Param4;
+        Param5 = message.Param5;
+        Param6 = message.Param6;
     }
     #endregion public members
 }

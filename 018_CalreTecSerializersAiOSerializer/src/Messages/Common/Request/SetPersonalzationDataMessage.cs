@@ -35,25 +35,25 @@ public class SetPersonalzationDataMessage : DeviceAiOPersonalzationMessage
 
         // A null argument or one that is not a DeviceAiOPersonalzationMessage makes this cast or
         // the first read throw, leaving this instance unchanged.
-        DeviceAiOPersonalzationMessage q = (DeviceAiOPersonalzationMessage)aiOMessage;
+        DeviceAiOPersonalzationMessage message = (DeviceAiOPersonalzationMessage)aiOMessage;
 
         // Each field is copied explicitly, so a new base-class field needs its own line here or it
         // silently keeps its default.
-        Ethnicity = q.Ethnicity;
-        FirstName = q.FirstName;
-        Gender = q.Gender;
-        HandBeingUsed = q.HandBeingUsed;
-        Height = q.Height;
-        LastName = q.LastName;
-        Weight = q.Weight;
-        YearOfBirth = q.YearOfBirth;
+        Ethnicity = message.Ethnicity;
+        FirstName = message.FirstName;
+        Gender = message.Gender;
+        HandBeingUsed = message.HandBeingUsed;
+        Height = message.Height;
+        LastName = message.LastName;
+        Weight = message.Weight;
+        YearOfBirth = message.YearOfBirth;
 
         // The generic parameters are copied too, so everything the wearer record carries reaches
         // the device.
-        Param1 = q.Param1;
-        Param2 = q.Param2;
-        Param3 = q.Param3;
-        Param4 = q.Param4;
+        Param1 = message.Param1;
+        Param2 = message.Param2;
+        Param3 = message.Param3;
+        Param4 = message.Param4;
     }
     #endregion public members
 

@@ -21,18 +21,18 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.COG._105.Request {
         /// argument throws NullReferenceException on the first read.
         /// </summary>
         public override void Initialize(AiOMessage aiOMessage) {
-            var x = (SampleManagementMessage)aiOMessage;
+            var message = (SampleManagementMessage)aiOMessage;
 
-            this.StartSampleIndex = x.StartSampleIndex;
-            this.NumberOfSamples = x.NumberOfSamples;
-            this.Param5 = x.Param5;
-            this.MinRef = x.MinRef;
-            this.MaxRef = x.MaxRef;
-            this.ActiveDomainGroup = x.ActiveDomainGroup;
-            this.MaxNumberOfSamples = x.MaxNumberOfSamples;
-            this.Param2 = x.Param2;
-            this.Param3 = x.Param3;
-            this.Param4 = x.Param4;
+            this.StartSampleIndex = message.StartSampleIndex;
+            this.NumberOfSamples = message.NumberOfSamples;
+            this.Param5 = message.Param5;
+            this.MinRef = message.MinRef;
+            this.MaxRef = message.MaxRef;
+            this.ActiveDomainGroup = message.ActiveDomainGroup;
+            this.MaxNumberOfSamples = message.MaxNumberOfSamples;
+            this.Param2 = message.Param2;
+            this.Param3 = message.Param3;
+            this.Param4 = message.Param4;
         }
     }
 }
