@@ -3,9 +3,6 @@ using System.Xml.Serialization;
 using CalreTec.Serializers.AiOSerializer.IAiOMessage;
 using CalreTec.Serializers.AiOSerializer.KnownTypes;
 using CalreTec.Serializers.AiOSerializer.Messages.Common.Response;
-using IAiOMessage1 = CalreTec.Serializers.AiOSerializer.IAiOMessage.IAiOMessageType;
-using AiOAttributes1 = CalreTec.Serializers.AiOSerializer.KnownTypes.AiOAttributes;
-using AiOEnums1 = CalreTec.Serializers.AiOSerializer.KnownTypes.AiOEnums;
 
 namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
 {
@@ -14,8 +11,8 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
     /// DeviceCalibrationMessage.
     /// </summary>
     [Serializable()]
-    [AiOAttributes1.AiOSerializerMessage(AiOEnums1.AiOMessageIDType.SetDeviceCalibration, AiOEnums1.AiOMessageTypeType.RequestRequiringResponse)]
-    [System.Composition.Export(typeof(IAiOMessage1))]
+    [AiOSerializer.KnownTypes.AiOAttributes.AiOSerializerMessage(AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.SetDeviceCalibration, AiOSerializer.KnownTypes.AiOEnums.AiOMessageTypeType.RequestRequiringResponse)]
+    [System.Composition.Export(typeof(IAiOMessageType))]
     [ExportAiOMessageType((ushort)AiOSerializer.KnownTypes.AiOEnums.AiOMessageIDType.SetDeviceCalibration, typeof(SetDeviceCalibrationMessage))]
     public class SetDeviceCalibrationMessage : DeviceCalibrationMessage
     {
