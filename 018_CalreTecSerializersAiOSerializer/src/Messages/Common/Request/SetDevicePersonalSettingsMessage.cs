@@ -9,13 +9,13 @@ using CalreTec.Serializers.AiOSerializer.Messages.Common.Response;
 namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
 {
     /// <summary>
-    /// Exported under identifier 6, but its protocol attribute names GetVirtualArmCuff, not a
-    /// personal-settings identifier. Both values tag this class as they stand.
+    /// Identifier 6, the set counterpart of GetDevicePersonalSettings. It expects a response and
+    /// reuses the personal-settings response layout.
     /// </summary>
     [Serializable()]
     [System.Composition.Export(typeof(IAiOMessageType))]
     [ExportAiOMessageType((ushort)AiOMessageIDType.SetDevicePersonalSettings, typeof(SetDevicePersonalSettingsMessage))]
-    [AiOSerializerMessage(AiOMessageIDType.GetVirtualArmCuff, AiOMessageTypeType.RequestRequiringResponse)]
+    [AiOSerializerMessage(AiOMessageIDType.SetDevicePersonalSettings, AiOMessageTypeType.RequestRequiringResponse)]
     public class SetDevicePersonalSettingsMessage : CalreTec.Serializers.AiOSerializer.Messages.Common.Response.DeviceAiOPersonalSettingsMessage
     {
         /// <summary>
