@@ -35,8 +35,8 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
             base.MeasurementMode = message.MeasurementMode;
             // Reads the historyAutoSaveMode field directly rather than through a property. A
             // change to that member's accessibility would break this line.
-            base.HistoryAutoSaveMode = ((DeviceAiOConfigurationMessage) aiOMessage).historyAutoSaveMode;
-            base.NumberOfCBGReferences = (((DeviceAiOConfigurationMessage) aiOMessage).NumberOfCBGReferences);
+            base.HistoryAutoSaveMode = message.historyAutoSaveMode;
+            base.NumberOfCBGReferences = (message.NumberOfCBGReferences);
             // The nine generic parameters are copied too, so values this code does not interpret
             // still go back to the device unchanged.
             base.Param1 = message.Param1;

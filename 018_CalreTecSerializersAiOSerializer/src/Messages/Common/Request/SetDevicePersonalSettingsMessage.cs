@@ -24,19 +24,19 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
         /// </summary>
         public override void Initialize(AiOMessage aiOMessage)
         {
-            // The argument is cast again on every line. It is never checked for null, so a null
-            // argument fails on the first line.
-            base.UsersDailyAlarm1 = ((DeviceAiOPersonalSettingsMessage) aiOMessage).UsersDailyAlarm1;
-            base.UsersDailyAlarm2 = ((DeviceAiOPersonalSettingsMessage) aiOMessage).UsersDailyAlarm2;
-            base.UsersDailyAlarm3 = ((DeviceAiOPersonalSettingsMessage) aiOMessage).UsersDailyAlarm3;
-            base.UsersDailyAlarm4 = ((DeviceAiOPersonalSettingsMessage) aiOMessage).UsersDailyAlarm4;
-            base.UsersDailyAlarm5 = ((DeviceAiOPersonalSettingsMessage) aiOMessage).UsersDailyAlarm5;
-            base.UsersDailyAlarmsState = ((DeviceAiOPersonalSettingsMessage) aiOMessage).UsersDailyAlarmsState;
+            // The argument is never checked for null, so a null argument fails on the first read.
+            DeviceAiOPersonalSettingsMessage message = (DeviceAiOPersonalSettingsMessage) aiOMessage;
+            base.UsersDailyAlarm1 = message.UsersDailyAlarm1;
+            base.UsersDailyAlarm2 = message.UsersDailyAlarm2;
+            base.UsersDailyAlarm3 = message.UsersDailyAlarm3;
+            base.UsersDailyAlarm4 = message.UsersDailyAlarm4;
+            base.UsersDailyAlarm5 = message.UsersDailyAlarm5;
+            base.UsersDailyAlarmsState = message.UsersDailyAlarmsState;
             // The generic parameters are copied so values this code does not interpret are kept.
-            base.Param1 = ((DeviceAiOPersonalSettingsMessage) aiOMessage).Param1;
-            base.Param2 = ((DeviceAiOPersonalSettingsMessage) aiOMessage).Param2;
-            base.Param3 = ((DeviceAiOPersonalSettingsMessage) aiOMessage).Param3;
-            base.Param4 = ((DeviceAiOPersonalSettingsMessage) aiOMessage).Param4;
+            base.Param1 = message.Param1;
+            base.Param2 = message.Param2;
+            base.Param3 = message.Param3;
+            base.Param4 = message.Param4;
         }
     }
 }

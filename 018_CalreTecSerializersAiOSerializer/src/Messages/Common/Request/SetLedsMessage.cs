@@ -21,10 +21,11 @@ namespace CalreTec.Serializers.AiOSerializer.Messages.Common.Request
         /// </summary>
         public override void Initialize(AiOMessage aiOMessage)
         {
-            base.LED_625_Value = ((GetLedsResponse) aiOMessage).LED_625_Value;
-            base.LED_740_Value = ((GetLedsResponse) aiOMessage).LED_740_Value;
-            base.LED_850_Value = ((GetLedsResponse) aiOMessage).LED_850_Value;
-            base.LED_940_Value = ((GetLedsResponse) aiOMessage).LED_940_Value;
+            GetLedsResponse message = (GetLedsResponse) aiOMessage;
+            base.LED_625_Value = message.LED_625_Value;
+            base.LED_740_Value = message.LED_740_Value;
+            base.LED_850_Value = message.LED_850_Value;
+            base.LED_940_Value = message.LED_940_Value;
         }
     }
 }
