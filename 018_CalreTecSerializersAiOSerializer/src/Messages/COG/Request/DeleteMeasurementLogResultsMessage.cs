@@ -4,7 +4,6 @@ using CalreTec.Serializers.AiOSerializer.IAiOMessage;
 using CalreTec.Serializers.AiOSerializer.KnownTypes;
 using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOAttributes;
 using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOEnums;
-using CalreTec.Serializers.AiOSerializer.Utils;
 using System.Xml.Serialization;
 
 namespace CalreTec.Serializers.AiOSerializer.Messages.COG.Request;

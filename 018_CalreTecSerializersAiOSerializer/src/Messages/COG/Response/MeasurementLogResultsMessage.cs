@@ -2,11 +2,9 @@ using System;
 using System.Composition;
 
 using CalreTec.Serializers.AiOSerializer.IAiOMessage;
-using CalreTec.Serializers.AiOSerializer.Interfaces;
 using CalreTec.Serializers.AiOSerializer.KnownTypes;
 using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOAttributes;
 using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOEnums;
-using CalreTec.Serializers.AiOSerializer.Utils;
 using System.Runtime.Serialization;
 
 using System.Text;

@@ -5,7 +5,6 @@ using CalreTec.Serializers.AiOSerializer.IAiOMessage;
 using System.Xml.Serialization;
 using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOAttributes;
 using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOEnums;
-using CalreTec.Serializers.AiOSerializer.Utils.Common;
 using System.Composition;
 using CalreTec.Serializers.AiOSerializer.KnownTypes;
 

@@ -4,7 +4,6 @@ using System.Text;
 using CalreTec.Serializers.AiOSerializer.IAiOMessage;
 using System.Xml.Serialization;
 using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOAttributes;
-using CalreTec.Serializers.AiOSerializer.Utils.Common;
 using CalreTec.Serializers.AiOSerializer.KnownTypes.AiOEnums;
 using System.Composition;
 using CalreTec.Serializers.AiOSerializer.KnownTypes;
