@@ -86,11 +86,7 @@ namespace CalreTec.Serializers.ProtoBufStyle.KnownTypes
             }
             catch
             {
-                _containerConfiguration = new ContainerConfiguration().WithAssemblies(
-                    AppDomain.CurrentDomain.GetAssemblies()
-                        .Where(a => _catalogs.Contains(a.FullName))
-                        .GroupBy(a => a.FullName)
-                        .Select(g => g.First()));
+                _containerConfiguration = global::CalreTec.Types.KnownTypes.KnownTypes.ConfigurationOf(_catalogs);
                 throw;
             }
             finally

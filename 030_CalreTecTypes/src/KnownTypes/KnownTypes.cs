@@ -124,11 +124,7 @@ namespace CalreTec.Types.KnownTypes
             }
             catch
             {
-                _containerConfiguration = new ContainerConfiguration().WithAssemblies(
-                    AppDomain.CurrentDomain.GetAssemblies()
-                        .Where(a => _catalogs.Contains(a.FullName))
-                        .GroupBy(a => a.FullName)
-                        .Select(g => g.First()));
+                _containerConfiguration = ConfigurationOf(_catalogs);
                 throw;
             }
             finally
@@ -137,6 +133,19 @@ namespace CalreTec.Types.KnownTypes
                 if (Locker.IsWriteLockHeld)
                     Locker.ExitWriteLock();
             }
+        }
+
+        /// <summary>
+        /// A configuration of the loaded assemblies whose full names are in catalogs, one assembly
+        /// per name; a failed AddCatalog starts again from it, without the assembly that failed.
+        /// </summary>
+        public static ContainerConfiguration ConfigurationOf(ICollection<string> catalogs)
+        {
+            return new ContainerConfiguration().WithAssemblies(
+                AppDomain.CurrentDomain.GetAssemblies()
+                    .Where(a => catalogs.Contains(a.FullName))
+                    .GroupBy(a => a.FullName)
+                    .Select(g => g.First()));
         }
 
         /// <summary>
