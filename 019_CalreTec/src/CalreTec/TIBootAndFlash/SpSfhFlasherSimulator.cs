@@ -1,15 +1,9 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
-using System.Threading.Tasks;
-using CalreTec.Exceptions;
 using Microsoft.Extensions.Logging;
 using CalreTec.Extensions;
-using CalreTec.IO.Ports;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq.Expressions;
 using CalreTec.Dictionary.Resources;
 using CalreTec.Reflection;
 using CalreTec.WPF.Localization;
