@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Xml;
 using System.Xml.Serialization;
@@ -145,17 +146,27 @@ namespace CalreTec.Serialization
             return byteArray;
         }
 
-        /// <summary>Deserialize a byte array with BinaryFormatter to object without casting</summary>
+        /// <summary>Deserialize a byte array with BinaryFormatter to object without casting. Only
+        /// types of the core library and of the CalreTec assemblies are bound.</summary>
         public static object BinaryDeserialize(byte[] array)
         {
-            IFormatter bf = new BinaryFormatter();
+            IFormatter bf = new BinaryFormatter { Binder = new CalreTecTypesBinder() };
             using (MemoryStream reader = new MemoryStream(array))
             {
                 return bf.Deserialize(reader);
             }
         }
 
-
+        private sealed class CalreTecTypesBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var name = new AssemblyName(assemblyName).Name;
+                var assembly = name == "mscorlib" || name == typeof(object).Assembly.GetName().Name ? typeof(object).Assembly
+                    : name.StartsWith("CalreTec", StringComparison.OrdinalIgnoreCase) ? Assembly.Load(assemblyName) : null;
+                return assembly?.GetType(typeName) ?? throw new SerializationException("The type " + typeName + ", " + assemblyName + " is not allowed.");
+            }
+        }
 
         private static void RemoveAttribute(string path, FileAttributes attributeToRemove)
         {

@@ -73,6 +73,17 @@ namespace CalreTec.Tests
                 System.IO.File.Delete(file);
             }
         }
+
+        [Fact]
+        public void BinaryRoundTripBindsOnlyCalreTecAndCoreTypes()
+        {
+            var information = new CalreTec.Types.Application.ApplicationInformation("MeldeDex", "1");
+            Assert.Equal(information, SerializerHelper.BinaryDeserialize(SerializerHelper.BinarySerialize(information)));
+            Assert.Equal(new[] { 1, 2 }, SerializerHelper.BinaryDeserialize(SerializerHelper.BinarySerialize(new System.Collections.Generic.List<int> { 1, 2 })));
+
+            var otherLibrarysType = SerializerHelper.BinarySerialize(new System.Collections.Generic.LinkedList<int>(new[] { 1 }));
+            Assert.Throws<System.Runtime.Serialization.SerializationException>(() => SerializerHelper.BinaryDeserialize(otherLibrarysType));
+        }
     }
 
     [Export(typeof(IKnownType))]
