@@ -137,10 +137,13 @@ namespace CalreTec.Tests
         [Fact]
         public async Task DeleteFileAndDeletePackageElementsDeleteWhatTheyName()
         {
-            var package = Directory.CreateDirectory(Path.Combine(_dir, "MTX_1.0.0.0")).FullName;
+            // The package folder that DeletePackage names from its type and version; the configuration is kept elsewhere.
+            var appData = Environment.GetEnvironmentVariable("appdata");
+            Environment.SetEnvironmentVariable("appdata", _dir);
+            var package = Directory.CreateDirectory(Path.Combine(Environment.ExpandEnvironmentVariables(@"%appdata%\CALRETEC Medical\CALRETEC Firmware Updater\Firmware"), "MTX_1.0.0.0")).FullName;
             var file = Path.Combine(_dir, "old.bin");
             File.WriteAllText(file, "old");
-            var configurationFile = Path.Combine(package, "CFU.cfu");
+            var configurationFile = Path.Combine(Directory.CreateDirectory(Path.Combine(_dir, "Configurations")).FullName, "CFU.cfu");
             var configuration = new ProgramConfiguration();
             configuration.ProgramElements.Add(NewElement("Delete old file", NewAction<DeleteFileAction>($"--fP {file}")));
             configuration.ProgramElements.Add(NewElement("Delete package", NewAction<DeletePackage>("--fT MTX --fV 1.0.0.0")));
@@ -150,10 +153,11 @@ namespace CalreTec.Tests
             var device = NewCompositeDevice(CalreTecFirmware.FirmwareType.MTX);
             await device.Open();
             await device.ProgramAsync(loaded, CancellationToken.None);
+            Environment.SetEnvironmentVariable("appdata", appData);
 
             Assert.False(File.Exists(file));
             Assert.False(Directory.Exists(package));
-            Assert.True(Directory.Exists(_dir));
+            Assert.True(File.Exists(configurationFile));
         }
 
         [Fact]

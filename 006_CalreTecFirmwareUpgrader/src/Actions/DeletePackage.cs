@@ -48,12 +48,11 @@ namespace CalreTec.FirmwareUpgrader.Actions
         }
 
         /// <summary>
-        /// The directory removed here is the one that holds the configuration file, not the one
-        /// built during validation.
+        /// The directory removed here is the package folder built during validation, which runs
+        /// before every perform.
         /// </summary>
         protected override Task<object> PerformAsyncInternal(object Object, CancellationToken token)
         {
-            DirectoryToDelete = Path.GetDirectoryName(ConfigurationFilePath);
             if (Directory.Exists(DirectoryToDelete))
             {
                 // The delete is recursive, so every file and subfolder of the package goes with
