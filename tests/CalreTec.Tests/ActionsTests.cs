@@ -254,8 +254,8 @@ namespace CalreTec.Tests
   </ProgramElements>
 </ProgramConfiguration>";
             File.WriteAllText(fileName, text);
-            // Relative inputs resolve against the configuration file's folder, set before the elements are read.
-            ProgramConfiguration.ConfigurationFilePath = fileName;
+            // Relative inputs resolve against this file's folder, not that of a file loaded before.
+            ProgramConfiguration.ConfigurationFilePath = Path.Combine(Path.GetTempPath(), "earlier.cfu");
 
             var configuration = new ProgramConfigurationFactory(NullLoggerFactory.Instance).Load(fileName);
             configuration.Save(fileName + ".saved");

@@ -30,12 +30,12 @@ namespace CalreTec.FirmwareUpgrader.Configuration.Configuration
             IProgramConfiguration config;
             try
             {
+                // Set before deserialization, so relative inputs resolve against this file's
+                // folder while the file is read.
+                ProgramConfiguration.ConfigurationFilePath = fileName;
                 config = SerializerHelper.XmlLoad(Environment.ExpandEnvironmentVariables(fileName), typeof(ProgramConfiguration), ProgramConfiguration.ExtraTypes.ToArray(), (sender, args) =>
                 {
                 }) as IProgramConfiguration;
-                // Set after deserialization, so relative inputs were resolved against the previous
-                // path while the file was read.
-                ProgramConfiguration.ConfigurationFilePath = fileName;
                 InjectLogs(config);
             }
             catch (Exception e)
