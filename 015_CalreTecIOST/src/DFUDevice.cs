@@ -876,7 +876,7 @@ namespace CalreTec.IO.ST
             var stringDesc = Marshal.AllocHGlobal(512);
 
             _wrapper.GetDFUDescriptor(out var configurationDescriptorBuffer,
-                out var configurationDescriptorBufferLength, fd);
+                out var configurationDescriptorBufferLength, ref fd);
 
             var interfaceIndex = 0;
 

@@ -644,7 +644,7 @@ namespace CalreTec.IO.ST
 			}
 		}
 
-		public void GetDFUDescriptor(out int dfuInterfaceNum, out int nbOfAlternates, FunctionalDescriptor dfuDescriptor)
+		public void GetDFUDescriptor(out int dfuInterfaceNum, out int nbOfAlternates, ref FunctionalDescriptor dfuDescriptor)
 		{
 			var contextData = new SerialNumberContextData(SerialNumber);
 
@@ -663,20 +663,22 @@ namespace CalreTec.IO.ST
 					throw exp;
 				}
 
-				// Locals are used because out parameters cannot be captured by the lambda. They
-				// are copied back only after the call succeeds.
+				// Locals are used because out and ref parameters cannot be captured by the lambda.
+				// They are copied back only after the call succeeds.
 				var dfuInterfaceNumLocal = 0;
 				var nbOfAlternativesLocal = 0;
+				var dfuDescriptorLocal = dfuDescriptor;
 
 				var tmpHandle = _handle;
 
 				RunMethodWithRetry(
-					() => STDFU_GetDFUDescriptor(ref tmpHandle, ref dfuInterfaceNumLocal, ref nbOfAlternativesLocal, ref dfuDescriptor),
+					() => STDFU_GetDFUDescriptor(ref tmpHandle, ref dfuInterfaceNumLocal, ref nbOfAlternativesLocal, ref dfuDescriptorLocal),
 					CancellationToken.None
 				);
 
 				dfuInterfaceNum = dfuInterfaceNumLocal;
 				nbOfAlternates = nbOfAlternativesLocal;
+				dfuDescriptor = dfuDescriptorLocal;
 
 				contextData.Response = new { dfuInterfaceNum, nbOfAlternates, dfuDescriptor };
 				_logger.LogDebug("Operation completed. {@ContextData}.", contextData);

@@ -18,7 +18,7 @@ namespace CalreTec.IO.ST
         void Open();
         void Close();
         void GetDeviceDescriptor(ref DeviceDescriptor deviceDescriptor);
-        void GetDFUDescriptor(out int dfuInterfaceNum, out int nbOfAlternates, FunctionalDescriptor dfuDescriptor);
+        void GetDFUDescriptor(out int dfuInterfaceNum, out int nbOfAlternates, ref FunctionalDescriptor dfuDescriptor);
         void GetInterfaceDescriptor(int configIndex, int interfaceIndex, int alternateIndex, InterfaceDescriptor usbDescriptor);
         void GetStringDescriptor(int index, IntPtr stringBuffer, int bufferSize);
         void SelectCurrentConfiguration(int configIndex, int interfaceIndex, int alternateSetIndex);

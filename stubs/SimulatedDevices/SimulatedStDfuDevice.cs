@@ -48,7 +48,7 @@ namespace SimulatedDevices
         /// </summary>
         public void GetDeviceDescriptor(ref DeviceDescriptor deviceDescriptor) => deviceDescriptor.BcdDevice = 0x200;
 
-        public void GetDFUDescriptor(out int dfuInterfaceNum, out int nbOfAlternates, FunctionalDescriptor dfuDescriptor)
+        public void GetDFUDescriptor(out int dfuInterfaceNum, out int nbOfAlternates, ref FunctionalDescriptor dfuDescriptor)
         {
             dfuInterfaceNum = 0;
             nbOfAlternates = 1;
