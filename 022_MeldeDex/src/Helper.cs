@@ -20,9 +20,9 @@ namespace MeldeDex
             try
             {
                 cryptoServiceProvider.FromXmlString(MeldeDex.Properties.Settings.Default.pk);
-                // ASCII encoding turns any non-ASCII password character into '?', and the password
-                // briefly exists as a plain managed string.
-                return Convert.ToBase64String(cryptoServiceProvider.Encrypt(Encoding.ASCII.GetBytes(password.ConvertToUnsecureString()), true));
+                // UTF-8 keeps every password character, and the password briefly exists as a plain
+                // managed string.
+                return Convert.ToBase64String(cryptoServiceProvider.Encrypt(Encoding.UTF8.GetBytes(password.ConvertToUnsecureString()), true));
             }
             finally
             {

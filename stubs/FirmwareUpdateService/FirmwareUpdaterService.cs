@@ -216,7 +216,7 @@ namespace FirmwareUpdateService
             using (var rsa = RSA.Create())
             {
                 rsa.FromXmlString(PrivateKey);
-                return Encoding.ASCII.GetString(rsa.Decrypt(Convert.FromBase64String(password), RSAEncryptionPadding.OaepSHA1));
+                return Encoding.UTF8.GetString(rsa.Decrypt(Convert.FromBase64String(password), RSAEncryptionPadding.OaepSHA1));
             }
         }
 

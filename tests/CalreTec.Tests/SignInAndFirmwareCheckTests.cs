@@ -43,6 +43,12 @@ namespace CalreTec.Tests
             Assert.Null(signedIn.LoginErrors);
             Assert.Equal(form.Username, signedIn.SignIns.Single().UserName);
             Assert.NotNull(SignIn(model, form.Username, "secret-2").LoginErrors);
+
+            // Passwords that differ only in a non-ASCII character stay apart.
+            form.Password = Helper.EncryptPassword("geheim-ä".ConvertToSecureString());
+            await model.UpdateUserDetails(form);
+            Assert.Null(SignIn(model, form.Username, "geheim-ä").LoginErrors);
+            Assert.NotNull(SignIn(model, form.Username, "geheim-ö").LoginErrors);
         }
 
         [Fact]
