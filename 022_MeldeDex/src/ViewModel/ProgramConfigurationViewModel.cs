@@ -61,6 +61,7 @@ namespace MeldeDex.ViewModel
                 {
                     var progElVm = new ProgramElementViewModel(progEl,this);
                     ProgramElements.Add(progElVm);
+                    progElVm.PropertyChanged += ProgramElement_PropertyChanged;
                     Validator.AddChildValidatable(progElVm);
                 }
                 Model.ProgramElements.CollectionChanged += ProgramElements_CollectionChanged;
@@ -135,10 +136,19 @@ namespace MeldeDex.ViewModel
         {
             ProgramElementViewModel newPE = new ProgramElementViewModel(item, this){ DialogServices = _dialogServices };
             ProgramElements.Add(newPE);
+            newPE.PropertyChanged += ProgramElement_PropertyChanged;
             // Selects the new element so the editor shows it right away.
             ProgramElementsView.MoveCurrentTo(newPE);
             Validator.AddChildValidatable(newPE);
             IsDirty = true;
+        }
+
+        // Only a change to dirty goes up to the configuration; an element becoming clean does not
+        // clear it.
+        void ProgramElement_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == ProgramElementViewModel.IsDirtyPropertyName && ((ProgramElementViewModel)sender).IsDirty)
+                IsDirty = true;
         }
 
         void OnProgramElementRemoved(ProgramElement item)
